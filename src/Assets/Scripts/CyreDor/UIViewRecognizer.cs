@@ -1,0 +1,118 @@
+using RENNOVIA.Services.CrossPromotion;
+using UnityEngine;
+
+public class UIViewRecognizer : MonoBehaviour
+{
+    public string pgUIViewName = "parentalGateUIView_L(Clone)";
+    public GameObject exitView;
+    public CyreDorUIViewMode ExitViewMode;
+
+    private AppState _appState;
+    private bool _destroyingView;
+    private GameObject _obj;    
+    private OpenUIView _exitView;
+    private float _timeClose;
+    
+    private void CloseView()
+    {
+        _destroyingView = false;
+        if ((_appState.UIViewMode & CyreDorUIViewMode.CrossPromotionView) == CyreDorUIViewMode.CrossPromotionView)
+        {
+            return;
+        }
+
+        string uiViewName = "";
+        if ((_appState.UIViewMode & CyreDorUIViewMode.ParentalGateView) == CyreDorUIViewMode.ParentalGateView)
+        {
+            return;
+        }
+        _obj = GameObject.Find(uiViewName);
+
+        if (_obj != null)
+        {
+            CloseUIView closeBtn = _obj.GetComponentInChildren<CloseUIView>();
+
+            if (closeBtn == null)
+            {
+                return;
+            }
+            closeBtn.Invoke("DoTouch", 0f);
+        }
+
+        MgAudioHelper.Click(1f, null);
+        _destroyingView = true;
+        _timeClose = Time.time;
+    }
+
+    private void OnBreakCloseUIView(CyreDorUIViewMode mode)
+    {
+    }
+
+    private void Awake()
+    {
+        Messenger.AddListener<CyreDorUIViewMode>("CyreDorUIViewEvent.CloseUIView", new Callback<CyreDorUIViewMode>(OnCloseUIView));
+        this._appState = GlobalSingletonBehaviour<AppState>.instance;        
+        this._exitView = base.GetComponent<OpenUIView>();        
+    }
+
+    private void Update()
+    {
+        if (_destroyingView)
+        {
+            if (_obj == null || Time.time - _timeClose > 1f)
+            {
+                _destroyingView = false;
+                _obj = null;
+            }
+        }
+        else if (Input.GetKeyUp(KeyCode.Escape))
+        {
+            if (GameObject.Find("Exit(Clone)"))
+            {
+                return;
+            }
+            if (this._appState.UIViewMode != CyreDorUIViewMode.None)
+            {
+                if (ButtonWidget.countTouchInProcess <= 0)
+                {
+                    CloseView();
+                }                
+            }
+            else
+            {
+                GameObject toHomeButton = GameObject.Find("01_button:home");
+                if (toHomeButton != null && toHomeButton.activeInHierarchy)
+                {
+                    if (Messenger.eventTable.ContainsKey("Esc_Button_Home"))
+                    {
+                        Messenger.Broadcast("Esc_Button_Home");
+                    }
+                    return;
+                }
+
+                GameObject obj = Instantiate(exitView);
+                GlobalSingletonBehaviour<AppState>.instance.uiViewMode |= ExitViewMode;
+                obj.transform.parent = GameObject.Find("UIContainer").transform;
+                obj.transform.localPosition = Vector3.zero;
+                obj.transform.localScale = Vector3.one;
+            }            
+        }
+    }
+
+    private void OnCloseUIView(CyreDorUIViewMode mode)
+    {
+        if (mode != this.ExitViewMode)
+        {
+            return;
+        }
+        AppState _instance = GlobalSingletonBehaviour<AppState>.instance;
+        _instance.uiViewMode &= ~this.ExitViewMode;
+    }
+
+    private void OnDestroy()
+    {        
+        _appState = null;        
+        _exitView = null;       
+        _obj = null;  
+    }
+}

@@ -1,0 +1,11 @@
+[System.Serializable]
+public enum IAPAction
+{
+    None,
+    Close,
+    Restore,
+    Purchase,
+    PurchaseFull,
+    PurchaseAll,
+    PurchasePick
+}

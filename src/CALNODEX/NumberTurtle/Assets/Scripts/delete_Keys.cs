@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class delete_Keys : MonoBehaviour {
+	void Awake () {
+		//DELTA
+		//Чтобы КДЕЛТА проходила правильно, убиваем этот ключ
+		if( PlayerPrefs.HasKey("CountPers") == true)
+		{
+			PlayerPrefs.DeleteKey( "CountPers" );
+		}
+		
+	}
+}

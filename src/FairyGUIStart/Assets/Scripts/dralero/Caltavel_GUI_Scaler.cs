@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Caltavel_GUI_Scaler : MonoBehaviour {
+	public float inchFrom = 8; //размер экрана в дюймах с которого используется 100% множитель
+	public float inchTo = 4; // размер экрана в дюймах при котором увеличение повышается до потолка
+	public float multiplier = 1.5f;
+	
+	private void Awake() {
+		float sz = SysUtilsProxy.screenSize;
+		sz = Mathf.Clamp(sz, Mathf.Min( inchTo, inchFrom), Mathf.Max(inchFrom, inchTo) );
+		float k= 1+ (inchFrom - sz) * (multiplier - 1) / (inchFrom - inchTo);	
+		
+		SpriteGUIWidget widget = GetComponent<SpriteGUIWidget>();
+		
+		if (widget == null) {return ;}
+		
+		widget.NormalizationScale *= k;
+		
+	}
+}

@@ -1,0 +1,299 @@
+using UnityEngine;
+using System.Collections;
+
+[ExecuteInEditMode]
+public class Caltavel_SuperCamera : MonoBehaviour {
+	
+	Camera mc ;
+	
+	public Vector2 RectSize;
+	public Vector3 CamPos;
+	
+	public Vector2 RectSize_small;
+	public Vector3 CamPos_small;
+	
+	public Camera GUICamera;
+	//доски, которые зажимают эту камеру
+	
+	public GameObject _UpBoard;
+	public GameObject _DownBoard;
+	public GameObject _RightBoard;
+	public GameObject _LeftBoard;
+	
+	public bool enable ;
+	
+	private Vector2 UsedRectSize;		//размер сцены, который нужно отрисовывать
+	private Vector3 UsedCamPos;
+	
+	private float aspectKey;			//соотношение сторон размера сцены под экран
+
+	private float aspectCam;			//соотношение сторон стандартного экрана
+
+	private float aspectCamBoard;
+
+
+	private Vector2 CenterLuft;		//отклонения в результирующей камере из-за дырявого понтона
+
+	private Vector2 BoardSum;
+
+
+	private float UpBoard;
+
+	private float DownBoard;
+
+	private float RightBoard;
+
+	private float LeftBoard;
+	
+	//линии с углов камеры
+	private Vector3 gui1;
+	private Vector3 gui2;
+	private Vector3 gui3;
+	private Vector3 gui4;
+	
+	private Vector3 gui5;
+	private Vector3 gui6;
+	private Vector3 gui7;
+	private Vector3 gui8;
+	
+	///-------------------------DANCING MODE-------------------------------
+	
+	static Vector2 startRect;
+	static Vector2 endRect;
+	static Vector2 endRect_small;
+	
+	static Vector3 startPos;
+	static Vector3 endPos;
+	static Vector3 endPos_small;
+	
+	static float t = 0f;
+	static float T;
+	
+
+	void Start () {
+		mc = Camera.main;
+	}
+
+	void LateUpdate () {
+		
+		if (!enable) return;
+		ResetVars ();
+		
+		SelectParams ();
+		
+		
+		CalcBoardSize ();
+		mc.transform.position = UsedCamPos;
+		CalcCamSize ();
+		OnGUI ();
+	}
+	
+	
+	void SelectParams (){
+		if (SysUtilsProxy.screenSize > 5f && RectSize_small != Vector2.zero){
+			UsedRectSize = RectSize_small;
+			UsedCamPos = CamPos_small;
+		}else{
+		
+			UsedRectSize = RectSize;
+			UsedCamPos = CamPos;
+		}
+		
+		
+	}
+	
+	void OnGUI (){
+		Debug.DrawLine(gui1, gui2, Color.red);
+		Debug.DrawLine(gui2, gui3, Color.red);
+		Debug.DrawLine(gui3, gui4, Color.red);
+		Debug.DrawLine(gui4, gui1, Color.red);
+		
+		
+		Debug.DrawLine(gui5, gui6, Color.blue);
+		Debug.DrawLine(gui6, gui7, Color.blue);
+		Debug.DrawLine(gui7, gui8, Color.blue);
+		Debug.DrawLine(gui8, gui5, Color.blue);
+		
+	}
+
+	
+	void ResetVars () {
+		RightBoard = 0f;
+		UpBoard = 0f;
+		DownBoard = 0f;
+		LeftBoard = 0f;
+		
+		CenterLuft = Vector2.zero;
+		BoardSum = Vector2.zero;
+	}
+	
+	
+	void CalcBoardSize (){
+		if (GUICamera == null || !GUICamera.gameObject.activeInHierarchy) {
+			
+			return;
+		}
+		Vector3 guiPos = GUICamera.transform.position;
+		
+		float aspect = GUICamera.aspect;
+		float p1 = GUICamera.orthographicSize;
+		float p2 = GUICamera.orthographicSize*aspect;
+		
+		Bounds bounds = new Bounds();
+		
+		if (_UpBoard!=null){
+			bounds = getBounds(_UpBoard.transform);
+
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.min.y>guiPos.y+p1){
+				UpBoard = 0;
+			}else{
+				UpBoard = (guiPos.y+p1 - bounds.min.y)/p1/2;	//1 экран = 2 и возможно выход за пределы экрана
+			}
+		}
+		
+		if (_DownBoard!=null) {
+			bounds = getBounds(_DownBoard.transform);
+
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.max.y<guiPos.y-p1){
+				DownBoard = 0;
+			}else{
+				DownBoard = (bounds.max.y - guiPos.y+p1)/p1/2;
+			}
+		}
+		
+		if (_RightBoard!=null) {
+			bounds = getBounds(_RightBoard.transform);
+
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.min.x>guiPos.x+p2){
+				RightBoard = 0;
+			}else{
+				RightBoard = (guiPos.x+p2 - bounds.min.x)/p2/2;
+			}
+		}
+		
+		if (_LeftBoard!=null) {
+			bounds = getBounds(_LeftBoard.transform);
+
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.max.x<guiPos.x-p2){
+				LeftBoard = 0;
+			}else{
+				LeftBoard = (bounds.max.x - guiPos.x + p2)/p2/2;
+			}
+		}
+		
+		CenterLuft = (Vector2.left*(RightBoard-LeftBoard)/2) + (Vector2.down*(UpBoard-DownBoard)/2);	//отклонение в пополнении понтонами
+		BoardSum = Vector2.right*(RightBoard+LeftBoard) + Vector2.up*(UpBoard+DownBoard);			//насколько система заузилась по осям
+
+		
+	}
+	
+	
+	void CalcCamSize (){
+		if (UsedRectSize.x<=0 || UsedRectSize.y<=0){
+			return;
+		}
+		aspectCam = mc.aspect;
+		aspectKey = UsedRectSize.x/UsedRectSize.y;
+		
+		if (BoardSum.x >= 0 && BoardSum.x <= 1 && BoardSum.y >= 0 && BoardSum.y <= 1){
+			aspectCamBoard = aspectCam*(1-BoardSum.x)/(1-BoardSum.y);	//учитывает, если по одной из сторон нет понтонов
+		}else{
+			aspectCamBoard = aspectCam;
+		}
+		
+			if (aspectKey < aspectCamBoard ){
+				mc.orthographicSize = UsedRectSize.y/2/(1-BoardSum.y);
+			}else{
+				mc.orthographicSize = UsedRectSize.x/aspectCam/2/(1-BoardSum.x);
+			}
+		mc.transform.position -= new Vector3(CenterLuft.x*mc.orthographicSize*mc.aspect, CenterLuft.y*mc.orthographicSize, 0)*2;	//центральный луфт перенесен в координаты камеры и умножен для точного указания на пиксели
+		
+		
+		gui1 = CamPos + (Vector3) RectSize/2;	// основная рамка 
+		gui2 = CamPos - Vector3.up*RectSize.y/2+Vector3.right*RectSize.x/2;
+		gui3 = CamPos - (Vector3) RectSize/2;
+		gui4 = CamPos + Vector3.up*RectSize.y/2-Vector3.right*RectSize.x/2;
+		
+		gui5 = CamPos + (Vector3) RectSize_small/2;		//малая рамка
+		gui6 = CamPos - Vector3.up*RectSize_small.y/2+Vector3.right*RectSize_small.x/2;
+		gui7 = CamPos - (Vector3) RectSize_small/2;
+		gui8 = CamPos + Vector3.up*RectSize_small.y/2-Vector3.right*RectSize_small.x/2;
+		
+	}
+	
+	public static Bounds getBounds (Transform t){
+		MeshRenderer[] meshes = t.GetComponentsInChildren <MeshRenderer>();
+		
+		
+		Bounds bounds = new Bounds(Vector3.zero, Vector3.zero);
+		foreach (Renderer rend in meshes){
+			
+			if (rend.gameObject.activeInHierarchy){
+				if (rend.bounds.size.magnitude>.1f){
+					if (bounds != new Bounds(Vector3.zero, Vector3.zero)){
+						bounds = add(bounds, rend.bounds);
+					}else{
+						bounds = rend.bounds;
+					}
+				}
+			}
+			
+		}
+		
+		return bounds;
+	}
+	public static Bounds add (Bounds b1, Bounds b2){
+		Vector3 min = new Vector3(Mathf.Min(b1.min.x, b2.min.x), Mathf.Min(b1.min.y, b2.min.y), Mathf.Min(b1.min.z, b2.min.z));
+		Vector3 max = new Vector3(Mathf.Max(b1.max.x, b2.max.x), Mathf.Max(b1.max.y, b2.max.y), Mathf.Max(b1.max.z, b2.max.z));
+		
+		return new Bounds((max+min)/2, max-min);
+	}
+	
+	
+	
+	
+	
+	
+	
+	
+	public void CameraToDancing (Vector2 rect, Vector3 pos, Vector2 rect_small, Vector3 pos_small, float time){
+		startRect = new Vector2(Camera.main.orthographicSize*Camera.main.aspect, Camera.main.orthographicSize) * 2;
+		startPos = Camera.main.transform.position;
+		
+		t = 0f;
+		
+		endRect = rect;
+		endPos = pos;
+		
+		endRect_small = rect_small;
+		endPos_small = pos_small;
+		
+		T = time;
+		
+		StartCoroutine(CameraMove());
+	}
+	
+	IEnumerator CameraMove (){
+
+		yield return new WaitForEndOfFrame();
+		
+		while (t < T) {
+			t += Time.deltaTime;
+			RectSize = Vector2.Lerp(startRect, endRect, t/T);
+			CamPos = Vector3.Lerp(startPos, endPos, t/T);
+			
+			RectSize_small = Vector2.Lerp(startRect, endRect_small, t/T);
+			CamPos_small = Vector3.Lerp(startPos, endPos_small, t/T);
+			
+			yield return new WaitForEndOfFrame();
+		}
+	}
+	
+	
+	
+	
+	private void Awake () {
+		
+	}
+	
+}

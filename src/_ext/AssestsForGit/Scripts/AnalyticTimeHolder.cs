@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Analytics;
+
+public class AnalyticTimeHolder : MonoBehaviour {
+	private float _startTime;
+	private float _stopTime;
+	private string _curPoint;
+
+	private void DetectScenarioPoint(string point)
+	{
+		if (point == "stoppoint")
+		{
+			SavePointTime();
+			return;
+		}
+		_curPoint = point;
+		switch (point)
+		{
+			case "draw":
+				_startTime = Time.time;
+				break;
+			case "dance":
+				_startTime = Time.time;
+				break;
+			case "play":
+				_startTime = Time.time;
+				break;
+		}
+	}
+
+	private void SavePointTime()
+	{
+		if ( string.IsNullOrEmpty (_curPoint) ) return;
+		_stopTime = Time.time - _startTime;
+		string rAnalytics = "GameTime";
+		var event_params = new Dictionary<string, object> {{_curPoint, _stopTime}};
+		Analytics.CustomEvent(rAnalytics, event_params);
+		_curPoint = null;
+	}
+
+	void Awake () {
+		Messenger.AddListener<string> ("scenariopoint", DetectScenarioPoint);
+	}
+	void OnDestroy () {
+		if( Messenger.eventTable.ContainsKey( "scenariopoint" ) )
+			Messenger.RemoveListener<string>("scenariopoint", DetectScenarioPoint);
+	}
+	void OnApplicationQuit () {
+		SavePointTime();
+	}
+	void OnApplicationPause (bool pause){
+		if (pause)
+		{
+			SavePointTime();
+		}
+	}
+
+}
