@@ -86,7 +86,7 @@ public class RZ_JSONParser
             {                
                 for (int i = 0; i < tmpData.crossInt.Length; i++)
                 {
-                    tmpData.crossInt[i] = (int)jsonObject["CrossInt200"][i].i;
+                    tmpData.crossInt[i] = (int)jsonObject["CrossInt1333"][i].i;
                 }
             }
             

@@ -26,10 +26,10 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 
 	private void Start()
 	{
-		MgCoroutineHelper.WaitThenCallback(7, () =>
+		StartCoroutine(MgCoroutineHelper.WaitThenCallback(7, () =>
 		{
 			RefreshAppLinks();
-		});
+		}));
 	}
 
 	private void OnApplicationPause(bool pauseStatus)
@@ -38,10 +38,10 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 		{
 			return;
 		}
-		MgCoroutineHelper.WaitThenCallback(3, () =>
+		StartCoroutine(MgCoroutineHelper.WaitThenCallback(3, () =>
 		{
 			RefreshAppLinks();
-		});
+		}));
 	}
 
 	public bool AppIsInstalled(string appKey, bool forceCheck = false)
