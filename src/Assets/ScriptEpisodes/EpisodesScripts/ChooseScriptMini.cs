@@ -50,7 +50,7 @@ public class ChooseScriptMini : MonoBehaviour
         Fading.instance.BeginFade(-1);
         if (TapDrawing)
         {
-            if (MgCommonUtils.GetAspectRatio(Camera.main) == CyreDorAspectRatio.Aspect19by9)
+            if (MgCommonUtils.GetAspectRatio(Camera.main) == MageAppAspectRatio.Aspect19by9)
             {
                 Beldero.Utils.Anim.PlayWithSound(Buttons, "EndDrawX", -1f, false, WrapMode.Default, 1f, null, true);
             }

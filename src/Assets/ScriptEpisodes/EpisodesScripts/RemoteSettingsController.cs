@@ -43,7 +43,7 @@ public class RemoteSettingsController : MonoBehaviour
     {
         this._isStart = true;
 
-        CrossManager.instance.SetNumberOfPromosForLanguage(CyreDorUILang.none, _promoNum);                
+        CrossManager.instance.SetNumberOfPromosForLanguage(MageAppUILang.none, _promoNum);                
         CrossManager.instance.LoadPromoForCurrentLanguage();
     }
 

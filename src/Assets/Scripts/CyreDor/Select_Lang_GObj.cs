@@ -11,14 +11,14 @@ public class Select_Lang_GObj : MonoBehaviour
     {
         this.OnChangeLangUI(GlobalSingletonBehaviour<AppState>.instance.currentLang);
 
-        Messenger.AddListener<CyreDorUILang>("CyreDorUIViewEvent.LangUI", new Callback<CyreDorUILang>(this.OnChangeLangUI));
+        Messenger.AddListener<MageAppUILang>("MageAppUIViewEvent.LangUI", new Callback<MageAppUILang>(this.OnChangeLangUI));
     }
 
-    private void OnChangeLangUI(CyreDorUILang lang)
+    private void OnChangeLangUI(MageAppUILang lang)
     {
-        bool _isRu = lang == CyreDorUILang.ru;
-        bool _isEn = lang == CyreDorUILang.en;
-        bool _isCh = lang == CyreDorUILang.zh;
+        bool _isRu = lang == MageAppUILang.ru;
+        bool _isEn = lang == MageAppUILang.en;
+        bool _isCh = lang == MageAppUILang.zh;
 
         ruGO.SetActive(false);
         enGO.SetActive(false);
@@ -39,9 +39,9 @@ public class Select_Lang_GObj : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (Messenger.eventTable.ContainsKey("CyreDorUIViewEvent.LangUI"))
+        if (Messenger.eventTable.ContainsKey("MageAppUIViewEvent.LangUI"))
         {
-            Messenger.RemoveListener<CyreDorUILang>("CyreDorUIViewEvent.LangUI", new Callback<CyreDorUILang>(this.OnChangeLangUI));
+            Messenger.RemoveListener<MageAppUILang>("MageAppUIViewEvent.LangUI", new Callback<MageAppUILang>(this.OnChangeLangUI));
         }
     }
 }

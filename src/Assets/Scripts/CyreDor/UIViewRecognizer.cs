@@ -5,7 +5,7 @@ public class UIViewRecognizer : MonoBehaviour
 {
     public string pgUIViewName = "parentalGateUIView_L(Clone)";
     public GameObject exitView;
-    public CyreDorUIViewMode ExitViewMode;
+    public MageAppUIViewMode ExitViewMode;
 
     private AppState _appState;
     private bool _destroyingView;
@@ -16,13 +16,13 @@ public class UIViewRecognizer : MonoBehaviour
     private void CloseView()
     {
         _destroyingView = false;
-        if ((_appState.UIViewMode & CyreDorUIViewMode.CrossPromotionView) == CyreDorUIViewMode.CrossPromotionView)
+        if ((_appState.uiViewMode & MageAppUIViewMode.CrossPromotionView) == MageAppUIViewMode.CrossPromotionView)
         {
             return;
         }
 
-        string uiViewName = "";
-        if ((_appState.UIViewMode & CyreDorUIViewMode.ParentalGateView) == CyreDorUIViewMode.ParentalGateView)
+        string uiViewName = "UIContainer";
+        if ((_appState.uiViewMode & MageAppUIViewMode.ParentalGateView) == MageAppUIViewMode.ParentalGateView)
         {
             return;
         }
@@ -44,13 +44,13 @@ public class UIViewRecognizer : MonoBehaviour
         _timeClose = Time.time;
     }
 
-    private void OnBreakCloseUIView(CyreDorUIViewMode mode)
+    private void OnBreakCloseUIView(MageAppUIViewMode mode)
     {
     }
 
     private void Awake()
     {
-        Messenger.AddListener<CyreDorUIViewMode>("CyreDorUIViewEvent.CloseUIView", new Callback<CyreDorUIViewMode>(OnCloseUIView));
+        Messenger.AddListener<MageAppUIViewMode>("MageAppUIViewEvent.CloseUIView", new Callback<MageAppUIViewMode>(OnCloseUIView));
         this._appState = GlobalSingletonBehaviour<AppState>.instance;        
         this._exitView = base.GetComponent<OpenUIView>();        
     }
@@ -71,7 +71,7 @@ public class UIViewRecognizer : MonoBehaviour
             {
                 return;
             }
-            if (this._appState.UIViewMode != CyreDorUIViewMode.None)
+            if (this._appState.uiViewMode != MageAppUIViewMode.None)
             {
                 if (ButtonWidget.countTouchInProcess <= 0)
                 {
@@ -99,7 +99,7 @@ public class UIViewRecognizer : MonoBehaviour
         }
     }
 
-    private void OnCloseUIView(CyreDorUIViewMode mode)
+    private void OnCloseUIView(MageAppUIViewMode mode)
     {
         if (mode != this.ExitViewMode)
         {

@@ -173,7 +173,7 @@ public class AppBundleInfo
             return false;
         }
 
-        if(GlobalSingletonBehaviour<RENNOVIA.Services.DynamicLinks.AppsIdentifiersContoller>.instance.IsInstalled(appTag, true))
+        if(GlobalSingletonBehaviour<AppDomainController>.instance.AppIsInstalled(appTag, true))
         {
             return false;
         }

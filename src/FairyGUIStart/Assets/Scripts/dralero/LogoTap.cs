@@ -1,5 +1,5 @@
 using UnityEngine;
-using Bini.Utils;
+using Beldero.Utils;
 
 public class LogoTap : MonoBehaviour {
 	

@@ -8,11 +8,11 @@ public class RunClip : MonoBehaviour
 
     private bool _isTap;
 
-    private Bini.Utils.AnimBasic _basic;
+    private Beldero.Utils.AnimBasic _basic;
 
 	void Awake()
 	{
-	    _basic = Bini.Utils.AnimBasic.Create(playGameObject, animClip.name);
+	    _basic = Beldero.Utils.AnimBasic.Create(playGameObject, animClip.name);
 	}
 
     private void DoTap()
@@ -37,12 +37,12 @@ public class RunClip : MonoBehaviour
 
         if (!_isTap)
         {
-            _basic = Bini.Utils.Anim.PlayWithSound(playGameObject, animClip.name, 1);
+            _basic = Beldero.Utils.Anim.PlayWithSound(playGameObject, animClip.name, 1);
             _isTap = true;
         }
         else
         {
-            _basic = Bini.Utils.Anim.PlayWithSound(playGameObject, animClip.name, -1);
+            _basic = Beldero.Utils.Anim.PlayWithSound(playGameObject, animClip.name, -1);
             _isTap = false;
         }
     }

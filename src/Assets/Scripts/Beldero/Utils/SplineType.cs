@@ -1,0 +1,8 @@
+namespace Beldero.Utils
+{
+	public enum SplineType
+	{
+		Linear,
+		Hermite
+	}
+}

@@ -1,0 +1,9 @@
+namespace RENNOVIA.Services.DynamicLinks
+{
+/// <summary>
+/// Состояние идентификаторов приложений (AppLinks) на устройстве.
+/// </summary>
+public class AppsIdentifiersState
+{
+}
+}

@@ -1,0 +1,83 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Состояние приложения: язык UI, открытые UIView, блокировка виджетов, соотношение сторон экрана.
+/// </summary>
+public class AppState : GlobalSingletonBehaviour<AppState>
+{
+    /// <summary>
+    /// Смена языка приложения.
+    /// </summary>
+    public event Action<LanguageChangedEventArgs> AppLanguageChanged;
+
+    /// <summary>
+    /// Открытые UIView.
+    /// </summary>
+    public MageAppUIViewMode uiViewMode = MageAppUIViewMode.None;
+
+    /// <summary>
+    /// Виджеты не обрабатывают нажатия.
+    /// </summary>
+    public bool lockWidgets;
+
+    /// <summary>
+    /// Parental Gate для действий взрослых.
+    /// </summary>
+    public readonly ParentalGateService parentalGateSvc = new ParentalGateService();
+
+    private MageAppUILang _currentLang;
+
+    /// <summary>
+    /// Открыт хотя бы один UIView.
+    /// </summary>
+    public bool isShowUIView
+    {
+        get { return uiViewMode != MageAppUIViewMode.None; }
+    }
+
+    public MageAppUILang defaultLang
+    {
+        get { return AppSettings.instance.ui.defaultLang; }
+    }
+
+    /// <summary>
+    /// Текущий язык. Установка поддерживаемого языка меняет язык приложения:
+    /// событие AppLanguageChanged и сообщение "MageAppUIViewEvent.LangUI".
+    /// </summary>
+    public MageAppUILang currentLang
+    {
+        get { return _currentLang; }
+        set
+        {
+            if (value == _currentLang)
+            {
+                return;
+            }
+            if (!AppSettings.instance.ui.supportedLang[value])
+            {
+                Debug.LogError(("AppState:currentLang: '" + value + "' is not supported lang!").AddTime());
+                return;
+            }
+            _currentLang = value;
+            if (AppLanguageChanged != null)
+            {
+                AppLanguageChanged(new LanguageChangedEventArgs(value));
+            }
+            Messenger.Broadcast("MageAppUIViewEvent.LangUI", value);
+        }
+    }
+
+    /// <summary>
+    /// Соотношение сторон основной камеры.
+    /// </summary>
+    public MageAppAspectRatio aspect
+    {
+        get { return MgCommonUtils.GetAspectRatio(Camera.main); }
+    }
+
+    protected override void DoAwake()
+    {
+        _currentLang = defaultLang;
+    }
+}

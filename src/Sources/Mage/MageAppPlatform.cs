@@ -1,0 +1,8 @@
+/// <summary>
+/// Платформа исполнения.
+/// </summary>
+public enum MageAppPlatform
+{
+    android,
+    ios
+}

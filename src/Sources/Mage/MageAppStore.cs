@@ -1,0 +1,9 @@
+/// <summary>
+/// Магазин приложений (std - магазин платформы по умолчанию).
+/// </summary>
+public enum MageAppStore
+{
+    std,
+    google,
+    apple
+}

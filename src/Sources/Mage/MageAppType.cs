@@ -1,0 +1,10 @@
+/// <summary>
+/// Тип сборки приложения.
+/// </summary>
+public enum MageAppType
+{
+    free,
+    freemium,
+    paid,
+    admob
+}

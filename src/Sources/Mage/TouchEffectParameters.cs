@@ -1,0 +1,10 @@
+namespace Mage
+{
+    /// <summary>
+    /// Параметры эффекта нажатия.
+    /// </summary>
+    [System.Serializable]
+    public class TouchEffectParameters
+    {
+    }
+}

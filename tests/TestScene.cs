@@ -1,0 +1,26 @@
+using UnityEngine;
+
+// What a scene would hold, made by the host: the main camera and flat quads with a renderer.
+static class TestScene
+{
+    public static Camera MainCamera(float size = 5f, float z = -10f)
+    {
+        var cam = new GameObject("Main Camera").AddComponent<Camera>();
+        cam.tag = "MainCamera";
+        cam.orthographicSize = size;
+        cam.transform.position = new Vector3(0, 0, z);
+        return cam;
+    }
+
+    public static MeshRenderer Quad(string name, Vector3 center, Vector2 size, Transform parent = null)
+    {
+        var go = new GameObject(name);
+        var mesh = new Mesh();
+        mesh.vertices = new[] { new Vector3(-size.x / 2, -size.y / 2, 0), new Vector3(size.x / 2, -size.y / 2, 0), new Vector3(size.x / 2, size.y / 2, 0), new Vector3(-size.x / 2, size.y / 2, 0) };
+        mesh.triangles = new[] { 0, 2, 1, 0, 3, 2 };
+        go.AddComponent<MeshFilter>().sharedMesh = mesh;
+        go.transform.SetParent(parent);
+        go.transform.position = center;
+        return go.AddComponent<MeshRenderer>();
+    }
+}
