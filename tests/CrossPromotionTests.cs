@@ -117,7 +117,7 @@ public class CrossPromotionTests
 
         Assert.Equal("0,2,0,0,0", PlayerPrefs.GetString("PromoPosition"));
         Assert.Equal(new[] { 1, 5, 1 }, new[] { "FirstRate", "ViewRate", "RateType" }.Select(k => PlayerPrefs.GetInt(k, -1)));
-        Assert.Equal(1, CrossManager.instance.GetIconCopiesForCurrentLanguage().Count); // one position of two apps
+        Assert.Single(CrossManager.instance.GetIconCopiesForCurrentLanguage()); // one position, two apps
         // the language switches are counted from the start
         AppState.instance.currentLang = MageAppUILang.pt;
         Assert.Equal(1, Analytics.SentEvents.Single(e => e.name == "LangSwitches").data["count"]);

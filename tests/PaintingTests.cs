@@ -69,12 +69,14 @@ public class PaintingTests
         Engine.Frame();
     }
 
-    static void FramesUntil(Func<bool> done)
+    // completeness is counted on a worker thread: wait for it in short frames (well under a second of game time)
+    static void WaitForWorker(Func<bool> done)
     {
-        for (int i = 0; i < 500 && !done(); i++)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done() && clock.ElapsedMilliseconds < 10000)
         {
-            Thread.Sleep(2); // completeness is counted on a worker thread
-            Engine.Frame();
+            Thread.Sleep(1);
+            Engine.Frame(1e-4f);
         }
     }
 
@@ -136,7 +138,7 @@ public class PaintingTests
         var d = Drawable(true);
         Enable(d);
         Stroke(0, LeftHalf);
-        FramesUntil(() => d.CompletenessIsCalculated);
+        WaitForWorker(() => d.CompletenessIsCalculated);
         // one row of ref cells (x < 4) on each side of y = 0 is reached: 8 of 32
         Assert.Equal(0.25f, d.Completeness);
         Assert.True(Near(cas.MarkerColor, d.AverageColor));
@@ -149,12 +151,14 @@ public class PaintingTests
         var other = Drawable(true, "other");
         Enable(other);
         Stroke(0, new Vector2(0.5f, 0), new Vector2(1.2f, 0), new Vector2(1.8f, 0));
-        FramesUntil(() => other.CompletenessIsCalculated);
+        WaitForWorker(() => other.CompletenessIsCalculated);
         Assert.Equal(0, other.Completeness);
 
         other.AutoWin();
-        FramesUntil(() => other.IsComplete);
+        WaitForWorker(() => other.CompletenessIsCalculated);
         Assert.Equal(1, other.Completeness);
+        Engine.RunFor(cas.DelayBeforeAccept);
+        Assert.True(other.IsComplete);
     }
 
     [Fact]
@@ -165,11 +169,12 @@ public class PaintingTests
         var d = Drawable(true);
         Enable(d);
         Stroke(0, LeftHalf);
-        FramesUntil(() => d.CompletenessIsCalculated);
+        WaitForWorker(() => d.CompletenessIsCalculated);
         d.DrawingEnabled = false;
         string temp = Application.persistentDataPath + "/TemporaryTextures/book1.painting";
         string final = Application.persistentDataPath + "/SavedTextures/book1.painting";
-        FramesUntil(() => File.Exists(temp));
+        Engine.Frames(5); // fades out, then saves
+        Assert.True(File.Exists(temp));
         Assert.False(d.IsLiving);
 
         ContourDrawable.TemporarySaves_MakeFinal();
@@ -186,7 +191,8 @@ public class PaintingTests
         d.DrawingEnabled = true;
         Engine.Frames(5);
         d.DrawingEnabled = false;
-        FramesUntil(() => File.Exists(temp));
+        Engine.Frames(5);
+        Assert.True(File.Exists(temp));
         ContourDrawable.TemporarySaves_Clear();
         Assert.True(!File.Exists(temp) && File.Exists(final));
     }

@@ -23,5 +23,16 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+
+		// This object's component, else the nearest parent's.
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.m_Parent)
+			{
+				T found = t.gameObject.GetComponent<T>();
+				if (found != null) return found;
+			}
+			return default(T);
+		}
 	}
 }

@@ -334,7 +334,7 @@ namespace UnityEngine
 
 		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(source.name);
+			var go = source.transform is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
 			go.m_ActiveSelf = source.m_ActiveSelf;
 			go.tag = source.tag;
 			go.layer = source.layer;
@@ -345,6 +345,7 @@ namespace UnityEngine
 			to.localPosition = from.localPosition;
 			to.localRotation = from.localRotation;
 			to.localScale = from.localScale;
+			if (to is RectTransform) ((RectTransform)to).sizeDelta = ((RectTransform)from).sizeDelta;
 			if (parent != null)
 			{
 				to.m_Parent = parent;

@@ -18,11 +18,13 @@ namespace UnityEngine
 		{
 			this.name = name;
 			Engine.s_GameObjects.Add(this);
-			m_Transform = (Transform)Engine.CreateComponent(this, typeof(Transform));
-			foreach (Type type in components) AddComponent(type);
+			Type transformType = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform);
+			m_Transform = (Transform)Engine.CreateComponent(this, transformType);
+			foreach (Type type in components) if (type != transformType) AddComponent(type);
 		}
 
 		public Transform transform { get { return m_Transform; } }
+		public GameObject gameObject { get { return this; } }
 
 		public string tag { get; set; } = "Untagged";
 		public bool CompareTag(string tag) { return this.tag == tag; }

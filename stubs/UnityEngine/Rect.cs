@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rect (engine stand-in): x, y, width, height, with min/max corners and the xMin/xMax/yMin/yMax edges (setting an edge keeps the opposite one).
+// Stand-in for Unity's Rect (engine stand-in): x, y, width, height, with the center, the min/max corners and the xMin/xMax/yMin/yMax edges (a negative width or height swaps the edges).
 using System;
 
 namespace UnityEngine

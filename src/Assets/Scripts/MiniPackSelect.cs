@@ -24,12 +24,12 @@ public class MiniPackSelect : ButtonWidget
 
 	protected override bool DoBreakTouch ()
 	{
-		return GetComponent<Renderer>().enabled == false || _appState.IsShowUIView || MiniGalleryController.isMovingPack;
+		return GetComponent<Renderer>().enabled == false || _appState.isShowUIView || MiniGalleryController.isMovingPack;
 	}
 	
 	protected override void DoTouch ()
 	{
-		if(_appState.IsShowUIView) { 	return;	}
+		if(_appState.isShowUIView) { 	return;	}
 
 		DoSelectPack();
 		if( Messenger.eventTable.ContainsKey( "MiniOnClickPack" ) )

@@ -51,6 +51,7 @@ public class ContourAnalyzisSettings : MonoBehaviourSingleton<ContourAnalyzisSet
 
     // Completeness
     public float ZoneFadeDuration = 0.5f;
+    public float ZoneFadeDurationArrow = 0.25f; // the fade when an arrow switches the drawable
     public float SufficientCompleteness = 0.8f;
     public float ResetCompletenessAt = 0.05f;
     public float DelayBeforeAccept = 1;

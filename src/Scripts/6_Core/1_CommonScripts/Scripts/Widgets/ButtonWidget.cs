@@ -36,14 +36,8 @@ public class ButtonWidget : MonoBehaviour
             return;
         }
         countTouchInProcess++;
-        try
-        {
-            DoTouch();
-        }
-        finally
-        {
-            countTouchInProcess--;
-        }
+        DoTouch();
+        countTouchInProcess--;
     }
 
     protected virtual void DoAwake()

@@ -70,7 +70,7 @@ namespace MiniGame
                 aniStr = "MG_ShowBtn";
             }
 
-            Bini.Utils.Anim.PlayWithSound(gameObject, aniStr);
+            Beldero.Utils.Anim.PlayWithSound(gameObject, aniStr);
         }
 
         public void SetBtnState(int index, bool isActState)

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+
+namespace ScenarioStages
+{
+    /// <summary>
+    /// Раскрашивание: ContourDrawable страницы (по порядку имен) раскрашиваются по очереди; текущий - тот, у которого DrawingEnabled.
+    /// Назад - к предыдущему всегда, вперед - к следующему, когда текущий раскрашен (IsComplete).
+    /// </summary>
+    public static class Stage_Draw
+    {
+        /// <summary>
+        /// Начат другой рисунок: GUI снова выбирает последний цвет (случайный выбирается заново).
+        /// </summary>
+        public static bool trigger_random_color;
+
+        /// <summary>
+        /// Рисунок проявляется или гаснет.
+        /// </summary>
+        public static bool IsTransitionaryState
+        {
+            get
+            {
+                foreach (ContourDrawable drawable in Sequence())
+                {
+                    if (drawable.FadeAlpha > 0 && drawable.FadeAlpha < 1)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public static bool PrevIsPossible
+        {
+            get { return Current(Sequence()) > 0; }
+        }
+
+        public static bool NextIsPossible
+        {
+            get
+            {
+                List<ContourDrawable> sequence = Sequence();
+                int current = Current(sequence);
+                return current >= 0 && current < sequence.Count - 1 && sequence[current].IsComplete;
+            }
+        }
+
+        public static void PrevSequence()
+        {
+            MoveBy(-1);
+        }
+
+        public static void NextSequence()
+        {
+            MoveBy(+1);
+        }
+
+        /// <summary>
+        /// Уход со страницы: состояние этапа не переходит в следующую сцену.
+        /// </summary>
+        public static void OnLevelWasLoaded()
+        {
+            trigger_random_color = false;
+        }
+
+        private static void MoveBy(int step)
+        {
+            List<ContourDrawable> sequence = Sequence();
+            int current = Current(sequence);
+            int next = current + step;
+            if (current < 0 || next < 0 || next >= sequence.Count)
+            {
+                return;
+            }
+            sequence[current].DrawingEnabled = false;
+            sequence[next].DrawingEnabled = true;
+            trigger_random_color = true;
+        }
+
+        private static List<ContourDrawable> Sequence()
+        {
+            var sequence = new List<ContourDrawable>(SceneObjects.Components<ContourDrawable>());
+            sequence.Sort((d0, d1) => string.CompareOrdinal(d0.name, d1.name));
+            return sequence;
+        }
+
+        private static int Current(List<ContourDrawable> sequence)
+        {
+            return sequence.FindIndex(drawable => drawable.DrawingEnabled);
+        }
+    }
+}
