@@ -13,7 +13,6 @@ public class GalleryTests
     // preview, a character (with a Looker) and its "_ACT" scenario; GUI, MainVoice, the runner; boxes tagged "0".."5" and the lock as prefabs.
     static MiniGalleryController Scene(params string[] unlocked)
     {
-        System.Console.SetError(System.Console.Out);
         Engine.Reset();
         Messenger.eventTable.Clear();
         foreach (string id in unlocked) InAppProducts.instance.UnlockForTest(id);
