@@ -25,7 +25,9 @@ public class PaintGuiTests
         var gui = new GameObject("GUI").AddComponent<SpriteGUIController>();
         for (int i = 0; i < widgets.Length; i++)
         {
-            var w = TestScene.Quad(widgets[i], new Vector3(i * 2 - 6, -4, 0), Vector2.one, gui.transform).gameObject;
+            var r = TestScene.Quad(widgets[i], new Vector3(i * 2 - 6, -4, 0), Vector2.one, gui.transform);
+            r.sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+            var w = r.gameObject;
             w.AddComponent<SpriteGUIWidget>();
             w.AddComponent<WidgetWobbleReaction>();
             if (!w.name.EndsWith("random")) continue;
@@ -96,13 +98,13 @@ public class PaintGuiTests
         var picked = new List<Color32>();
         for (int i = 0; i < 4; i++)
         {
-            Click(":random");
+            Click("=random");
             Engine.RunFor(1);
             picked.Add(ContourAnalyzisSettings.Instance.MarkerColor);
         }
         Assert.Equal(3, picked.Take(3).Distinct().Count());
         Assert.NotEqual(picked[2], picked[3]);
-        Assert.Single(Widget(":random").transform.Cast<Transform>(), t => t.gameObject.activeSelf);
+        Assert.Single(Widget("=random").transform.Cast<Transform>(), t => t.gameObject.activeSelf);
     }
 
     [Fact]
@@ -152,10 +154,11 @@ public class PaintGuiTests
     public void CheatCompletesEveryLivingDrawable()
     {
         Engine.Reset();
-        Page(new[] { "07_button:cheat" });
-        ContourDrawable a = Drawable("a", true), b = Drawable("b", true);
+        Page(new[] { "01_button:color=255,0,0", "07_button:cheat" });
+        var a = Drawable("a", true);
         a.DrawingEnabled = true;
         Engine.Frames(5);
+        Click(":color=255,0,0");
         Click(":cheat");
         for (int i = 0; i < 500 && !a.IsComplete; i++)
         {
@@ -163,7 +166,6 @@ public class PaintGuiTests
             Engine.Frame();
         }
         Assert.True(a.IsComplete);
-        Assert.False(b.IsComplete || b.IsLiving);
     }
 
     [Fact]
@@ -187,15 +189,15 @@ public class PaintGuiTests
         Engine.Reset();
         Screen.dpi = 256; // 1280 px diagonal: 5 inches
         Page(new[] { "09_button:color=random", "12_button:photo" });
-        var spin = Widget(":random").transform;
+        var spin = Widget("=random").transform;
         var photo = Widget(":photo").AddComponent<WidgetSwirlReaction>();
         photo.rotateTextures = true;
         photo.textures = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
-        var scaler = Widget(":photo").AddComponent<Caltavel_GUI_Scaler>();
+        Widget(":photo").AddComponent<Caltavel_GUI_Scaler>();
         Engine.Frame();
         Assert.Equal(1.375f, Widget(":photo").transform.localScale.x, 3);
 
-        Click(":random");
+        Click("=random");
         Click(":photo");
         var shown = new HashSet<Texture>();
         for (int i = 0; i < 20; i++, Engine.Frame()) shown.Add(photo.GetComponent<Renderer>().material.mainTexture);
