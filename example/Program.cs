@@ -1,25 +1,82 @@
-// The host's part: a main camera and a small scene of the app's scripts, a second of frames through the engine stand-in, and what the scripts computed.
+// The host's part for the colouring page: the page's scene made in code (blank art), a colour clicked and a stroke drawn through the engine stand-in, and what the scripts computed.
 using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Beldero.Utils;
 using UnityEngine;
 
 Engine.Reset();
-Screen.width = 1280;
-Screen.height = 720;
-Screen.dpi = 320; // a 4.6 inch phone
 
 var camera = new GameObject("Main Camera").AddComponent<Camera>();
 camera.tag = "MainCamera";
 camera.transform.position = new Vector3(0, 0, -10);
 
-new GameObject("Fader").AddComponent<Fading>();
-var superCamera = new GameObject("Super Camera").AddComponent<Caltavel_SuperCamera>();
-superCamera.RectSize = new Vector2(20, 12);
-superCamera.CamPos = new Vector3(0, 0, -10);
-superCamera.enable = true;
-new GameObject("User Content").AddComponent<DynamicContent>();
+var settings = new GameObject("Settings").AddComponent<ContourAnalyzisSettings>();
+settings.DrawingZoneMaterial = new Material(Shader.Find("Painter/DrawingZone"));
+settings.FillingAndDrawingMaterial = new Material(Shader.Find("Painter/FillingAndDrawing"));
 
-Engine.RunFor(1f);
+// the palette: a sprite GUI of colour widgets below the page
+var gui = new GameObject("GUI").AddComponent<SpriteGUIController>();
+string[] palette = { "01_button:color=255,0,0", "02_button:color=0,128,255", "03_button:color=eraser" };
+for (int i = 0; i < palette.Length; i++)
+{
+    var widget = Quad(palette[i], new Vector3(i * 2 - 2, -4, 0), Vector2.one, gui.transform);
+    widget.AddComponent<SpriteGUIWidget>();
+    widget.AddComponent<WidgetWobbleReaction>();
+}
+gui.gameObject.AddComponent<GUI_Reactions_New>();
 
-Console.WriteLine("fade alpha: " + GUI.color.a.ToString("0.00"));
-Console.WriteLine("camera size: " + camera.orthographicSize.ToString("0.00"));
-Console.WriteLine("user content: " + SaverLoader.LoadData("usercontentdata").Trim());
+// the page: a 4x4 drawable whose template (a blank 8x8 mask, one reference point per texel) is all to be coloured
+var page = Quad("page", Vector3.zero, new Vector2(4, 4), null).AddComponent<ContourDrawable>();
+page.GetComponent<MeshFilter>().sharedMesh.uv = new[] { Vector2.zero, Vector2.right, Vector2.one, Vector2.up };
+var mask = new Texture2D(8, 8);
+mask.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 0, 0), 64).ToArray());
+var metadata = new ContourDerivativeInfo.ContourMetadata { RefMap = new Pixmap<int>(8, 8), TotalCount = 64, TotalWeight = 64, AverageRadius = 0.1f };
+for (int i = 0; i < 64; i++)
+{
+    metadata.RefMap.pixels[i] = i;
+    metadata.Points.Add(new Vector2(i % 8 + 0.5f, i / 8 + 0.5f));
+}
+page.deriv_info = new ContourDerivativeInfo { SrcPath = "page1", DstMat = new Material(Shader.Find("Template")) { mainTexture = mask }, Metadata = metadata };
+
+Engine.Frame();
+page.DrawingEnabled = true;
+Engine.RunFor(1); // the page fades in
+
+// click the second colour, then draw a stroke across the page
+var colour = GameObject.Find(palette[1]).transform.position;
+foreach (var (point, down) in new[] { (colour, true), (colour, false), (new Vector3(-1.8f, 0.5f), true), (new Vector3(0, 0), true), (new Vector3(1.8f, -0.5f), true), (new Vector3(1.8f, -0.5f), false) })
+{
+    Input.SetMousePosition(camera.WorldToScreenPoint(point));
+    Input.SetMouseButton(0, down);
+    Engine.Frame();
+}
+
+// completeness is counted on the drawable's worker thread
+while (!page.CompletenessIsCalculated)
+{
+    Thread.Sleep(1);
+    Engine.Frame();
+}
+Console.WriteLine("marker colour: " + settings.MarkerColor);
+Console.WriteLine("completeness: " + page.Completeness.ToString("0.00"));
+Console.WriteLine("average colour: " + page.AverageColor);
+
+page.DrawingEnabled = false;
+Engine.RunFor(1); // the page fades out and saves the painting
+Console.WriteLine("saved painting: " + Directory.GetFiles(Application.persistentDataPath, "*.painting", SearchOption.AllDirectories).Single());
+
+// a flat quad with a renderer, as the scene's sprites are
+static GameObject Quad(string name, Vector3 center, Vector2 size, Transform parent)
+{
+    var go = new GameObject(name);
+    var mesh = new Mesh();
+    mesh.vertices = new[] { new Vector3(-size.x / 2, -size.y / 2), new Vector3(size.x / 2, -size.y / 2), new Vector3(size.x / 2, size.y / 2), new Vector3(-size.x / 2, size.y / 2) };
+    mesh.triangles = new[] { 0, 2, 1, 0, 3, 2 };
+    go.AddComponent<MeshFilter>().sharedMesh = mesh;
+    go.AddComponent<MeshRenderer>();
+    go.transform.SetParent(parent);
+    go.transform.position = center;
+    return go;
+}

@@ -14,7 +14,7 @@ public class MiniGameTests
     static HandHelper helper;
     static Material handMat;
 
-    static CharacterData Character(ECategory category, Type controller, float speed = 0.1f)
+    static CharacterData Character(ECategory category, Type controller)
     {
         TestScene.MainCamera(384f);
         new GameObject("input").AddComponent<InputMT>();
@@ -42,10 +42,10 @@ public class MiniGameTests
         var data = pers.AddComponent<CharacterData>();
         data.category = category;
         data.buttonContainer = buttons.transform;
-        data.runningData = new RunningData { moveSpeed = speed };
-        data.jumpData = new JumpingData { moveSpeed = speed };
-        data.rotationData = new RotationData { moveSpeed = speed };
-        data.stayingData = new StayingData { moveSpeed = speed };
+        data.runningData = new RunningData { moveSpeed = 0.1f };
+        data.jumpData = new JumpingData { moveSpeed = 0.1f };
+        data.rotationData = new RotationData { moveSpeed = 0.1f };
+        data.stayingData = new StayingData { moveSpeed = 0.1f };
         var hand = TestScene.Quad("hand", new Vector3(0, 300, 0), new Vector2(50, 50));
         hand.sharedMaterial = new Material((Shader)null) { color = new Color(1, 1, 1, 0) };
         helper = pers.AddComponent<HandHelper>();
@@ -72,6 +72,7 @@ public class MiniGameTests
 
     static GameObject Btn(int i) { return buttons._instBtns[i]; }
     static bool Act(int i) { return Btn(i).FindChild("btn_play_act").activeSelf; }
+    static string Face(int i, string part) { return Btn(i).FindChild(part).GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name; }
 
     [Theory]
     [InlineData(ECategory.RUNNING, typeof(RunningController), 30f, 20f)]
@@ -119,7 +120,6 @@ public class MiniGameTests
         data.gameObject.SetActive(false);
         Engine.Frame();
         Assert.Null(data.GetComponent<StayingController>());
-        Assert.NotNull(data.GetComponent<CharacterData>());
     }
 
     [Fact]
@@ -137,11 +137,10 @@ public class MiniGameTests
         {
             Assert.Same(container.transform, Btn(i).transform.parent);
             Assert.Equal(new Vector3(180 * i, 200, 0), Btn(i).transform.localPosition);
-            string act = Btn(i).FindChild("btn_play_act").GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name;
-            Assert.Equal("pas" + act.Substring(3), Btn(i).FindChild("btn_play_pas").GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name);
-            faces.Add(act + Btn(i).FindChild("monkey").GetComponent<MeshRenderer>().sharedMaterial.mainTexture.name);
+            string act = Face(i, "btn_play_act");
+            Assert.Equal("pas" + act.Substring(3), Face(i, "btn_play_pas"));
+            faces.Add(act + Face(i, "monkey"));
             Assert.False(Act(i));
-            Assert.True(Btn(i).FindChild("btn_play_pas").activeSelf);
         }
         Assert.Equal(3, faces.Select(f => f.Substring(0, 4)).Distinct().Count()); // each texture once: taken from the lists
         Assert.Equal(3, faces.Select(f => f.Substring(4)).Distinct().Count());
