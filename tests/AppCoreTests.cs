@@ -79,22 +79,6 @@ public class AppCoreTests
         Assert.Equal(Vector3.one * 2f, scaler.transform.localScale);
     }
 
-    // A language the app does not support is refused: nothing changes, nobody is told.
-    [Fact]
-    public void UnsupportedLanguageIsRefused()
-    {
-        Fresh();
-        var sel = Add<Select_Lang_GObj>(new GameObject("sel"), s =>
-        {
-            s.ruGO = new GameObject("ru");
-            s.enGO = new GameObject("en");
-            s.chGO = new GameObject("zh");
-        });
-        AppState.instance.currentLang = MageAppUILang.de;
-        Assert.Equal(MageAppUILang.en, AppState.instance.currentLang);
-        Assert.True(sel.enGO.activeSelf);
-    }
-
     // The listener is gone with its object: the event leaves the table and a broadcast reaches no one.
     [Fact]
     public void MessengerDropsEmptyEventsAndRefusesOtherSignatures()

@@ -42,7 +42,7 @@ public class AppState : GlobalSingletonBehaviour<AppState>
     }
 
     /// <summary>
-    /// Текущий язык. Установка поддерживаемого языка меняет язык приложения:
+    /// Текущий язык. Установка меняет язык приложения:
     /// событие AppLanguageChanged и сообщение "MageAppUIViewEvent.LangUI".
     /// </summary>
     public MageAppUILang currentLang
@@ -52,11 +52,6 @@ public class AppState : GlobalSingletonBehaviour<AppState>
         {
             if (value == _currentLang)
             {
-                return;
-            }
-            if (!AppSettings.instance.ui.supportedLang[value])
-            {
-                Debug.LogError(("AppState:currentLang: '" + value + "' is not supported lang!").AddTime());
                 return;
             }
             _currentLang = value;
