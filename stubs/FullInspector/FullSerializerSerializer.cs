@@ -36,7 +36,7 @@ namespace FullInspector
 				{
 					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), true)
 						&& !f.IsDefined(typeof(NotSerializedAttribute), true)
-						&& !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !fields.ContainsKey(f.Name))
+						&& !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
 						fields.Add(f.Name, f);
 				}
 			}

@@ -1,4 +1,4 @@
-// Stand-in for FullInspector's inspector attributes and CommentType: they only describe how the Unity editor shows a member, so they hold their arguments and do nothing.
+// Stand-in for FullInspector's inspector attributes and CommentType: they only describe how the Unity editor shows a member, so they take their arguments and do nothing.
 using System;
 
 namespace FullInspector
@@ -11,73 +11,62 @@ namespace FullInspector
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorOrderAttribute : Attribute
 	{
-		public double Order;
-		public InspectorOrderAttribute(double order) { Order = order; }
+		public InspectorOrderAttribute(double order) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorMarginAttribute : Attribute
 	{
-		public int Margin;
-		public InspectorMarginAttribute(int margin) { Margin = margin; }
+		public InspectorMarginAttribute(int margin) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 	public sealed class InspectorCategoryAttribute : Attribute
 	{
-		public string Category;
-		public InspectorCategoryAttribute(string category) { Category = category; }
+		public InspectorCategoryAttribute(string category) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorCommentAttribute : Attribute
 	{
-		public CommentType Type;
-		public string Comment;
-		public InspectorCommentAttribute(string comment) : this(CommentType.None, comment) { }
-		public InspectorCommentAttribute(CommentType type, string comment) { Type = type; Comment = comment; }
+		public InspectorCommentAttribute(string comment) { }
+		public InspectorCommentAttribute(CommentType type, string comment) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorTooltipAttribute : Attribute
 	{
-		public string Tooltip;
-		public InspectorTooltipAttribute(string tooltip) { Tooltip = tooltip; }
+		public InspectorTooltipAttribute(string tooltip) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorHeaderAttribute : Attribute
 	{
-		public string Header;
-		public InspectorHeaderAttribute(string header) { Header = header; }
+		public InspectorHeaderAttribute(string header) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorNameAttribute : Attribute
 	{
-		public string DisplayName;
-		public InspectorNameAttribute(string displayName) { DisplayName = displayName; }
+		public InspectorNameAttribute(string displayName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorShowIfAttribute : Attribute
 	{
-		public string ConditionalMemberName;
-		public InspectorShowIfAttribute(string conditionalMemberName) { ConditionalMemberName = conditionalMemberName; }
+		public InspectorShowIfAttribute(string conditionalMemberName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorHideIfAttribute : Attribute
 	{
-		public string ConditionalMemberName;
-		public InspectorHideIfAttribute(string conditionalMemberName) { ConditionalMemberName = conditionalMemberName; }
+		public InspectorHideIfAttribute(string conditionalMemberName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public sealed class InspectorRangeAttribute : Attribute
 	{
-		public float Min, Max;
-		public InspectorRangeAttribute(float min, float max) { Min = min; Max = max; }
+		public InspectorRangeAttribute(float min, float max) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]

@@ -1,5 +1,4 @@
 // Stand-in for the FullSerializer library's namespace, which AppSettings names in a using line; FullInspector.FullSerializerSerializer does the serializing.
 namespace FullSerializer
 {
-	internal static class FullSerializerNamespace { }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Prime31 plugins' namespace, which SetScenarioVars names in a using line and uses nothing from.
 namespace Prime31
 {
-	internal static class Prime31Namespace { }
 }

@@ -20,8 +20,7 @@ public static class SysUtilsProxy
 	{
 		get
 		{
-			float dpi = Screen.dpi == 0f ? 160f : Screen.dpi;
-			return Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / dpi;
+			return Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height) / Screen.dpi;
 		}
 	}
 

@@ -43,7 +43,7 @@ public abstract class TKAbstractGestureRecognizer
 		var sum = Vector2.zero;
 		foreach (var touch in _trackingTouches)
 			sum += touch.position;
-		return _trackingTouches.Count == 0 ? sum : sum / _trackingTouches.Count;
+		return sum / _trackingTouches.Count;
 	}
 
 	internal abstract void fireRecognizedEvent();

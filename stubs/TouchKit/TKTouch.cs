@@ -3,22 +3,14 @@ using UnityEngine;
 
 public class TKTouch
 {
-	public readonly int fingerId;
 	public Vector2 position;
 	public Vector2 startPosition;
-	public Vector2 deltaPosition;
 	public TouchPhase phase;
-
-	public TKTouch(int fingerId)
-	{
-		this.fingerId = fingerId;
-	}
 
 	public TKTouch populate(TouchPhase phase, Vector2 position)
 	{
 		if (phase == TouchPhase.Began)
 			startPosition = this.position = position;
-		deltaPosition = position - this.position;
 		this.position = position;
 		this.phase = phase;
 		return this;

@@ -16,13 +16,9 @@ public class TouchKit : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = FindObjectOfType<TouchKit>();
-				if (_instance == null)
-				{
-					var obj = new GameObject("TouchKit");
-					_instance = obj.AddComponent<TouchKit>();
-					DontDestroyOnLoad(obj);
-				}
+				var obj = new GameObject("TouchKit");
+				_instance = obj.AddComponent<TouchKit>();
+				DontDestroyOnLoad(obj);
 			}
 			return _instance;
 		}
@@ -34,8 +30,6 @@ public class TouchKit : MonoBehaviour
 		get
 		{
 			var camera = Camera.main;
-			if (camera == null)
-				return Vector2.zero;
 			float orthoSize = camera.orthographicSize;
 			return new Vector2(camera.aspect * orthoSize * 2f / Screen.width, orthoSize * 2f / Screen.height);
 		}
@@ -43,7 +37,7 @@ public class TouchKit : MonoBehaviour
 
 	public float ScreenPixelsPerCm
 	{
-		get { return (Screen.dpi == 0f ? 72f : Screen.dpi) / 2.54f; }
+		get { return Screen.dpi / 2.54f; }
 	}
 
 	public static void addGestureRecognizer(TKAbstractGestureRecognizer recognizer)
@@ -75,21 +69,15 @@ public class TouchKit : MonoBehaviour
 			_liveTouches.Add(mouse.populate(phase, position));
 		}
 
-		if (_liveTouches.Count == 0)
-			return;
-		// a recogniser's event may add or remove recognisers
-		foreach (var recognizer in _gestureRecognizers.ToArray())
-		{
-			if (_gestureRecognizers.Contains(recognizer))
-				recognizer.recognizeTouches(_liveTouches);
-		}
+		foreach (var recognizer in _gestureRecognizers)
+			recognizer.recognizeTouches(_liveTouches);
 	}
 
 	TKTouch cachedTouch(int fingerId)
 	{
 		TKTouch touch;
 		if (!_touchCache.TryGetValue(fingerId, out touch))
-			_touchCache[fingerId] = touch = new TKTouch(fingerId);
+			_touchCache[fingerId] = touch = new TKTouch();
 		return touch;
 	}
 }

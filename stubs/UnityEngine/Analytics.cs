@@ -12,8 +12,7 @@ namespace UnityEngine.Analytics
 		{
 			SentEvents.Add((customEventName, eventData));
 			var fields = new List<string>();
-			if (eventData != null)
-				foreach (KeyValuePair<string, object> pair in eventData) fields.Add(pair.Key + "=" + pair.Value);
+			foreach (KeyValuePair<string, object> pair in eventData) fields.Add(pair.Key + "=" + pair.Value);
 			Debug.Log("Analytics: " + customEventName + " {" + string.Join(", ", fields) + "}");
 			return AnalyticsResult.Ok;
 		}

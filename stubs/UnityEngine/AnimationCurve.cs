@@ -10,13 +10,12 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            m_Keys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
+            m_Keys = (Keyframe[])keys.Clone();
             Array.Sort(m_Keys, (k0, k1) => k0.time.CompareTo(k1.time));
         }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
@@ -24,15 +23,12 @@ namespace UnityEngine
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;
-            if (n == 0) return 0f;
             if (time <= m_Keys[0].time) return m_Keys[0].value;
             if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
             int i = 1;
             while (m_Keys[i].time < time) i++;
             Keyframe k0 = m_Keys[i - 1];
             Keyframe k1 = m_Keys[i];
-            // an infinite tangent makes a step: the value holds until the next key
-            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
             float dt = k1.time - k0.time;
             float t = (time - k0.time) / dt;
             float t2 = t * t;

@@ -12,7 +12,6 @@ namespace UnityEngine
         {
             this.clip = clip;
             this.name = name;
-            wrapMode = clip.wrapMode;
         }
 
         public AnimationClip clip { get; private set; }
@@ -66,11 +65,10 @@ namespace UnityEngine
             return _enabled ? _time + (Time.time - _stamp) * _speed : _time;
         }
 
-        // Once (and Default, Clamp) stops at the clip's end and rewinds; Loop, PingPong and ClampForever go on.
+        // Stops at the clip's end and rewinds (WrapMode.Default).
         void Settle()
         {
             if (!_enabled) return;
-            if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever) return;
             float t = Current();
             if (_speed >= 0f ? t >= length : t <= 0f)
             {

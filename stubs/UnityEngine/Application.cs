@@ -54,7 +54,6 @@ namespace UnityEngine
 			}
 			OpenedURLs.Clear();
 			HasQuit = false;
-			targetFrameRate = -1;
 		}
 	}
 }

@@ -7,21 +7,15 @@ namespace UnityEngine
         bool _paused;
         float _start;
         float _pausedAt;
-        float _oneShotsEnd = float.NegativeInfinity;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool loop { get; set; }
         public float pitch { get; set; } = 1f;
 
         public bool isPlaying
         {
-            get
-            {
-                bool main = _playing && clip != null && (loop || Time.time - _start < clip.length);
-                return main || Time.time < _oneShotsEnd;
-            }
+            get { return _playing && clip != null && (loop || Time.time - _start < clip.length); }
         }
 
         // After Pause, Play goes on from where it was paused.
@@ -47,13 +41,6 @@ namespace UnityEngine
         {
             _playing = false;
             _paused = false;
-            _oneShotsEnd = float.NegativeInfinity;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            if (clip == null || !CanPlay()) return;
-            _oneShotsEnd = Mathf.Max(_oneShotsEnd, Time.time + clip.length);
         }
 
         bool CanPlay()

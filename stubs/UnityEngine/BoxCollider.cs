@@ -6,11 +6,6 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
-        public override Bounds bounds
-        {
-            get { return Renderer.ToWorld(new Bounds(center, size), transform.localToWorldMatrix); }
-        }
-
         // Slab test in local space; the ray parameter is the world distance since the ray's direction is normalized.
         internal override bool HitTest(Ray ray, float maxDistance, out RaycastHit hitInfo)
         {
@@ -24,8 +19,6 @@ namespace UnityEngine
             float[] half = { Mathf.Abs(size.x) * 0.5f, Mathf.Abs(size.y) * 0.5f, Mathf.Abs(size.z) * 0.5f };
 
             float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
-            int axis = -1;
-            float side = 0f;
             for (int i = 0; i < 3; i++)
             {
                 float min = c[i] - half[i], max = c[i] + half[i];
@@ -36,28 +29,17 @@ namespace UnityEngine
                 }
                 float t1 = (min - origin[i]) / dir[i];
                 float t2 = (max - origin[i]) / dir[i];
-                float enterSide = -1f;
                 if (t1 > t2)
                 {
                     float t = t1; t1 = t2; t2 = t;
-                    enterSide = 1f;
                 }
-                if (t1 > tNear)
-                {
-                    tNear = t1;
-                    axis = i;
-                    side = enterSide;
-                }
+                if (t1 > tNear) tNear = t1;
                 if (t2 < tFar) tFar = t2;
                 if (tNear > tFar) return false;
             }
-            if (axis < 0 || tNear < 0f || tNear > maxDistance) return false;
+            if (tNear < 0f || tNear > maxDistance) return false;
 
-            // the face normal through the inverse transpose of localToWorld
-            Vector3 normal = new Vector3(toLocal[axis, 0], toLocal[axis, 1], toLocal[axis, 2]) * side;
-            hitInfo.point = ray.GetPoint(tNear);
             hitInfo.distance = tNear;
-            hitInfo.normal = normal.normalized;
             hitInfo.collider = this;
             return true;
         }

@@ -1,12 +1,9 @@
-// Stand-in for Unity's BoxCollider2D (engine stand-in): a rectangle (offset, size) in the object's local x/y, hit-tested in that space.
+// Stand-in for Unity's BoxCollider2D (engine stand-in): the unit square (Unity's default size, no offset) in the object's local x/y, hit-tested in that space.
 namespace UnityEngine
 {
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 offset { get; set; } = Vector2.zero;
-        public Vector2 size { get; set; } = Vector2.one;
-
-        internal override bool HitTest(Vector2 origin, Vector2 direction, float distance, out RaycastHit2D hit)
+        internal override bool HitTest(Vector2 origin, Vector2 direction, out RaycastHit2D hit)
         {
             hit = new RaycastHit2D();
             Matrix4x4 toLocal = transform.worldToLocalMatrix;
@@ -14,19 +11,17 @@ namespace UnityEngine
             Vector3 d = toLocal.MultiplyVector(new Vector3(direction.x, direction.y, 0f));
             float[] p = { o.x, o.y };
             float[] dir = { d.x, d.y };
-            float[] min = { offset.x - Mathf.Abs(size.x) * 0.5f, offset.y - Mathf.Abs(size.y) * 0.5f };
-            float[] max = { offset.x + Mathf.Abs(size.x) * 0.5f, offset.y + Mathf.Abs(size.y) * 0.5f };
 
-            float tNear = 0f, tFar = distance;
+            float tNear = 0f, tFar = float.PositiveInfinity;
             for (int i = 0; i < 2; i++)
             {
                 if (dir[i] == 0f)
                 {
-                    if (p[i] < min[i] || p[i] > max[i]) return false;
+                    if (p[i] < -0.5f || p[i] > 0.5f) return false;
                     continue;
                 }
-                float t1 = (min[i] - p[i]) / dir[i];
-                float t2 = (max[i] - p[i]) / dir[i];
+                float t1 = (-0.5f - p[i]) / dir[i];
+                float t2 = (0.5f - p[i]) / dir[i];
                 if (t1 > t2)
                 {
                     float t = t1; t1 = t2; t2 = t;
@@ -37,7 +32,6 @@ namespace UnityEngine
             }
             hit.collider = this;
             hit.distance = tNear;
-            hit.point = origin + direction * tNear;
             return true;
         }
     }

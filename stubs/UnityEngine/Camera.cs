@@ -3,19 +3,11 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        float _aspect = -1f;
-
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
 
-        // Screen.width / Screen.height unless a script set it.
-        public float aspect
-        {
-            get { return _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; }
-            set { _aspect = value; }
-        }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // The first active, enabled camera tagged "MainCamera".
         public static Camera main

@@ -5,12 +5,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        // The world box around the shape.
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
-
         // A ray against this collider only; a disabled or inactive collider is not hit.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {

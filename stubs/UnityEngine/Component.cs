@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component (engine stand-in): a part of a GameObject; shares its name and tag and looks up its sibling and child components.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -16,12 +14,10 @@ namespace UnityEngine
 		internal override void SetName(string value) { m_GameObject.name = value; }
 
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		// This object's component, else the nearest parent's.

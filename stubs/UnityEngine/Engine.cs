@@ -182,10 +182,6 @@ namespace UnityEngine
 			{
 				Debug.LogException(e.InnerException ?? e);
 			}
-			catch (ArgumentException e)
-			{
-				Debug.LogException(e);
-			}
 			return true;
 		}
 
@@ -241,7 +237,7 @@ namespace UnityEngine
 
 		internal static void ScheduleDestroy(Object obj, float t)
 		{
-			if (!ReferenceEquals(obj, null)) s_PendingDestroys.Add((obj, Time.s_Time + t));
+			s_PendingDestroys.Add((obj, Time.s_Time + t));
 		}
 
 		static void RunDestroys()
@@ -269,7 +265,6 @@ namespace UnityEngine
 		{
 			if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
 			if (obj is GameObject) DestroyGameObject((GameObject)obj);
-			else if (obj is Transform) Debug.LogError("Can't destroy Transform component of '" + obj.name + "'.");
 			else if (obj is Component) DestroyComponent((Component)obj);
 			else obj.m_Destroyed = true;
 		}
@@ -306,18 +301,10 @@ namespace UnityEngine
 			s_GameObjects.Remove(go);
 		}
 
-		// A GameObject (or a component's GameObject) is copied with its children and components; references into the copy point at the copies.
+		// A GameObject is copied with its children and components; references into the copy point at the copies.
 		internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object copy = original.CloneForInstantiate();
-				copy.m_InstanceID = Object.NewInstanceID();
-				copy.m_Destroyed = false;
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			var source = (GameObject)original;
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CloneHierarchy(source, null, map);
 			root.name = source.name + "(Clone)";
@@ -329,7 +316,7 @@ namespace UnityEngine
 				root.transform.rotation = rotation;
 			}
 			RefreshSubtree(root);
-			return map[original];
+			return root;
 		}
 
 		static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
@@ -337,7 +324,6 @@ namespace UnityEngine
 			var go = source.transform is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
 			go.m_ActiveSelf = source.m_ActiveSelf;
 			go.tag = source.tag;
-			go.layer = source.layer;
 			go.hideFlags = source.hideFlags;
 			map[source] = go;
 			Transform from = source.transform, to = go.transform;

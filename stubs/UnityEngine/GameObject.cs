@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject (engine stand-in): components, tag, layer, active state over a real Transform hierarchy, Find by name or path and by tag.
+// Stand-in for Unity's GameObject (engine stand-in): components, tag, active state over a real Transform hierarchy, Find by name or path and by tag.
 using System;
 using System.Collections.Generic;
 
@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public string tag { get; set; } = "Untagged";
 		public bool CompareTag(string tag) { return this.tag == tag; }
-		public int layer { get; set; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -56,8 +55,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-					if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+				if (GetComponent(require.m_Type0) == null) AddComponent(require.m_Type0);
 			Component component = Engine.CreateComponent(this, componentType);
 			Engine.UpdateState(component);
 			return component;

@@ -13,7 +13,6 @@ namespace UnityEngine
 
         static readonly HashSet<KeyCode> _keysHeld = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> _keysPrev = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
 
         static readonly List<Touch> _hostTouches = new List<Touch>();
@@ -26,8 +25,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return _mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return _mouseUp[button]; }
 
-        public static bool GetKey(KeyCode key) { return _keysHeld.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }
 
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
@@ -35,7 +32,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return _touches[index]; }
 
         // The device's abilities, settable by the host (an Android phone: touch, no pressure).
-        public static bool touchSupported { get; set; } = true;
         public static bool touchPressureSupported { get; set; }
         public static bool multiTouchEnabled { get; set; } = true;
 
@@ -49,7 +45,7 @@ namespace UnityEngine
             else _keysHeld.Remove(key);
         }
 
-        // The fingers now on the screen (fingerId, position, pressure...); phases and deltas are worked out per frame.
+        // The fingers now on the screen (fingerId, position, pressure...); phases are worked out per frame.
         public static void SetTouches(params Touch[] fingers)
         {
             _hostTouches.Clear();
@@ -68,9 +64,7 @@ namespace UnityEngine
                 _mousePrev[i] = _mouseHeld[i];
             }
 
-            _keysDown.Clear();
             _keysUp.Clear();
-            foreach (var k in _keysHeld) if (!_keysPrev.Contains(k)) _keysDown.Add(k);
             foreach (var k in _keysPrev) if (!_keysHeld.Contains(k)) _keysUp.Add(k);
             _keysPrev.Clear();
             _keysPrev.UnionWith(_keysHeld);
@@ -79,22 +73,13 @@ namespace UnityEngine
             var present = new HashSet<int>();
             foreach (var finger in _hostTouches)
             {
-                if (!present.Add(finger.fingerId)) continue;
+                present.Add(finger.fingerId);
                 Touch t = finger;
                 Touch prev;
                 if (_lastTouches.TryGetValue(finger.fingerId, out prev) && prev.phase != TouchPhase.Ended)
-                {
-                    t.deltaPosition = t.position - prev.position;
-                    t.phase = t.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
-                    t.tapCount = prev.tapCount;
-                }
+                    t.phase = t.position == prev.position ? TouchPhase.Stationary : TouchPhase.Moved;
                 else
-                {
-                    t.deltaPosition = Vector2.zero;
                     t.phase = TouchPhase.Began;
-                    if (t.tapCount < 1) t.tapCount = 1;
-                }
-                t.deltaTime = Time.deltaTime;
                 now.Add(t);
             }
             foreach (var prev in _lastTouches.Values)
@@ -102,8 +87,6 @@ namespace UnityEngine
                 if (present.Contains(prev.fingerId) || prev.phase == TouchPhase.Ended) continue;
                 Touch t = prev;
                 t.phase = TouchPhase.Ended;
-                t.deltaPosition = Vector2.zero;
-                t.deltaTime = Time.deltaTime;
                 now.Add(t);
             }
 
@@ -121,14 +104,11 @@ namespace UnityEngine
             }
             _keysHeld.Clear();
             _keysPrev.Clear();
-            _keysDown.Clear();
             _keysUp.Clear();
             _hostTouches.Clear();
             _lastTouches.Clear();
             _touches = new Touch[0];
-            touchSupported = true;
             touchPressureSupported = false;
-            multiTouchEnabled = true;
         }
     }
 }

@@ -12,11 +12,8 @@ namespace UnityEngine
 {
 	public static class JsonUtility
 	{
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-
 		public static string ToJson(object obj, bool prettyPrint)
 		{
-			if (obj == null) return "";
 			var stream = new MemoryStream();
 			using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
 				WriteObject(writer, obj);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material (engine stand-in): a property bag (colours, floats, textures, vectors), keywords, render queue and shader.
+// Stand-in for Unity's Material (engine stand-in): a property bag (colours, floats, textures, vectors), render queue and shader; keywords are not kept (nothing is drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
-        readonly HashSet<string> _keywords = new HashSet<string>();
         Shader _shader;
         int _renderQueue = -1;
 
@@ -63,17 +62,14 @@ namespace UnityEngine
         public Color GetColor(string name) { return Get<Color>(name); }
 
         public void SetFloat(string name, float value) { _properties[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
 
         public void SetVector(string name, Vector4 value) { _properties[name] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
 
         public void SetTexture(string name, Texture value) { _properties[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name); }
 
-        public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { _keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return _keywords.Contains(keyword); }
+        public void EnableKeyword(string keyword) { }
+        public void DisableKeyword(string keyword) { }
 
         // Activates the pass for GL drawing; nothing is drawn.
         public bool SetPass(int pass) { return true; }
@@ -81,19 +77,12 @@ namespace UnityEngine
         public void CopyPropertiesFromMaterial(Material source)
         {
             foreach (var p in source._properties) _properties[p.Key] = p.Value;
-            _keywords.Clear();
-            _keywords.UnionWith(source._keywords);
         }
 
         T Get<T>(string name)
         {
             object value;
             return _properties.TryGetValue(name, out value) && value is T ? (T)value : default(T);
-        }
-
-        protected internal override Object CloneForInstantiate()
-        {
-            return new Material(this);
         }
     }
 }

@@ -70,19 +70,6 @@ namespace UnityEngine
             return m;
         }
 
-        // orthographic projection to the -1..1 cube, as OpenGL (z looks down -z)
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = 2f / (right - left);
-            m.m11 = 2f / (top - bottom);
-            m.m22 = -2f / (zFar - zNear);
-            m.m03 = -(right + left) / (right - left);
-            m.m13 = -(top + bottom) / (top - bottom);
-            m.m23 = -(zFar + zNear) / (zFar - zNear);
-            return m;
-        }
-
         // the zero matrix when not invertible, as Unity
         public Matrix4x4 inverse
         {

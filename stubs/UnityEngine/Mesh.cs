@@ -8,24 +8,22 @@ namespace UnityEngine
         Color[] _colors = new Color[0];
         int[] _triangles = new int[0];
 
-        public int vertexCount { get { return _vertices.Length; } }
-
         public Vector3[] vertices
         {
             get { return (Vector3[])_vertices.Clone(); }
-            set { _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
+            set { _vertices = (Vector3[])value.Clone(); }
         }
 
         public Vector2[] uv
         {
             get { return (Vector2[])_uv.Clone(); }
-            set { _uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
+            set { _uv = (Vector2[])value.Clone(); }
         }
 
         public Color[] colors
         {
             get { return (Color[])_colors.Clone(); }
-            set { _colors = value != null ? (Color[])value.Clone() : new Color[0]; }
+            set { _colors = (Color[])value.Clone(); }
         }
 
         // As in Unity, assigning triangles recalculates the bounds.
@@ -34,7 +32,7 @@ namespace UnityEngine
             get { return (int[])_triangles.Clone(); }
             set
             {
-                _triangles = value != null ? (int[])value.Clone() : new int[0];
+                _triangles = (int[])value.Clone();
                 RecalculateBounds();
             }
         }
@@ -64,17 +62,6 @@ namespace UnityEngine
             _colors = new Color[0];
             _triangles = new int[0];
             bounds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-
-        protected internal override Object CloneForInstantiate()
-        {
-            var copy = new Mesh();
-            copy._vertices = (Vector3[])_vertices.Clone();
-            copy._uv = (Vector2[])_uv.Clone();
-            copy._colors = (Color[])_colors.Clone();
-            copy._triangles = (int[])_triangles.Clone();
-            copy.bounds = bounds;
-            return copy;
         }
     }
 }

@@ -7,12 +7,10 @@ namespace UnityEngine
 	{
 		static int s_NextInstanceID;
 
-		internal int m_InstanceID = NewInstanceID();
+		internal int m_InstanceID = ++s_NextInstanceID;
 		internal bool m_Destroyed;
 		internal bool m_Destroying;
 		string m_Name = "";
-
-		internal static int NewInstanceID() { return ++s_NextInstanceID; }
 
 		public string name { get { return GetName(); } set { SetName(value); } }
 		internal virtual string GetName() { return m_Name; }
@@ -45,9 +43,6 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		// How a non-GameObject Object copies itself for Instantiate; types with their own data deep-copy it.
-		protected internal virtual Object CloneForInstantiate() { return (Object)MemberwiseClone(); }
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Engine.Instantiate(original, false, Vector3.zero, Quaternion.identity);
@@ -67,7 +62,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.m_DontDestroyOnLoad = true;
+			go.m_DontDestroyOnLoad = true;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -76,15 +71,10 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : null;
 		}
 
-		// Objects of active (with includeInactive also inactive) GameObjects in the scene, in creation order.
+		// Components of active (with includeInactive also inactive) GameObjects in the scene, in creation order.
 		public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
 		{
 			var found = new List<T>();
-			if (typeof(T).IsAssignableFrom(typeof(GameObject)))
-			{
-				foreach (GameObject go in Engine.s_GameObjects)
-					if ((includeInactive || go.activeInHierarchy) && go is T t) found.Add(t);
-			}
 			foreach (Component c in Engine.s_Components)
 				if (c is T t && (includeInactive || c.gameObject.activeInHierarchy)) found.Add(t);
 			return found.ToArray();

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public struct RaycastHit2D
     {
-        public Vector2 point { get; set; }
         public float distance { get; set; }
         public Collider2D collider { get; internal set; }
 

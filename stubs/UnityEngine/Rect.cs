@@ -24,8 +24,6 @@ namespace UnityEngine
         {
         }
 
-        public float x { get { return m_XMin; } }
-        public float y { get { return m_YMin; } }
         public float width { get { return m_Width; } }
         public float height { get { return m_Height; } }
 

@@ -21,10 +21,10 @@ namespace UnityEngine
 			return s_Values.TryGetValue(key, out value) ? Convert.ToInt32(value, CultureInfo.InvariantCulture) : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
+		public static float GetFloat(string key)
 		{
 			object value;
-			return s_Values.TryGetValue(key, out value) ? Convert.ToSingle(value, CultureInfo.InvariantCulture) : defaultValue;
+			return s_Values.TryGetValue(key, out value) ? Convert.ToSingle(value, CultureInfo.InvariantCulture) : 0f;
 		}
 
 		public static string GetString(string key, string defaultValue = "")

@@ -7,9 +7,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
-
-        public int depth { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static Shader Find(string name)
         {
             Shader shader;
-            if (!_byName.TryGetValue(name, out shader) || shader == null)
+            if (!_byName.TryGetValue(name, out shader))
             {
                 shader = new Shader();
                 shader.name = name;

@@ -16,7 +16,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             format = textureFormat;
-            BytesPerPixel(textureFormat);
             _pixels = new Color32[width * height];
         }
 
@@ -40,10 +39,6 @@ namespace UnityEngine
 
         public void SetPixels32(Color32[] colors)
         {
-            if (colors == null || colors.Length < _pixels.Length)
-            {
-                throw new System.ArgumentException("SetPixels32 called with invalid number of pixels in the array");
-            }
             for (int i = 0; i < _pixels.Length; i++) _pixels[i] = Stored(colors[i]);
         }
 
@@ -61,11 +56,11 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
             int w = (int)source.width, h = (int)source.height;
-            for (int y = destY; y < destY + h && y < height; y++)
+            for (int y = destY; y < destY + h; y++)
             {
-                for (int x = destX; x < destX + w && x < width; x++)
+                for (int x = destX; x < destX + w; x++)
                 {
-                    if (x >= 0 && y >= 0) _pixels[y * width + x] = new Color32(0, 0, 0, 0);
+                    _pixels[y * width + x] = new Color32(0, 0, 0, 0);
                 }
             }
         }
@@ -73,11 +68,7 @@ namespace UnityEngine
         // The top level's bytes, row 0 first (mip levels are not kept).
         public void LoadRawTextureData(byte[] data)
         {
-            int bpp = BytesPerPixel(format);
-            if (data == null || data.Length < _pixels.Length * bpp)
-            {
-                throw new System.ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
-            }
+            int bpp = format == TextureFormat.RGBA4444 ? 2 : 4;
             for (int i = 0; i < _pixels.Length; i++)
             {
                 int o = i * bpp;
@@ -101,46 +92,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] GetRawTextureData()
-        {
-            int bpp = BytesPerPixel(format);
-            var data = new byte[_pixels.Length * bpp];
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                Color32 c = _pixels[i];
-                int o = i * bpp;
-                switch (format)
-                {
-                    case TextureFormat.RGBA32:
-                        data[o] = c.r; data[o + 1] = c.g; data[o + 2] = c.b; data[o + 3] = c.a;
-                        break;
-                    case TextureFormat.ARGB32:
-                        data[o] = c.a; data[o + 1] = c.r; data[o + 2] = c.g; data[o + 3] = c.b;
-                        break;
-                    default: // RGBA4444
-                        int v = (To4(c.r) << 12) | (To4(c.g) << 8) | (To4(c.b) << 4) | To4(c.a);
-                        data[o] = (byte)(v & 255);
-                        data[o + 1] = (byte)(v >> 8);
-                        break;
-                }
-            }
-            return data;
-        }
-
-        static int BytesPerPixel(TextureFormat format)
-        {
-            switch (format)
-            {
-                case TextureFormat.RGBA32:
-                case TextureFormat.ARGB32:
-                    return 4;
-                case TextureFormat.RGBA4444:
-                    return 2;
-                default:
-                    throw new System.NotSupportedException("Texture2D stand-in: format " + format + " is not kept");
-            }
-        }
-
         static int To4(byte v)
         {
             return (v * 15 + 127) / 255;
@@ -151,15 +102,6 @@ namespace UnityEngine
         {
             if (format != TextureFormat.RGBA4444) return c;
             return new Color32((byte)(To4(c.r) * 17), (byte)(To4(c.g) * 17), (byte)(To4(c.b) * 17), (byte)(To4(c.a) * 17));
-        }
-
-        protected internal override Object CloneForInstantiate()
-        {
-            var copy = new Texture2D(width, height, format, false);
-            copy._pixels = (Color32[])_pixels.Clone();
-            copy.filterMode = filterMode;
-            copy.wrapMode = wrapMode;
-            return copy;
         }
     }
 }

@@ -1,13 +1,12 @@
 using UnityEngine;
 
-// Takes the page's screenshots; while one is being encoded the GUI keeps its screenshot widget off.
+// The page's screenshotter as the GUI asks it: nothing here takes screenshots, so none is ever being encoded.
 public class Screenshotter : MonoBehaviour
 {
 	public enum EncodingState
 	{
-		None,
-		Encoding
+		None
 	}
 
-	public static EncodingState ScreenshotEncodingState { get; private set; }
+	public static EncodingState ScreenshotEncodingState { get; }
 }

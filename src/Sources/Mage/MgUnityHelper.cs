@@ -21,25 +21,13 @@ namespace Mage
         }
 
         /// <summary>
-        /// Ассет настроек Resources/subPath/name: сам ассет, если он есть в сборке,
-        /// иначе новый экземпляр, состояние которого восстановлено из текстового ассета с тем же путем.
+        /// Ассет настроек Resources/subPath/name: новый экземпляр, состояние которого восстановлено из текстового ассета.
         /// ext - расширение файла ассета в проекте (Resources.Load его не использует).
         /// </summary>
         public static T CreateFromResources<T>(string subPath, string name, string ext) where T : ScriptableObject
         {
-            string path = subPath + name;
-            T asset = Resources.Load<T>(path);
-            if (asset != null)
-            {
-                return asset;
-            }
-            TextAsset state = Resources.Load<TextAsset>(path);
-            if (state == null)
-            {
-                return null;
-            }
-            asset = ScriptableObject.CreateInstance<T>();
-            ((ISerializedObject)asset).RestoreState(state.text);
+            T asset = ScriptableObject.CreateInstance<T>();
+            ((ISerializedObject)asset).RestoreState(Resources.Load<TextAsset>(subPath + name).text);
             return asset;
         }
     }

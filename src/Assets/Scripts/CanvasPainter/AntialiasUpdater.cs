@@ -12,7 +12,6 @@ public class AntialiasUpdater : MonoBehaviour
     void Update()
     {
         var cam = Camera.main;
-        if (drawable == null || cam == null) return;
         if (Screen.width == screen_w && Screen.height == screen_h && cam.orthographicSize == camera_size) return;
         screen_w = Screen.width;
         screen_h = Screen.height;

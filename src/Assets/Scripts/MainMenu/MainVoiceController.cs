@@ -9,10 +9,6 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
     public void IsEnable(bool enable)
     {
         AudioSource voice = MainVoice();
-        if (voice == null)
-        {
-            return;
-        }
         if (!enable)
         {
             voice.Stop();
@@ -25,7 +21,6 @@ public class MainVoiceController : MonoSingleton<MainVoiceController>
     /// </summary>
     public void PlayAfterSceneReload()
     {
-        SceneManager.sceneLoaded -= OnSceneReloaded;
         SceneManager.sceneLoaded += OnSceneReloaded;
     }
 

@@ -68,13 +68,8 @@ namespace ScenarioStages
         {
             List<ContourDrawable> sequence = Sequence();
             int current = Current(sequence);
-            int next = current + step;
-            if (current < 0 || next < 0 || next >= sequence.Count)
-            {
-                return;
-            }
             sequence[current].DrawingEnabled = false;
-            sequence[next].DrawingEnabled = true;
+            sequence[current + step].DrawingEnabled = true;
             trigger_random_color = true;
         }
 

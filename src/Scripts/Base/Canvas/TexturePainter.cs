@@ -4,8 +4,6 @@ using UnityEngine;
 // CanvasPainter pools one per tile when the tiles are render textures; the CPU painter does not draw through it.
 public class TexturePainter : MonoBehaviour
 {
-	public CanvasPainter.TextureTile Tile { get; private set; }
-
 	public static TexturePainter Create( Transform parent )
 	{
 		var go = new GameObject("TexturePainter");
@@ -15,7 +13,6 @@ public class TexturePainter : MonoBehaviour
 
 	public void Init( CanvasPainter.TextureTile tile )
 	{
-		Tile = tile;
 		gameObject.SetActive(true);
 		transform.parent = tile.tfm;
 		transform.localPosition = Vector3.zero;

@@ -8,7 +8,6 @@ namespace Beldero.Utils
 		public static Bounds CalculateBounds( this Mesh mesh )
 		{
 			var verts = mesh.vertices;
-			if(verts.Length == 0) return new Bounds();
 			Vector3 min = verts[0], max = verts[0];
 			foreach(var v in verts)
 			{

@@ -30,12 +30,6 @@ public static class Messenger
         eventTable[eventType] = (Callback<T, U>)eventTable[eventType] + handler;
     }
 
-    public static void AddListener<T, U, V>(string eventType, Callback<T, U, V> handler)
-    {
-        OnListenerAdding(eventType, handler);
-        eventTable[eventType] = (Callback<T, U, V>)eventTable[eventType] + handler;
-    }
-
     public static void AddListener<T, U, V, W>(string eventType, Callback<T, U, V, W> handler)
     {
         OnListenerAdding(eventType, handler);
@@ -47,35 +41,24 @@ public static class Messenger
 
     public static void RemoveListener(string eventType, Callback handler)
     {
-        OnListenerRemoving(eventType, handler);
         eventTable[eventType] = (Callback)eventTable[eventType] - handler;
         OnListenerRemoved(eventType);
     }
 
     public static void RemoveListener<T>(string eventType, Callback<T> handler)
     {
-        OnListenerRemoving(eventType, handler);
         eventTable[eventType] = (Callback<T>)eventTable[eventType] - handler;
         OnListenerRemoved(eventType);
     }
 
     public static void RemoveListener<T, U>(string eventType, Callback<T, U> handler)
     {
-        OnListenerRemoving(eventType, handler);
         eventTable[eventType] = (Callback<T, U>)eventTable[eventType] - handler;
-        OnListenerRemoved(eventType);
-    }
-
-    public static void RemoveListener<T, U, V>(string eventType, Callback<T, U, V> handler)
-    {
-        OnListenerRemoving(eventType, handler);
-        eventTable[eventType] = (Callback<T, U, V>)eventTable[eventType] - handler;
         OnListenerRemoved(eventType);
     }
 
     public static void RemoveListener<T, U, V, W>(string eventType, Callback<T, U, V, W> handler)
     {
-        OnListenerRemoving(eventType, handler);
         eventTable[eventType] = (Callback<T, U, V, W>)eventTable[eventType] - handler;
         OnListenerRemoved(eventType);
     }
@@ -110,15 +93,6 @@ public static class Messenger
         }
     }
 
-    public static void Broadcast<T, U, V>(string eventType, T arg1, U arg2, V arg3)
-    {
-        var callback = (Callback<T, U, V>)GetListeners(eventType, typeof(Callback<T, U, V>));
-        if (callback != null)
-        {
-            callback(arg1, arg2, arg3);
-        }
-    }
-
     public static void Broadcast<T, U, V, W>(string eventType, T arg1, U arg2, V arg3, W arg4)
     {
         var callback = (Callback<T, U, V, W>)GetListeners(eventType, typeof(Callback<T, U, V, W>));
@@ -145,24 +119,6 @@ public static class Messenger
         }
     }
 
-    static void OnListenerRemoving(string eventType, Delegate listenerBeingRemoved)
-    {
-        Delegate d;
-        if (!eventTable.TryGetValue(eventType, out d) || d == null)
-        {
-            throw new InvalidOperationException(string.Format(
-                "Attempting to remove listener for event type {0} but Messenger doesn't know about this event type.",
-                eventType));
-        }
-        if (d.GetType() != listenerBeingRemoved.GetType())
-        {
-            throw new InvalidOperationException(string.Format(
-                "Attempting to remove listener with inconsistent signature for event type {0}. " +
-                "Current listeners have type {1} and listener being removed has type {2}",
-                eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
-        }
-    }
-
     static void OnListenerRemoved(string eventType)
     {
         if (eventTable[eventType] == null)
@@ -174,7 +130,7 @@ public static class Messenger
     static Delegate GetListeners(string eventType, Type callbackType)
     {
         Delegate d;
-        if (!eventTable.TryGetValue(eventType, out d) || d == null)
+        if (!eventTable.TryGetValue(eventType, out d))
         {
             return null;
         }

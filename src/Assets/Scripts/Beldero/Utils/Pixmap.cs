@@ -73,7 +73,7 @@ namespace Beldero.Utils
 				for( int xx = x0; xx < x1; xx++ )
 				{
 					int j = (xx-x) + (yy-y)*w;
-					if( skipmap != null && (skipmap[j >> 5] & (1u << (j & 31))) != 0 ) continue;
+					if( (skipmap[j >> 5] & (1u << (j & 31))) != 0 ) continue;
 					pixel_op( j, xx + yy*dst.w );
 				}
 			}

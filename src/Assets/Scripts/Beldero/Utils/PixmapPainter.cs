@@ -37,8 +37,6 @@ namespace Beldero.Utils
 				stroke_frame = Time.frameCount;
 			}
 
-			if(Brush == null) return;
-
 			var skip = (uint[])brush_skipmap.bits.Clone();
 			var px = Brush.pixels;
 			int bw = Brush.w;

@@ -9,7 +9,6 @@ namespace Beldero.Utils
 		// gc = false: it is kept until destroyed explicitly.
 		public static T MarkGC<T>( this T asset, bool gc ) where T : Object
 		{
-			if(asset == null) return asset;
 			if(gc)
 				asset.hideFlags &= ~HideFlags.DontUnloadUnusedAsset;
 			else

@@ -32,11 +32,6 @@ public class CrossManager : GlobalSingletonBehaviour<CrossManager>
 		{
 			GameObject icon = Resources.Load<GameObject>(CrossPromoState.nestedFolder + "/" + bundleInfo.GetIconAssetBundleName(lang));
 			GameObject banner = Resources.Load<GameObject>(CrossPromoState.nestedFolder + "/" + bundleInfo.GetBannerAssetBundleName(lang));
-			if (icon == null || banner == null)
-			{
-				Debug.LogWarning(("CrossManager: no prefabs of '" + bundleInfo.appTag + "' for " + lang).AddTime());
-				continue;
-			}
 			PromoBannerOriginal original = new GameObject(banner.name).AddComponent<PromoBannerOriginal>();
 			original.transform.parent = transform;
 			original.bannerPrefab = banner;

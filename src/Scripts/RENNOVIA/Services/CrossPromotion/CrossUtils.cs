@@ -13,10 +13,6 @@ public static class CrossUtils
 	public static Bounds GetRendBounds(GameObject obj)
 	{
 		Renderer[] renderers = obj.GetComponentsInChildren<Renderer>();
-		if (renderers.Length == 0)
-		{
-			return new Bounds(obj.transform.position, Vector3.zero);
-		}
 		Bounds result = renderers[0].bounds;
 		for (int i = 1; i < renderers.Length; i++)
 		{

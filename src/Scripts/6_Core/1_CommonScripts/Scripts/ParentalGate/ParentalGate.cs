@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// UIView Parental Gate: вопрос "a x b = ?". Верный ответ выполняет onSuccess, неверный ответ или закрытие - onCancel.
+/// UIView Parental Gate: вопрос "a x b = ?". Верный ответ выполняет onSuccess, неверный - onCancel.
 /// </summary>
 public class ParentalGate : MonoBehaviour
 {
@@ -20,30 +20,12 @@ public class ParentalGate : MonoBehaviour
 
     public void Answer(int value)
     {
-        if (value != a * b)
-        {
-            Close();
-            return;
-        }
-        Hide();
-        if (onSuccess != null)
-        {
-            onSuccess(this);
-        }
-    }
-
-    public void Close()
-    {
-        Hide();
-        if (onCancel != null)
-        {
-            onCancel(this);
-        }
-    }
-
-    private void Hide()
-    {
         GlobalSingletonBehaviour<AppState>.instance.uiViewMode &= ~MageAppUIViewMode.ParentalGateView;
         Destroy(gameObject);
+        Callback<MonoBehaviour> action = value == a * b ? onSuccess : onCancel;
+        if (action != null)
+        {
+            action(this);
+        }
     }
 }

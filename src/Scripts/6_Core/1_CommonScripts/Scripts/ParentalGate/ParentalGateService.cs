@@ -6,7 +6,7 @@ using UnityEngine;
 public class ParentalGateService
 {
     /// <summary>
-    /// Открывает ворота в UIContainer главной камеры. onSuccess - после верного ответа, onCancel - при закрытии.
+    /// Открывает ворота в UIContainer главной камеры. onSuccess - после верного ответа, onCancel - после неверного.
     /// </summary>
     public ParentalGate CreateUIView(Callback<MonoBehaviour> onSuccess, Callback<MonoBehaviour> onCancel = null)
     {

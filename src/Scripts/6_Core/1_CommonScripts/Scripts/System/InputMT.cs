@@ -42,9 +42,8 @@ public class InputMT : MonoBehaviourSingleton<InputMT>
 
     private static void SendMouseDown(Vector3 screenPosition)
     {
-        Camera workCamera = Camera.main;
         RaycastHit hit;
-        if (workCamera != null && Physics.Raycast(workCamera.ScreenPointToRay(screenPosition), out hit))
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(screenPosition), out hit))
         {
             hit.collider.gameObject.SendMessage("OnMouseDownMT", SendMessageOptions.DontRequireReceiver);
         }
