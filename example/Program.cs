@@ -1,4 +1,4 @@
-// The host's part for the colouring page: the page's scene made in code (blank art), a colour clicked and a stroke drawn through the engine stand-in, and what the scripts computed.
+// The host's part for the colouring page: the page's scene made in code (blank art) with its scenario, a colour clicked and a stroke drawn through the engine stand-in, and what the scripts computed.
 using System;
 using System.IO;
 using System.Linq;
@@ -40,9 +40,14 @@ for (int i = 0; i < 64; i++)
 }
 page.deriv_info = new ContourDerivativeInfo { SrcPath = "page1", DstMat = new Material(Shader.Find("Template")) { mainTexture = mask }, Metadata = metadata };
 
-Engine.Frame();
-page.DrawingEnabled = true;
-Engine.RunFor(1); // the page fades in
+// the page's scenario: its clip's one step starts the drawing stage
+var scenario = new GameObject("scenario").AddComponent<Animation>();
+scenario.transform.SetParent(new GameObject("MainSceneObject").transform);
+scenario.clip = new AnimationClip { name = "page", length = 1 };
+scenario.clip.AddEvent(new AnimationEvent { time = 0, functionName = "Draw" });
+scenario.gameObject.AddComponent<ScenarioPlayer>();
+
+Engine.RunFor(1); // the scenario starts drawing and the page fades in
 
 // click the second colour, then draw a stroke across the page
 var colour = GameObject.Find(palette[1]).transform.position;

@@ -176,14 +176,9 @@ public class AppCoreTests
     {
         Fresh();
         new GameObject("analytics").AddComponent<AnalyticTimeHolder>();
-        Engine.RunFor(1f);
-        Messenger.Broadcast("scenariopoint", "draw");
-        Engine.RunFor(2f);
-        Messenger.Broadcast("scenariopoint", "stoppoint");
-        Messenger.Broadcast("scenariopoint", "stoppoint"); // nothing open: no event
-
-        Messenger.Broadcast("scenariopoint", "dance");
-        Engine.RunFor(0.5f);
+        TestScene.Scenario(new GameObject("scenario"), TestScene.Clip("main", 5f, (1.01f, "Point", "draw"), (3.01f, "Point", "stoppoint"),
+            (3.1f, "Point", "stoppoint"), (3.19f, "Point", "dance"))); // a second stop with nothing open: no event
+        Engine.RunFor(3.7f);
         Engine.Pause(true);
 
         Assert.Equal(2, Analytics.SentEvents.Count);

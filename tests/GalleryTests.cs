@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -58,7 +59,7 @@ public class GalleryTests
                 new GameObject(name).transform.parent = item.transform;
             item.transform.Find("pet").gameObject.AddComponent<Looker>();
             item.transform.Find("pet").gameObject.AddComponent<ScenarioPlayer>();
-            item.transform.Find("pet_ACT").gameObject.AddComponent<ScenarioPlayer>();
+            TestScene.Scenario(item.transform.Find("pet_ACT").gameObject, TestScene.Clip("act", 1f));
         }
 
         var gui = new GameObject("GUI");
@@ -193,13 +194,20 @@ public class GalleryTests
     }
 
     [Fact]
-    public void ActiveItemPlaysItsScenarioByItself()
+    public void ActiveItemPlaysItsScenarioByItselfAndAgainOnTheNextTurn()
     {
         var gallery = Scene();
         Transform sandBox = Box(gallery, 0).GetChild(1).Find("sandBox");
         Assert.Equal(0, sandBox.childCount);
-        Engine.RunFor(4.5f);
+        var played = new List<float>();
+        Messenger.AddListener(ScenarioStages.Stage_End.EventName, () => played.Add(Time.time));
+        Engine.RunFor(2f);
         Assert.Equal("pet_ACT(Clone)", sandBox.GetChild(0).name);
         Assert.True(sandBox.GetChild(0).GetComponent<ScenarioPlayer>().isActiveAndEnabled);
+        Engine.RunFor(1f); // its 1 s scenario ended: the copy is removed
+        Assert.Single(played);
+        Assert.Equal(0, sandBox.childCount);
+        Engine.RunFor(8.5f); // the next turn comes 5 to 7.5 s after the last, checked every second
+        Assert.Equal(2, played.Count);
     }
 }

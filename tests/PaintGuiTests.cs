@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Beldero.Utils;
@@ -138,7 +139,8 @@ public class PaintGuiTests
         {
             var gui = Page(new[] { "01_button:home" });
             gui.RateAppMenu = new GameObject("RateMenu");
-            ScenarioPlayer.SetBoolVar("[enddraw]", enddraw);
+            if (enddraw) TestScene.Scenario(new GameObject("scenario"), TestScene.Clip("page", 1f, (0f, "SetVar", "[enddraw]=1")));
+            Engine.Frame();
             Click(":home");
             Engine.RunFor(1);
             Assert.Equal(rate, GameObject.Find("RateMenu(Clone)") != null);
@@ -150,6 +152,24 @@ public class PaintGuiTests
         }
     }
 
+    static void Cheat(ContourDrawable d)
+    {
+        Click(":cheat");
+        for (int i = 0; i < 500 && !d.IsComplete; i++)
+        {
+            Thread.Sleep(2); // completeness is counted on a worker thread
+            Engine.Frame();
+        }
+    }
+
+    // the scenario's steps under MainSceneObject, where the page's scripts look for it
+    static ScenarioPlayer Scenario(AnimationClip main, params AnimationClip[] others)
+    {
+        var go = new GameObject("scenario");
+        go.transform.SetParent(GameObject.Find("MainSceneObject").transform);
+        return TestScene.Scenario(go, main, others);
+    }
+
     [Fact]
     public void CheatCompletesEveryLivingDrawable()
     {
@@ -159,13 +179,72 @@ public class PaintGuiTests
         a.DrawingEnabled = true;
         Engine.Frames(5);
         Click(":color=255,0,0");
-        Click(":cheat");
-        for (int i = 0; i < 500 && !a.IsComplete; i++)
-        {
-            Thread.Sleep(2); // completeness is counted on a worker thread
-            Engine.Frame();
-        }
+        Cheat(a);
         Assert.True(a.IsComplete);
+    }
+
+    [Fact]
+    public void PageScenarioDrawsUntilTheLastDrawableIsCompleteThenKeepsThePaintings()
+    {
+        Engine.Reset();
+        Page(new[] { "07_button:cheat", "09_button:color=random" }, "255,0,0");
+        ContourDrawable b = Drawable("b", true), a = Drawable("a", true);
+        int ended = 0;
+        Messenger.AddListener(ScenarioStages.Stage_End.EventName, () => ended++);
+        Scenario(TestScene.Clip("page", 1f, (0.5f, "Draw", ""), (0.6f, "SetVar", "[DontDrawFromScratch]=1")));
+        Engine.RunFor(0.6f);
+        Assert.True(a.DrawingEnabled && !b.DrawingEnabled);
+        Cheat(a);
+        Engine.RunFor(1f);
+        Assert.False(ScenarioPlayer.GetBoolVar("[enddraw]")); // not the last one
+        ScenarioStages.Stage_Draw.NextSequence();
+        Engine.Frames(3);
+        Cheat(b);
+        Engine.Frames(3);
+        Assert.True(ScenarioPlayer.GetBoolVar("[enddraw]"));
+        Assert.True(File.Exists(Application.persistentDataPath + "/SavedTextures/a.painting"));
+        Assert.True(File.Exists(Application.persistentDataPath + "/SavedTextures/b.painting"));
+        Assert.Equal(0, ended);
+        Engine.RunFor(0.6f);
+        Assert.Equal(1, ended);
+        Assert.True(ScenarioPlayer.GetBoolVar("[DontDrawFromScratch]"));
+
+        Object.Destroy(a.gameObject);
+        Object.Destroy(b.gameObject);
+        var again = Drawable("c", true);
+        again.deriv_info.SrcPath = "b";
+        Scenario(TestScene.Clip("page", 1f, (0f, "Draw", "")));
+        Engine.Frames(3);
+        Assert.True(again.DrawingEnabled);
+        Assert.Equal(b.AverageColor, again.AverageColor);
+        Assert.NotEqual<Color>(Color.clear, again.AverageColor);
+    }
+
+    [Fact]
+    public void ScenarioChoiceResumesIntoDrawingOrIntoTheDancingClip()
+    {
+        foreach (bool dancing in new[] { false, true })
+        {
+            Engine.Reset();
+            Page(new[] { "10_button:drawing", "11_button:dancing" });
+            var buttons = new GameObject("AnimDrawGUI_New").AddComponent<Animation>();
+            buttons.AddClip(new AnimationClip { name = "Choose", length = 0.3f }, "Choose");
+            buttons.AddClip(new AnimationClip { name = "EndDraw", length = 1f }, "EndDraw");
+            new GameObject("ChooseScriptMini").AddComponent<ChooseScriptMini>();
+            var page = Drawable("a");
+            var player = Scenario(TestScene.Clip("main", 1f, (0.1f, "SetVar", "[choose]=1"), (0.2f, "PlayIf", "[toplay]=1:dance"), (0.3f, "Draw", "")),
+                TestScene.Clip("dance", 1f));
+            Engine.RunFor(0.3f);
+            Assert.False(player.enabled);
+            Assert.True(buttons.IsPlaying("Choose"));
+            Click(dancing ? ":dancing" : ":drawing");
+            Engine.RunFor(1.5f);
+            Assert.False(page.DrawingEnabled);
+            Engine.RunFor(0.5f);
+            Assert.True(player.enabled);
+            Assert.Equal(!dancing, page.DrawingEnabled);
+            Assert.Equal(dancing, player.GetComponent<Animation>().IsPlaying("dance"));
+        }
     }
 
     [Fact]

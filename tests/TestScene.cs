@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// What a scene would hold, made by the host: the main camera and flat quads with a renderer.
+// What a scene would hold, made by the host: the main camera, flat quads with a renderer, and scenarios.
 static class TestScene
 {
     public static Camera MainCamera(float size = 5f, float z = -10f)
@@ -22,5 +22,22 @@ static class TestScene
         go.transform.SetParent(parent);
         go.transform.position = center;
         return go.AddComponent<MeshRenderer>();
+    }
+
+    // A clip whose events are scenario steps: (time, ScenarioPlayer's step, its parameter).
+    public static AnimationClip Clip(string name, float length, params (float time, string step, string parameter)[] steps)
+    {
+        var clip = new AnimationClip { name = name, length = length };
+        foreach (var (time, step, parameter) in steps) clip.AddEvent(new AnimationEvent { time = time, functionName = step, stringParameter = parameter });
+        return clip;
+    }
+
+    // A scenario on the object: its Animation plays the first clip; the others are there for the steps to go on with.
+    public static ScenarioPlayer Scenario(GameObject go, AnimationClip main, params AnimationClip[] others)
+    {
+        var scenario = go.AddComponent<Animation>();
+        scenario.clip = main;
+        foreach (var clip in others) scenario.AddClip(clip, clip.name);
+        return go.AddComponent<ScenarioPlayer>();
     }
 }

@@ -264,7 +264,7 @@ public class WidgetsTests
     public void SoundButtonsSwitchMusicAndVoiceRememberedInPrefsAndVol()
     {
         Ui();
-        ScenarioPlayer.global_vars["[vol]"] = "1";
+        TestScene.Scenario(new GameObject("scenario"), TestScene.Clip("menu", 1f, (0f, "SetVar", "[vol]=1")));
         var music = new GameObject("music");
         music.AddComponent<AudioSource>().clip = AudioClip.Create("theme", 44100 * 60, 1, 44100, false);
         Resources.Register("Sounds/music", music);
@@ -304,7 +304,7 @@ public class WidgetsTests
     public void VoiceDelayFollowsTheLanguage()
     {
         Ui();
-        ScenarioPlayer.global_vars["[voiceDel]"] = "0";
+        TestScene.Scenario(new GameObject("scenario"), TestScene.Clip("menu", 1f, (0f, "SetVar", "[voiceDel]=0")));
         new GameObject("vars").AddComponent<SetScenarioVars>();
         Engine.RunFor(2.9f);
         Assert.Equal("0", ScenarioPlayer.global_vars["[voiceDel]"]);
@@ -312,39 +312,6 @@ public class WidgetsTests
         Assert.Equal(Convert.ToString(2.7f), ScenarioPlayer.global_vars["[voiceDel]"]);
         AppState.instance.currentLang = MageAppUILang.pt;
         Assert.Equal("4", ScenarioPlayer.global_vars["[voiceDel]"]);
-    }
-
-    [Fact]
-    public void ChoosingDancingOrDrawingSetsToPlayAndReenablesTheScenario()
-    {
-        Ui();
-        new GameObject("fading").AddComponent<Fading>();
-        var buttons = new GameObject("AnimDrawGUI_New").AddComponent<Animation>();
-        buttons.AddClip(new AnimationClip { name = "Choose", length = 0.3f }, "Choose");
-        buttons.AddClip(new AnimationClip { name = "EndDraw", length = 1f }, "EndDraw");
-        var scenario = new GameObject("scenario");
-        scenario.transform.SetParent(new GameObject("MainSceneObject").transform);
-        var player = scenario.AddComponent<ScenarioPlayer>();
-        new GameObject("ChooseScriptMini").AddComponent<ChooseScriptMini>();
-        Engine.Frame();
-
-        foreach (bool dancing in new[] { true, false })
-        {
-            ScenarioPlayer.global_vars["[choose]"] = "1"; // the scenario asks for the choice
-            Engine.Frame();
-            Assert.False(player.enabled);
-            Assert.True(buttons.IsPlaying("Choose"));
-            ChooseScriptMini.TapDancing = dancing;
-            ChooseScriptMini.TapDrawing = !dancing;
-            Engine.Frame();
-            Assert.Equal(dancing ? "1" : "0", ScenarioPlayer.global_vars["[toplay]"]);
-            Assert.Equal("0", ScenarioPlayer.global_vars["[choose]"]);
-            Engine.RunFor(0.7f);
-            Assert.Equal(!dancing, buttons.IsPlaying("EndDraw"));
-            Assert.False(player.enabled);
-            Engine.RunFor(1f);
-            Assert.True(player.enabled);
-        }
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's (legacy) Animation (engine stand-in): named clip states; Play runs one for its clip's length in game time. Sample moves nothing (no curves are kept).
+// Stand-in for Unity's (legacy) Animation (engine stand-in): named clip states; Play runs one for its clip's length in game time, sending the clip's events. Sample moves nothing (no curves are kept).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -95,6 +95,12 @@ namespace UnityEngine
 
         public void Sample()
         {
+        }
+
+        // The engine, each frame after Update and the coroutines (as Unity evaluates animations).
+        internal void SendEvents()
+        {
+            foreach (var state in _states.ToArray()) state.SendEvents(gameObject);
         }
     }
 }

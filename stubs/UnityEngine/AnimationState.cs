@@ -1,4 +1,4 @@
-// Stand-in for Unity's AnimationState (engine stand-in): a clip playing in an Animation; its time runs with game time (Time.time) while enabled.
+// Stand-in for Unity's AnimationState (engine stand-in): a clip playing in an Animation; its time runs with game time (Time.time) while enabled, and the clip's events are sent as it passes them.
 namespace UnityEngine
 {
     public class AnimationState
@@ -7,6 +7,8 @@ namespace UnityEngine
         float _stamp;
         bool _enabled;
         float _speed = 1f;
+        float _sent;
+        bool _ended;
 
         internal AnimationState(AnimationClip clip, string name)
         {
@@ -46,6 +48,8 @@ namespace UnityEngine
             {
                 _time = value;
                 _stamp = Time.time;
+                _sent = value;
+                _ended = false;
             }
         }
 
@@ -74,6 +78,25 @@ namespace UnityEngine
             {
                 _enabled = false;
                 _time = 0f;
+                _ended = true;
+            }
+        }
+
+        // Sends to the object's scripts the events from the last call's time up to now (up to the clip's end once it
+        // ended); a step that stops or restarts the clip ends the sending.
+        internal void SendEvents(GameObject target)
+        {
+            Settle();
+            if (!_enabled && !_ended) return;
+            bool end = _ended;
+            float from = _sent, to = end ? (_speed >= 0f ? length : 0f) : Current();
+            _sent = to;
+            _ended = false;
+            foreach (AnimationEvent e in clip.m_Events.ToArray())
+            {
+                if (e.time < from || e.time > to || e.time == to && !end) continue;
+                target.SendMessage(e.functionName, e.stringParameter);
+                if (_sent != to) return;
             }
         }
     }

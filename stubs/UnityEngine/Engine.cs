@@ -47,7 +47,7 @@ namespace UnityEngine
 			Screen.Reset();
 		}
 
-		// One frame: time, input, Start, FixedUpdate, Update, coroutines, Invokes, LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene load.
+		// One frame: time, input, Start, FixedUpdate, Update, coroutines, Invokes, animation events, LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene load.
 		public static void Frame(float dt = 1f / 60f)
 		{
 			RunDestroys(); // what was destroyed between frames (e.g. in an Awake at set-up) goes before Start, as after a scene load
@@ -68,6 +68,8 @@ namespace UnityEngine
 			SendToStarted("Update");
 			RunCoroutines(false);
 			RunInvokes();
+			foreach (Component c in s_Components.ToArray())
+				if (c is Animation && ((Animation)c).isActiveAndEnabled) ((Animation)c).SendEvents();
 			SendToStarted("LateUpdate");
 			SendToStarted("OnGUI");
 			RunCoroutines(true);

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Проигрыватель сценария объекта (его Animation). Включенный проигрыватель играет сценарий с начала,
-/// в конце рассылает ScenarioStages.Stage_End.EventName. global_vars - переменные сценариев ("[vol]", ...).
+/// Проигрыватель сценария объекта (его Animation): шаги сценария - события клипов, они вызывают методы-шаги ниже.
+/// Первое включение играет сценарий с начала, выключение ставит его на паузу, включение продолжает.
+/// В конце рассылает ScenarioStages.Stage_End.EventName; копия сценария в "sandBox" предмета галереи после этого удаляется.
+/// global_vars - переменные сценариев ("[vol]", ...).
 /// </summary>
 public class ScenarioPlayer : MonoBehaviour
 {
@@ -33,32 +35,103 @@ public class ScenarioPlayer : MonoBehaviour
         global_vars[name] = value ? "1" : "0";
     }
 
+    private Animation _scenario;
+    private string _clip;
+    private bool _started;
+    private bool _ended;
+    private bool _held;
+
     private void OnEnable()
     {
-        StartCoroutine(Play());
+        if (!_started)
+        {
+            _started = true;
+            _scenario = GetComponent<Animation>();
+            if (_scenario != null && _scenario.Play())
+            {
+                _clip = _scenario.clip.name;
+            }
+        }
+        Pace();
     }
 
     private void OnDisable()
     {
-        StopAllCoroutines();
-        Animation scenario = GetComponent<Animation>();
-        if (scenario != null)
+        Pace();
+    }
+
+    private void Update()
+    {
+        if (_ended || _held || _clip != null && _scenario.isPlaying)
         {
-            scenario.Stop();
+            return;
+        }
+        _ended = true;
+        Messenger.Broadcast(ScenarioStages.Stage_End.EventName);
+        if (transform.parent != null && transform.parent.name == "sandBox")
+        {
+            Destroy(gameObject);
         }
     }
 
-    private IEnumerator Play()
+    /// <summary>
+    /// Клип сценария идет, пока проигрыватель включен и этап его не держит.
+    /// </summary>
+    private void Pace()
     {
-        Animation scenario = GetComponent<Animation>();
-        if (scenario != null)
+        if (_clip != null)
         {
-            scenario.Play();
-            while (scenario.isPlaying)
-            {
-                yield return null;
-            }
+            _scenario[_clip].speed = isActiveAndEnabled && !_held ? 1f : 0f;
         }
-        Messenger.Broadcast(ScenarioStages.Stage_End.EventName);
+    }
+
+    /// <summary>
+    /// Шаг "[имя]=значение": объявляет или задает переменную сценария.
+    /// </summary>
+    public void SetVar(string assignment)
+    {
+        int eq = assignment.IndexOf('=');
+        global_vars[assignment.Substring(0, eq)] = assignment.Substring(eq + 1);
+    }
+
+    /// <summary>
+    /// Шаг-точка: рассылает "scenariopoint" с ее именем (AnalyticTimeHolder).
+    /// </summary>
+    public void Point(string name)
+    {
+        Messenger.Broadcast<string>("scenariopoint", name);
+    }
+
+    /// <summary>
+    /// Шаг "[имя]=значение:клип": если у переменной это значение, сценарий продолжается клипом.
+    /// </summary>
+    public void PlayIf(string condition)
+    {
+        int eq = condition.IndexOf('=');
+        int colon = condition.LastIndexOf(':');
+        string value;
+        if (global_vars.TryGetValue(condition.Substring(0, eq), out value) && value == condition.Substring(eq + 1, colon - eq - 1))
+        {
+            _clip = condition.Substring(colon + 1);
+            _scenario.Play(_clip);
+            Pace();
+        }
+    }
+
+    /// <summary>
+    /// Шаг раскрашивания: сценарий стоит, пока идет этап Stage_Draw.
+    /// </summary>
+    public void Draw()
+    {
+        StartCoroutine(Hold(ScenarioStages.Stage_Draw.Run()));
+    }
+
+    private IEnumerator Hold(IEnumerator stage)
+    {
+        _held = true;
+        Pace();
+        yield return stage;
+        _held = false;
+        Pace();
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 namespace ScenarioStages
@@ -5,6 +6,7 @@ namespace ScenarioStages
     /// <summary>
     /// Раскрашивание: ContourDrawable страницы (по порядку имен) раскрашиваются по очереди; текущий - тот, у которого DrawingEnabled.
     /// Назад - к предыдущему всегда, вперед - к следующему, когда текущий раскрашен (IsComplete).
+    /// Этап кончается, когда раскрашен последний: "[enddraw]" = 1, рисунки сохраняются в SavedTextures.
     /// </summary>
     public static class Stage_Draw
     {
@@ -54,6 +56,29 @@ namespace ScenarioStages
         public static void NextSequence()
         {
             MoveBy(+1);
+        }
+
+        /// <summary>
+        /// Этап (шаг ScenarioPlayer.Draw): рисовать первый; когда последний раскрашен, он гаснет и сохраняется,
+        /// временные сохранения становятся окончательными.
+        /// </summary>
+        public static IEnumerator Run()
+        {
+            List<ContourDrawable> sequence = Sequence();
+            sequence[0].DrawingEnabled = true;
+            trigger_random_color = true;
+            ContourDrawable last = sequence[sequence.Count - 1];
+            while (!last.IsComplete)
+            {
+                yield return null;
+            }
+            ScenarioPlayer.SetBoolVar("[enddraw]", true);
+            last.DrawingEnabled = false;
+            while (last.IsLiving)
+            {
+                yield return null;
+            }
+            ContourDrawable.TemporarySaves_MakeFinal();
         }
 
         /// <summary>
