@@ -48,6 +48,9 @@ public class AppLinkTests
     public void OpenAppLinkButtonGoesToTheStoreBehindTheGateAndFollowsAnInstallAfterPause()
     {
         Fresh();
+        WidgetsTests.Ui();
+        int passed = 0;
+        Messenger.AddListener("mg_pgSuccess", () => passed++);
         var local = new GameObject("local");
         var store = new GameObject("store");
         var go = new GameObject("link");
@@ -63,10 +66,12 @@ public class AppLinkTests
         Assert.False(local.activeSelf);
 
         go.SendMessage("OnMouseDownMT");
-        var gate = UnityEngine.Object.FindObjectOfType<ParentalGate>();
+        WidgetsTests.TapAnswer(false);
         Assert.Empty(Application.OpenedURLs);
-        gate.Answer(gate.a * gate.b);
+        go.SendMessage("OnMouseDownMT");
+        WidgetsTests.TapAnswer(true);
         Assert.Equal(new[] { "market://details?id=com.example.drawinglite" }, Application.OpenedURLs);
+        Assert.Equal(1, passed);
 
         SysUtilsProxy.installedApps.Add("com.example.drawinglite");
         Engine.Pause(true);

@@ -10,7 +10,7 @@ using Xunit;
 public class WidgetsTests
 {
     // The main camera with its UIContainer (in front of it, at z 0) and the scene's InputMT; returns the container.
-    static GameObject Ui()
+    internal static GameObject Ui()
     {
         Engine.Reset();
         Messenger.eventTable.Clear();
@@ -36,12 +36,19 @@ public class WidgetsTests
         return c;
     }
 
-    static void Tap(Component c)
+    internal static void Tap(Component c)
     {
         Input.SetTouches(new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(c.transform.position) });
         Engine.Frame();
         Input.ClearTouches();
         Engine.Frame();
+    }
+
+    // Touches the open gate's answer widget that carries a * b, or a wrong one.
+    internal static void TapAnswer(bool right)
+    {
+        var gate = UnityEngine.Object.FindObjectOfType<ParentalGate>();
+        Tap(Array.Find(gate.GetComponentsInChildren<ParentalGateAnswer>(), w => (w.value == gate.a * gate.b) == right));
     }
 
     static void Escape()
@@ -108,17 +115,14 @@ public class WidgetsTests
         var gate = container.GetComponentInChildren<ParentalGate>();
         Assert.Equal(MageAppUIViewMode.InAppView | MageAppUIViewMode.ParentalGateView, AppState.instance.uiViewMode);
         Assert.Null(container.FindChild("clearMenu(Clone)"));
-        gate.Answer(gate.a * gate.b + 1); // a wrong answer closes the gate
-        Engine.Frame();
+        TapAnswer(false); // a wrong answer closes the gate
         Assert.False(gate);
         Assert.Null(container.FindChild("clearMenu(Clone)"));
         Assert.Equal(MageAppUIViewMode.None, AppState.instance.uiViewMode);
         Assert.Equal(new[] { MageAppUIViewMode.InAppView }, cancelled);
 
         Tap(open);
-        gate = container.GetComponentInChildren<ParentalGate>();
-        gate.Answer(gate.a * gate.b);
-        Engine.Frame();
+        TapAnswer(true);
         Assert.NotNull(container.FindChild("clearMenu(Clone)"));
         Assert.Equal(MageAppUIViewMode.InAppView, AppState.instance.uiViewMode);
     }
@@ -174,12 +178,16 @@ public class WidgetsTests
         Assert.Equal(0, container.transform.childCount);
         Assert.Equal(MageAppUIViewMode.None, AppState.instance.uiViewMode);
 
-        var info = new GameObject("infoUIView(Clone)");
-        info.transform.SetParent(container.transform, false);
-        Widget<CloseUIView>("close", 0, info.transform, c => c.modeUIView = MageAppUIViewMode.InAppView);
+        var menu = new GameObject("clearMenu(Clone)");
+        menu.transform.SetParent(container.transform, false);
+        Widget<ClearDrawing>("yes", -2, menu.transform, c => c.modeUIView = MageAppUIViewMode.InAppView);
+        Widget<CloseUIView>("close", 2, menu.transform, c => c.modeUIView = MageAppUIViewMode.InAppView);
+        string saved = Path.Combine(Application.persistentDataPath, "SavedTextures");
+        Directory.CreateDirectory(saved);
         AppState.instance.uiViewMode = MageAppUIViewMode.InAppView;
-        Escape(); // a view is open: its close button
-        Assert.False(info);
+        Escape(); // a view is open: its plain close button, never ClearDrawing
+        Assert.False(menu);
+        Assert.True(Directory.Exists(saved));
         Assert.Equal(MageAppUIViewMode.None, AppState.instance.uiViewMode);
 
         int home = 0;

@@ -30,7 +30,7 @@ public class UIViewRecognizer : MonoBehaviour
 
         if (_obj != null)
         {
-            CloseUIView closeBtn = _obj.GetComponentInChildren<CloseUIView>();
+            CloseUIView closeBtn = System.Array.Find(_obj.GetComponentsInChildren<CloseUIView>(), c => c.GetType() == typeof(CloseUIView));
 
             if (closeBtn == null)
             {

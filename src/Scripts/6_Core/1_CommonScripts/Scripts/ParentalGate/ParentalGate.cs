@@ -23,6 +23,10 @@ public class ParentalGate : MonoBehaviour
         GlobalSingletonBehaviour<AppState>.instance.uiViewMode &= ~MageAppUIViewMode.ParentalGateView;
         Destroy(gameObject);
         Callback<MonoBehaviour> action = value == a * b ? onSuccess : onCancel;
+        if (value == a * b)
+        {
+            Messenger.Broadcast("mg_pgSuccess");
+        }
         if (action != null)
         {
             action(this);

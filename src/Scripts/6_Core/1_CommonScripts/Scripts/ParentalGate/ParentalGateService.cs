@@ -6,7 +6,7 @@ using UnityEngine;
 public class ParentalGateService
 {
     /// <summary>
-    /// Открывает ворота в UIContainer главной камеры. onSuccess - после верного ответа, onCancel - после неверного.
+    /// Открывает ворота в UIContainer главной камеры: кнопки ответов в ряд, одна с a*b. onSuccess - после верного ответа, onCancel - после неверного.
     /// </summary>
     public ParentalGate CreateUIView(Callback<MonoBehaviour> onSuccess, Callback<MonoBehaviour> onCancel = null)
     {
@@ -19,6 +19,16 @@ public class ParentalGateService
         ParentalGate gate = uiView.AddComponent<ParentalGate>();
         gate.onSuccess = onSuccess;
         gate.onCancel = onCancel;
+        int[] values = { gate.a * gate.b, gate.a * gate.b + gate.a, gate.a * gate.b - gate.b };
+        int shift = Random.Range(0, values.Length);
+        for (int i = 0; i < values.Length; i++)
+        {
+            GameObject answer = new GameObject("answer" + i);
+            answer.transform.parent = uiView.transform;
+            answer.transform.localPosition = new Vector3((i - 1) * 2f, 0f, -1f);
+            answer.AddComponent<BoxCollider>();
+            answer.AddComponent<ParentalGateAnswer>().value = values[(i + shift) % values.Length];
+        }
         return gate;
     }
 }
