@@ -77,4 +77,24 @@ public class AppLinkTests
         Assert.True(local.activeSelf);
         Assert.False(store.activeSelf);
     }
+
+    [Fact]
+    public void OpenAppLinkButtonOnATvOpensWithoutTheGate()
+    {
+        Fresh();
+        SysUtilsProxy.isTV = true;
+        TestScene.MainCamera();
+        new GameObject("input").AddComponent<InputMT>();
+        var go = new GameObject("link");
+        go.SetActive(false);
+        go.AddComponent<BoxCollider>();
+        var button = go.AddComponent<OpenAppLinkButton>();
+        button.appKey = "drawing";
+        button.widgetSettings.parentalGate = true;
+        go.SetActive(true);
+        Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(Vector3.zero) });
+        Engine.Frame();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ParentalGate>());
+        Assert.Equal(new[] { "market://details?id=com.example.drawinglite" }, Application.OpenedURLs);
+    }
 }

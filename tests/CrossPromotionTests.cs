@@ -124,6 +124,17 @@ public class CrossPromotionTests
     }
 
     [Fact]
+    public void OfflineTheKeptRemoteSettingsGoToPrefsAtOnce()
+    {
+        Fresh();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        RemoteSettings.Set("ViewRate", 5);
+        new GameObject("rs").AddComponent<RemoteSettingsController>();
+        Engine.Frame(); // online it waits up to a second for the update
+        Assert.Equal(5, PlayerPrefs.GetInt("ViewRate"));
+    }
+
+    [Fact]
     public void TouchOnIconOpensItsBannerWhichAnimatesAndClosingReleasesIt()
     {
         Fresh();

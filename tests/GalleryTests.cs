@@ -144,10 +144,13 @@ public class GalleryTests
         var gallery = Scene();
         Assert.All(Enumerable.Range(0, 12), i => Assert.Equal("lockItem", Box(gallery, i).GetChild(0).name));
         Assert.NotNull(GameObject.Find("pack5").transform.Find("lockItem"));
-        string asked = null;
+        string asked = null, answer = null;
         Messenger.AddListener<string, GameObject>("mg_iapCreateUIView", (product, container) => asked = product + " in " + container.name);
+        Messenger.AddListener<IAPAction, string, bool, string>("mg_iapActionComplete", (action, product, paid, reason) => answer ??= action + " " + product + " " + paid);
         Finger(384, 0, 512);
         Assert.Equal("com.bridetia.minilite.blue in UIContainer", asked);
+        Assert.Equal("Purchase com.bridetia.minilite.blue False", answer); // the store answers unpaid: nothing unlocks
+        Assert.Equal("lockItem", Box(gallery, 1).GetChild(0).name);
         Assert.False(MiniGalleryController.isRunningItem);
 
         InAppProducts.instance.UnlockForTest(Products[0]);

@@ -83,6 +83,12 @@ public class MiniGameTests
         Engine.Reset();
         var t = Character(category, controller).transform;
 
+        Input.SetTouches(new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(Btn(0).transform.position) });
+        Engine.Frames(10);
+        Assert.Equal(Vector3.zero, t.position); // it stays while a play button is pressed
+        Input.ClearTouches();
+        Engine.Frame();
+
         Hold(300, 200);
         Engine.Frame();
         Assert.Equal(x, t.position.x, 2);
@@ -151,11 +157,12 @@ public class MiniGameTests
         {
             Input.SetTouches(new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(Btn(i).transform.position) });
             Engine.Frame();
+            Assert.True(buttons.isTouch);
             Input.ClearTouches();
             Engine.Frame();
+            Assert.False(buttons.isTouch);
             Assert.Equal(new[] { i }, Enumerable.Range(0, 3).Where(Act).ToArray());
             Assert.False(Btn(i).FindChild("btn_play_pas").activeSelf);
-            Assert.True(buttons.isTouch);
         }
     }
 
@@ -186,7 +193,7 @@ public class MiniGameTests
         int shownFully = alpha.FindIndex(a => a >= 1f); // fades in, then out
         Assert.True(shownFully > 0 && alpha[shownFully - 1] > 0.5f);
         Assert.Contains(alpha.Skip(shownFully), a => a > 0f && a < 0.5f);
-        Assert.False(Act(touched)); // the touch is let go (ResetState)
+        Assert.False(Act(touched) || buttons.isTouch); // the touch is let go (ResetState)
 
         Hold(0, 0); // the child touches: the hand stops and stays hidden while the touch is held
         Engine.Frame();

@@ -56,16 +56,22 @@ public class PaintingTests
         Engine.Frames(5); // fades in
     }
 
-    // press at the first point, drag through the others (world units), hold a few frames, release
+    // press at the first point, drag through the others (world units), hold a few frames, release; button -1: a finger
     static void Stroke(int button, params Vector2[] path)
     {
         foreach (var p in path.Concat(Enumerable.Repeat(path.Last(), 3)))
         {
-            Input.SetMousePosition(Camera.main.WorldToScreenPoint(p));
-            Input.SetMouseButton(button, true);
+            Vector2 screen = Camera.main.WorldToScreenPoint(p);
+            if (button < 0) Input.SetTouches(new Touch { position = screen });
+            else
+            {
+                Input.SetMousePosition(screen);
+                Input.SetMouseButton(button, true);
+            }
             Engine.Frame();
         }
-        Input.SetMouseButton(button, false);
+        if (button < 0) Input.ClearTouches();
+        else Input.SetMouseButton(button, false);
         Engine.Frame();
     }
 
@@ -100,16 +106,19 @@ public class PaintingTests
     static readonly Vector2[] LeftHalf = { new Vector2(-1.8f, 0), new Vector2(-1.2f, 0), new Vector2(-0.6f, 0), new Vector2(-0.1f, 0) };
 
     [Fact]
-    public void StrokePaintsTheMarkerAndTheEraserTakesItAway()
+    public void StrokesByTouchPaintTheMarkerEachTimeAndTheEraserTakesItAway()
     {
         Engine.Reset();
         var cas = Page();
         var d = Drawable(true);
         Enable(d);
-        Stroke(0, LeftHalf);
+        Stroke(-1, LeftHalf);
         Assert.Equal(Red, Canvas(d, new Vector2(-1.2f, 0)));
         Assert.Equal(Red, Canvas(d, new Vector2(-0.5f, 0.1f)));
         Assert.Equal(0, Canvas(d, new Vector2(-1.2f, 1)).a);
+        cas.MarkerColor = new Color32(0, 0, 255, 255);
+        Stroke(-1, LeftHalf); // a new stroke over the first one
+        Assert.Equal(cas.MarkerColor, Canvas(d, new Vector2(-1.2f, 0)));
 
         cas.MarkerIsEraser = true;
         Stroke(0, LeftHalf);

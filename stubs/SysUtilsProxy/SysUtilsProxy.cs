@@ -1,4 +1,4 @@
-// Stand-in for the native device plugin SysUtilsProxy (Android): not a TV, the API level, the screen diagonal in inches from Screen's size and dpi, installed apps from a set the host fills, opening an app through Application.OpenURL.
+// Stand-in for the native device plugin SysUtilsProxy (Android): whether it is a TV (a phone unless the host says so), the API level, the screen diagonal in inches from Screen's size and dpi, installed apps from a set the host fills, opening an app through Application.OpenURL.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,10 +10,8 @@ public static class SysUtilsProxy
 	/// <summary>Android API level of the device; the host may set it.</summary>
 	public static int apiLevel = 28;
 
-	public static bool isTV
-	{
-		get { return false; }
-	}
+	/// <summary>An Android TV; the host may set it.</summary>
+	public static bool isTV;
 
 	/// <summary>Screen diagonal in inches.</summary>
 	public static float screenSize
@@ -32,5 +30,13 @@ public static class SysUtilsProxy
 	public static void OpenApp(string uri, bool newTask)
 	{
 		Application.OpenURL(uri);
+	}
+
+	// Engine.Reset: the device the host set goes back to a phone.
+	internal static void Reset()
+	{
+		installedApps.Clear();
+		apiLevel = 28;
+		isTV = false;
 	}
 }

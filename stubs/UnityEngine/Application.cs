@@ -1,8 +1,7 @@
-// Stand-in for Unity's Application (engine stand-in): a fresh persistentDataPath per Engine.Reset, network reachability of this machine, OpenURL and Quit remembered for the host to read.
+// Stand-in for Unity's Application (engine stand-in): a fresh persistentDataPath per Engine.Reset, network reachability set by the host (reachable by default), OpenURL and Quit remembered for the host to read.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
@@ -26,10 +25,8 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
-		public static NetworkReachability internetReachability
-		{
-			get { return NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
-		}
+		// Host side: whether the device can reach the internet.
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static void OpenURL(string url)
 		{
@@ -54,6 +51,7 @@ namespace UnityEngine
 			}
 			OpenedURLs.Clear();
 			HasQuit = false;
+			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 	}
 }

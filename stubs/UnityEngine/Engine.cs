@@ -45,6 +45,7 @@ namespace UnityEngine
 			Analytics.Analytics.SentEvents.Clear();
 			Input.Reset();
 			Screen.Reset();
+			SysUtilsProxy.Reset();
 		}
 
 		// One frame: time, input, Start, FixedUpdate, Update, coroutines, Invokes, LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene load.
@@ -56,6 +57,7 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.renderedFrameCount++;
 			Input.BeginFrame();
+			InAppProducts.Listen();
 			RunStarts();
 			float frameDelta = Time.deltaTime;
 			while (s_FixedTime + Time.fixedDeltaTime <= Time.s_Time + 1e-6)

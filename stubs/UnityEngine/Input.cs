@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (engine stand-in): mouse, keys and touches fed by the host, turned into Down/Up and touch phases once per frame.
+// Stand-in for Unity's Input (engine stand-in): mouse, keys and touches fed by the host, turned into Down/Up and touch phases once per frame; the first touch also drives the mouse, as on a phone.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,10 +18,11 @@ namespace UnityEngine
         static readonly List<Touch> _hostTouches = new List<Touch>();
         static readonly Dictionary<int, Touch> _lastTouches = new Dictionary<int, Touch>();
         static Touch[] _touches = new Touch[0];
+        static bool _fingerHeld;
 
         public static Vector3 mousePosition { get { return _mousePosition; } }
 
-        public static bool GetMouseButton(int button) { return _mouseHeld[button]; }
+        public static bool GetMouseButton(int button) { return _mouseHeld[button] || (button == 0 && _fingerHeld); }
         public static bool GetMouseButtonDown(int button) { return _mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return _mouseUp[button]; }
 
@@ -57,13 +58,6 @@ namespace UnityEngine
         // Called by the engine at the start of each frame.
         internal static void BeginFrame()
         {
-            for (int i = 0; i < _mouseHeld.Length; i++)
-            {
-                _mouseDown[i] = _mouseHeld[i] && !_mousePrev[i];
-                _mouseUp[i] = !_mouseHeld[i] && _mousePrev[i];
-                _mousePrev[i] = _mouseHeld[i];
-            }
-
             _keysUp.Clear();
             foreach (var k in _keysPrev) if (!_keysHeld.Contains(k)) _keysUp.Add(k);
             _keysPrev.Clear();
@@ -93,6 +87,21 @@ namespace UnityEngine
             _lastTouches.Clear();
             foreach (var t in now) _lastTouches[t.fingerId] = t;
             _touches = now.ToArray();
+
+            // As on the phone (Unity's simulateMouseWithTouches, on by default): the first finger is also mouse button 0 at its position.
+            _fingerHeld = false;
+            if (_touches.Length > 0)
+            {
+                _mousePosition = _touches[0].position;
+                _fingerHeld = _touches[0].phase != TouchPhase.Ended;
+            }
+            for (int i = 0; i < _mouseHeld.Length; i++)
+            {
+                bool held = _mouseHeld[i] || (i == 0 && _fingerHeld);
+                _mouseDown[i] = held && !_mousePrev[i];
+                _mouseUp[i] = !held && _mousePrev[i];
+                _mousePrev[i] = held;
+            }
         }
 
         internal static void Reset()
@@ -108,6 +117,7 @@ namespace UnityEngine
             _hostTouches.Clear();
             _lastTouches.Clear();
             _touches = new Touch[0];
+            _fingerHeld = false;
             touchPressureSupported = false;
         }
     }

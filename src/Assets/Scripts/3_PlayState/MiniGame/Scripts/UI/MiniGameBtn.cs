@@ -106,6 +106,7 @@ namespace MiniGame
         {
             _instBtns[index].gameObject.FindChild("btn_play_act").SetActive(false);
             _instBtns[index].gameObject.FindChild("btn_play_pas").SetActive(true);
+            isTouch = false;
         }
 
         private int _saveIndex;

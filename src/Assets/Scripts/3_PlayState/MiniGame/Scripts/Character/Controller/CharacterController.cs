@@ -4,8 +4,8 @@ namespace MiniGame
 {
 	/// <summary>
 	/// A mini-game character: at its start it creates its play buttons and shows the hint hand;
-	/// while the touch is held it moves towards it (Move), else stays (Idle). A touch hides the hand,
-	/// its end shows the hand again.
+	/// while the touch is held it moves towards it (Move), else stays (Idle); it stays while a play button
+	/// is pressed. A touch hides the hand, its end shows the hand again and lets the play button go.
 	/// </summary>
 	public class CharacterController : MonoBehaviour
 	{
@@ -14,6 +14,7 @@ namespace MiniGame
 
 		private CustomScreen.StageSize _stage;
 		private HandHelper _handHelper;
+		private MiniGameBtn _miniGameBtn;
 
 		protected virtual void Awake()
 		{
@@ -25,8 +26,8 @@ namespace MiniGame
 		{
 			_stage.CalcStageSize();
 
-			MiniGameBtn miniGameBtn = characterData.buttonContainer.GetComponent<MiniGameBtn>();
-			miniGameBtn.CreateBtn(name, miniGameBtn.btnActTxtr.Count);
+			_miniGameBtn = characterData.buttonContainer.GetComponent<MiniGameBtn>();
+			_miniGameBtn.CreateBtn(name, _miniGameBtn.btnActTxtr.Count);
 
 			_handHelper.InitHand();
 		}
@@ -36,9 +37,12 @@ namespace MiniGame
 			if (Input.GetMouseButtonDown(0))
 				_handHelper.StopHand();
 			else if (Input.GetMouseButtonUp(0))
+			{
 				_handHelper.InitHand();
+				_miniGameBtn.isTouch = false;
+			}
 
-			if (Input.GetMouseButton(0))
+			if (Input.GetMouseButton(0) && !_miniGameBtn.isTouch)
 				Move();
 			else
 				Idle();
