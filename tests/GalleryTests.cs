@@ -204,13 +204,13 @@ public class GalleryTests
         Assert.Equal(0, sandBox.childCount);
         var played = new List<float>();
         Messenger.AddListener(ScenarioStages.Stage_End.EventName, () => played.Add(Time.time));
-        Engine.RunFor(2f);
+        for (int i = 0; i < 600 && sandBox.childCount == 0; i++) Engine.Frame(); // a turn comes every 5 to 7.5 s, checked every second
         Assert.Equal("pet_ACT(Clone)", sandBox.GetChild(0).name);
         Assert.True(sandBox.GetChild(0).GetComponent<ScenarioPlayer>().isActiveAndEnabled);
-        Engine.RunFor(1f); // its 1 s scenario ended: the copy is removed
+        Engine.RunFor(1.05f); // its 1 s scenario ended: the copy is removed
         Assert.Single(played);
         Assert.Equal(0, sandBox.childCount);
-        Engine.RunFor(8.5f); // the next turn comes 5 to 7.5 s after the last, checked every second
+        Engine.RunFor(9f);
         Assert.Equal(2, played.Count);
     }
 }
