@@ -22,8 +22,9 @@ public class ParentalGate : MonoBehaviour
     {
         GlobalSingletonBehaviour<AppState>.instance.uiViewMode &= ~MageAppUIViewMode.ParentalGateView;
         Destroy(gameObject);
-        Callback<MonoBehaviour> action = value == a * b ? onSuccess : onCancel;
-        if (value == a * b)
+        bool right = value == a * b;
+        Callback<MonoBehaviour> action = right ? onSuccess : onCancel;
+        if (right)
         {
             Messenger.Broadcast("mg_pgSuccess");
         }
