@@ -16,6 +16,9 @@ var settings = new GameObject("Settings").AddComponent<ContourAnalyzisSettings>(
 settings.DrawingZoneMaterial = new Material(Shader.Find("Painter/DrawingZone"));
 settings.FillingAndDrawingMaterial = new Material(Shader.Find("Painter/FillingAndDrawing"));
 
+// the scenario's parent, there before the GUI wakes, as the scene holds them
+var scene = new GameObject("MainSceneObject");
+
 // the palette: a sprite GUI of colour widgets below the page
 var gui = new GameObject("GUI").AddComponent<SpriteGUIController>();
 string[] palette = { "01_button:color=255,0,0", "02_button:color=0,128,255", "03_button:color=eraser" };
@@ -42,35 +45,43 @@ page.deriv_info = new ContourDerivativeInfo { SrcPath = "page1", DstMat = new Ma
 
 // the page's scenario: its clip's one step starts the drawing stage
 var scenario = new GameObject("scenario").AddComponent<Animation>();
-scenario.transform.SetParent(new GameObject("MainSceneObject").transform);
+scenario.transform.SetParent(scene.transform);
 scenario.clip = new AnimationClip { name = "page", length = 1 };
 scenario.clip.AddEvent(new AnimationEvent { time = 0, functionName = "Draw" });
 scenario.gameObject.AddComponent<ScenarioPlayer>();
 
 Engine.RunFor(1); // the scenario starts drawing and the page fades in
 
-// click the second colour, then draw a stroke across the page
+// click the second colour, then draw strokes across the page, row by row, until it is complete
 var colour = GameObject.Find(palette[1]).transform.position;
-foreach (var (point, down) in new[] { (colour, true), (colour, false), (new Vector3(-1.8f, 0.5f), true), (new Vector3(0, 0), true), (new Vector3(1.8f, -0.5f), true), (new Vector3(1.8f, -0.5f), false) })
+Click(colour, true);
+Click(colour, false);
+for (float y = -1.75f; y < 2 && !page.IsComplete; y += 0.5f)
 {
-    Input.SetMousePosition(camera.WorldToScreenPoint(point));
-    Input.SetMouseButton(0, down);
-    Engine.Frame();
-}
-
-// completeness is counted on the drawable's worker thread
-while (!page.CompletenessIsCalculated)
-{
-    Thread.Sleep(1);
-    Engine.Frame();
+    for (float x = -1.75f; x < 2; x += 0.5f) Click(new Vector3(x, y), true);
+    Click(new Vector3(1.75f, y), false);
+    while (!page.CompletenessIsCalculated) // completeness is counted on the drawable's worker thread
+    {
+        Thread.Sleep(1);
+        Engine.Frame();
+    }
 }
 Console.WriteLine("marker colour: " + settings.MarkerColor);
 Console.WriteLine("completeness: " + page.Completeness.ToString("0.00"));
 Console.WriteLine("average colour: " + page.AverageColor);
 
-page.DrawingEnabled = false;
-Engine.RunFor(1); // the page fades out and saves the painting
-Console.WriteLine("saved painting: " + Directory.GetFiles(Application.persistentDataPath, "*.painting", SearchOption.AllDirectories).Single());
+// the Draw stage ends by itself: the page fades out and its painting is made final
+while (!ScenarioPlayer.GetBoolVar("[enddraw]") || page.IsLiving) Engine.Frame();
+Engine.Frame();
+Console.WriteLine("[enddraw]: " + ScenarioPlayer.global_vars["[enddraw]"]);
+Console.WriteLine("saved painting: " + Directory.GetFiles(Path.Combine(Application.persistentDataPath, "SavedTextures"), "*.painting").Single());
+
+void Click(Vector3 point, bool down)
+{
+    Input.SetMousePosition(camera.WorldToScreenPoint(point));
+    Input.SetMouseButton(0, down);
+    Engine.Frame();
+}
 
 // a flat quad with a renderer, as the scene's sprites are
 static GameObject Quad(string name, Vector3 center, Vector2 size, Transform parent)

@@ -191,7 +191,8 @@ public class PaintGuiTests
         ContourDrawable b = Drawable("b", true), a = Drawable("a", true);
         int ended = 0;
         Messenger.AddListener(ScenarioStages.Stage_End.EventName, () => ended++);
-        Scenario(TestScene.Clip("page", 1f, (0.5f, "Draw", ""), (0.6f, "SetVar", "[DontDrawFromScratch]=1")));
+        Scenario(TestScene.Clip("page", 1f, (0.5f, "Draw", ""), (0.6f, "SetVar", "[DontDrawFromScratch]=1"), (1f, "PlayIf", "[DontDrawFromScratch]=1:more")),
+            TestScene.Clip("more", 0.5f));
         Engine.RunFor(0.6f);
         Assert.True(a.DrawingEnabled && !b.DrawingEnabled);
         Cheat(a);
@@ -206,8 +207,10 @@ public class PaintGuiTests
         Assert.True(File.Exists(Application.persistentDataPath + "/SavedTextures/b.painting"));
         Assert.Equal(0, ended);
         Engine.RunFor(0.6f);
-        Assert.Equal(1, ended);
+        Assert.Equal(0, ended); // the step at the clip's end went on with "more"
         Assert.True(ScenarioPlayer.GetBoolVar("[DontDrawFromScratch]"));
+        Engine.RunFor(0.5f);
+        Assert.Equal(1, ended);
 
         Object.Destroy(a.gameObject);
         Object.Destroy(b.gameObject);

@@ -8,7 +8,6 @@ namespace UnityEngine
         bool _enabled;
         float _speed = 1f;
         float _sent;
-        bool _ended;
 
         internal AnimationState(AnimationClip clip, string name)
         {
@@ -23,14 +22,9 @@ namespace UnityEngine
 
         public bool enabled
         {
-            get
-            {
-                Settle();
-                return _enabled;
-            }
+            get { return _enabled; }
             set
             {
-                Settle();
                 _time = Current();
                 _stamp = Time.time;
                 _enabled = value;
@@ -39,17 +33,12 @@ namespace UnityEngine
 
         public float time
         {
-            get
-            {
-                Settle();
-                return Current();
-            }
+            get { return Current(); }
             set
             {
                 _time = value;
                 _stamp = Time.time;
                 _sent = value;
-                _ended = false;
             }
         }
 
@@ -69,34 +58,25 @@ namespace UnityEngine
             return _enabled ? _time + (Time.time - _stamp) * _speed : _time;
         }
 
-        // Stops at the clip's end and rewinds (WrapMode.Default).
-        void Settle()
+        // Sends to the object's scripts the events from the last call's time up to now, then stops and rewinds at the
+        // clip's end (WrapMode.Default); a step that stops or restarts the clip ends the sending.
+        internal void SendEvents(GameObject target)
         {
             if (!_enabled) return;
             float t = Current();
-            if (_speed >= 0f ? t >= length : t <= 0f)
-            {
-                _enabled = false;
-                _time = 0f;
-                _ended = true;
-            }
-        }
-
-        // Sends to the object's scripts the events from the last call's time up to now (up to the clip's end once it
-        // ended); a step that stops or restarts the clip ends the sending.
-        internal void SendEvents(GameObject target)
-        {
-            Settle();
-            if (!_enabled && !_ended) return;
-            bool end = _ended;
-            float from = _sent, to = end ? (_speed >= 0f ? length : 0f) : Current();
+            bool end = _speed >= 0f ? t >= length : t <= 0f;
+            float from = _sent, to = Mathf.Min(t, length);
             _sent = to;
-            _ended = false;
             foreach (AnimationEvent e in clip.m_Events.ToArray())
             {
                 if (e.time < from || e.time > to || e.time == to && !end) continue;
                 target.SendMessage(e.functionName, e.stringParameter);
-                if (_sent != to) return;
+                if (_sent != to || !_enabled) return;
+            }
+            if (end)
+            {
+                _enabled = false;
+                _time = 0f;
             }
         }
     }

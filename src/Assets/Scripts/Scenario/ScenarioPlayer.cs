@@ -112,9 +112,12 @@ public class ScenarioPlayer : MonoBehaviour
         string value;
         if (global_vars.TryGetValue(condition.Substring(0, eq), out value) && value == condition.Substring(eq + 1, colon - eq - 1))
         {
-            _clip = condition.Substring(colon + 1);
-            _scenario.Play(_clip);
-            Pace();
+            string clip = condition.Substring(colon + 1);
+            if (_scenario.Play(clip))
+            {
+                _clip = clip;
+                Pace();
+            }
         }
     }
 
