@@ -44,31 +44,52 @@ public class AppLinkTests
         Assert.True(links.AppIsInstalled("drawing"));
     }
 
+    // An app link button under the gate's answers, at x, its fields set before Awake as a scene would hold them.
+    static OpenAppLinkButton Link(string appKey, float x, bool gated, Action<OpenAppLinkButton> setup = null)
+    {
+        var go = new GameObject(appKey);
+        go.SetActive(false);
+        go.transform.position = new Vector3(x, -3, 0);
+        go.AddComponent<BoxCollider>();
+        var button = go.AddComponent<OpenAppLinkButton>();
+        button.appKey = appKey;
+        button.widgetSettings.parentalGate = gated;
+        setup?.Invoke(button);
+        go.SetActive(true);
+        return button;
+    }
+
     [Fact]
     public void OpenAppLinkButtonGoesToTheStoreBehindTheGateAndFollowsAnInstallAfterPause()
     {
         Fresh();
-        WidgetsTests.Ui();
+        var container = WidgetsTests.Ui();
+        container.transform.localPosition = new Vector3(0, 0, 5); // the views stand in front of the scene
+        var banner = new GameObject("banner"); // a view whose background takes touches, where the gate's answers come
+        banner.transform.SetParent(container.transform, false);
+        banner.AddComponent<BoxCollider>().size = new Vector3(8, 2, 1);
+        var other = Link("puzzles", 3f, false);
         int passed = 0;
         Messenger.AddListener("mg_pgSuccess", () => passed++);
         var local = new GameObject("local");
         var store = new GameObject("store");
-        var go = new GameObject("link");
-        go.SetActive(false);
-        var button = go.AddComponent<OpenAppLinkButton>();
-        button.appKey = "drawing";
-        button.localAppLink = local;
-        button.storeAppLink = store;
-        button.widgetSettings.parentalGate = true;
-        go.SetActive(true);
+        var button = Link("drawing", 0f, true, b =>
+        {
+            b.localAppLink = local;
+            b.storeAppLink = store;
+        });
         Engine.Frame();
         Assert.True(store.activeSelf);
         Assert.False(local.activeSelf);
 
-        go.SendMessage("OnMouseDownMT");
+        WidgetsTests.Tap(button);
+        WidgetsTests.Tap(button); // beside the answers: nothing behind the gate is pressed
+        WidgetsTests.Tap(other);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ParentalGate>());
+        Assert.Empty(Application.OpenedURLs);
         WidgetsTests.TapAnswer(false);
         Assert.Empty(Application.OpenedURLs);
-        go.SendMessage("OnMouseDownMT");
+        WidgetsTests.Tap(button);
         WidgetsTests.TapAnswer(true);
         Assert.Equal(new[] { "market://details?id=com.example.drawinglite" }, Application.OpenedURLs);
         Assert.Equal(1, passed);

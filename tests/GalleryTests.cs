@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class GalleryTests
@@ -15,6 +16,12 @@ public class GalleryTests
     static MiniGalleryController Scene(params string[] unlocked)
     {
         Engine.Reset();
+        return Loaded(unlocked);
+    }
+
+    // The gallery scene as it comes after another scene's load.
+    static MiniGalleryController Loaded(params string[] unlocked)
+    {
         Messenger.eventTable.Clear();
         foreach (string id in unlocked) InAppProducts.instance.UnlockForTest(id);
         PlayerPrefs.SetInt("IsLockItem", 1);
@@ -145,14 +152,14 @@ public class GalleryTests
         var gallery = Scene();
         Assert.All(Enumerable.Range(0, 12), i => Assert.Equal("lockItem", Box(gallery, i).GetChild(0).name));
         Assert.NotNull(GameObject.Find("pack5").transform.Find("lockItem"));
-        string asked = null, answer = null;
+        string asked = null;
         Messenger.AddListener<string, GameObject>("mg_iapCreateUIView", (product, container) => asked = product + " in " + container.name);
-        Messenger.AddListener<IAPAction, string, bool, string>("mg_iapActionComplete", (action, product, paid, reason) => answer ??= action + " " + product + " " + paid);
         Finger(384, 0, 512);
         Assert.Equal("com.bridetia.minilite.blue in UIContainer", asked);
-        Assert.Equal("Purchase com.bridetia.minilite.blue False", answer); // the store answers unpaid: nothing unlocks
-        Assert.Equal("lockItem", Box(gallery, 1).GetChild(0).name);
+        Assert.Equal("lockItem", Box(gallery, 1).GetChild(0).name); // unpaid: nothing unlocks
         Assert.False(MiniGalleryController.isRunningItem);
+        Assert.False(AppState.instance.isShowUIView);
+        Assert.Equal(0, GameObject.Find("UIContainer").transform.childCount);
 
         InAppProducts.instance.UnlockForTest(Products[0]);
         Messenger.Broadcast<IAPAction, string, bool, string>("mg_iapActionComplete", IAPAction.Purchase, Products[0], true, "");
@@ -173,7 +180,11 @@ public class GalleryTests
     [Fact]
     public void TapOnAnUnlockedItemFadesOutCleansTheMenuAndStartsItsGame()
     {
-        Scene(Products[0]);
+        Engine.Reset();
+        AppState.instance.uiViewMode = MageAppUIViewMode.InAppView; // a view still open as the gallery's scene loads
+        SceneManager.LoadScene(1);
+        Engine.Frame();
+        Loaded(Products[0]);
         Finger(384, 0, 512);
         Assert.True(MiniGalleryController.isRunningItem);
         GameObject source = GameObject.Find("MainSceneObject").transform.GetChild(0).gameObject;

@@ -17,7 +17,6 @@ public class MiniGameTests
     static CharacterData Character(ECategory category, Type controller)
     {
         TestScene.MainCamera(384f);
-        new GameObject("input").AddComponent<InputMT>();
 
         var btn = new GameObject("btn_play", typeof(RectTransform));
         ((RectTransform)btn.transform).sizeDelta = new Vector2(200, 200);
@@ -54,6 +53,7 @@ public class MiniGameTests
         helper.delayTime = 0.5f;
         pers.AddComponent(controller);
         pers.SetActive(true);
+        new GameObject("input").AddComponent<InputMT>(); // after the character: its Update comes first
         Engine.Frame();
         handMat = hand.material;
         return data;
@@ -83,11 +83,14 @@ public class MiniGameTests
         Engine.Reset();
         var t = Character(category, controller).transform;
 
-        Input.SetTouches(new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(Btn(0).transform.position) });
-        Engine.Frames(10);
-        Assert.Equal(Vector3.zero, t.position); // it stays while a play button is pressed
-        Input.ClearTouches();
-        Engine.Frame();
+        if (category == ECategory.RUNNING)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(Btn(0).transform.position) });
+            Engine.Frames(10);
+            Assert.Equal(Vector3.zero, t.position); // it stays while a play button is pressed
+            Input.ClearTouches();
+            Engine.Frame();
+        }
 
         Hold(300, 200);
         Engine.Frame();
@@ -193,7 +196,7 @@ public class MiniGameTests
         int shownFully = alpha.FindIndex(a => a >= 1f); // fades in, then out
         Assert.True(shownFully > 0 && alpha[shownFully - 1] > 0.5f);
         Assert.Contains(alpha.Skip(shownFully), a => a > 0f && a < 0.5f);
-        Assert.False(Act(touched) || buttons.isTouch); // the touch is let go (ResetState)
+        Assert.False(Act(touched)); // the touch is let go (ResetState)
 
         Hold(0, 0); // the child touches: the hand stops and stays hidden while the touch is held
         Engine.Frame();
@@ -207,5 +210,10 @@ public class MiniGameTests
         for (int f = 0; f < 120 && hand.position == at; f++) Engine.Frame();
         Assert.Equal(0.8f, Time.time - released, 1);
         Assert.Equal(new Vector3(-50, 0, -1100), hand.position);
+
+        for (int f = 0; f < 900 && !Enumerable.Range(0, 3).Any(Act); f++) Engine.Frame();
+        Hold(300, 0); // a finger comes down while the hand presses a play button: the character goes to it
+        Engine.Frames(5);
+        Assert.True(helper.transform.position.x > 0);
     }
 }

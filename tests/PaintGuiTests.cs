@@ -114,7 +114,7 @@ public class PaintGuiTests
         Engine.Reset();
         Page(new[] { "05_button:prev", "06_button:next" }).ArrowRefractoryTime = 1;
         ContourDrawable a = Drawable("a"), b = Drawable("b");
-        a.DrawingEnabled = true;
+        Scenario(TestScene.Clip("page", 1f, (0f, "Draw", "")));
         Engine.RunFor(1);
         Click(":next");
         Assert.True(a.DrawingEnabled); // not complete yet
@@ -176,7 +176,7 @@ public class PaintGuiTests
         Engine.Reset();
         Page(new[] { "01_button:color=255,0,0", "07_button:cheat" });
         var a = Drawable("a", true);
-        a.DrawingEnabled = true;
+        Scenario(TestScene.Clip("page", 1f, (0f, "Draw", "")));
         Engine.Frames(5);
         Click(":color=255,0,0");
         Cheat(a);

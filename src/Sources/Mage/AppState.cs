@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Состояние приложения: язык UI, открытые UIView, блокировка виджетов, соотношение сторон экрана.
@@ -74,5 +75,14 @@ public class AppState : GlobalSingletonBehaviour<AppState>
     protected override void DoAwake()
     {
         _currentLang = defaultLang;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    /// <summary>
+    /// UIView уходят вместе со сценой (они в UIContainer ее камеры).
+    /// </summary>
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        uiViewMode = MageAppUIViewMode.None;
     }
 }

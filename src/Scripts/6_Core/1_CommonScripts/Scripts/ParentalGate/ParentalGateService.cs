@@ -6,7 +6,8 @@ using UnityEngine;
 public class ParentalGateService
 {
     /// <summary>
-    /// Открывает ворота в UIContainer главной камеры: кнопки ответов в ряд, одна с a*b. onSuccess - после верного ответа, onCancel - после неверного.
+    /// Открывает ворота в UIContainer главной камеры, перед его UIView: кнопки ответов в ряд, одна с a*b, за ними коллайдер
+    /// во весь экран, чтобы касание мимо ответов ничего не нажимало. onSuccess - после верного ответа, onCancel - после неверного.
     /// </summary>
     public ParentalGate CreateUIView(Callback<MonoBehaviour> onSuccess, Callback<MonoBehaviour> onCancel = null)
     {
@@ -15,6 +16,10 @@ public class ParentalGateService
         if (uiContainer != null)
         {
             uiView.transform.parent = uiContainer.transform;
+            uiView.transform.localPosition = new Vector3(0f, 0f, -1f);
+            uiView.transform.localScale = Vector3.one;
+            Camera cam = Camera.main;
+            uiView.AddComponent<BoxCollider>().size = new Vector3(2f * cam.orthographicSize * cam.aspect, 2f * cam.orthographicSize, 0f);
         }
         ParentalGate gate = uiView.AddComponent<ParentalGate>();
         gate.onSuccess = onSuccess;

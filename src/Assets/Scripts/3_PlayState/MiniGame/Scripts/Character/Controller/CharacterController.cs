@@ -5,7 +5,7 @@ namespace MiniGame
 	/// <summary>
 	/// A mini-game character: at its start it creates its play buttons and shows the hint hand;
 	/// while the touch is held it moves towards it (Move), else stays (Idle); it stays while a play button
-	/// is pressed. A touch hides the hand, its end shows the hand again and lets the play button go.
+	/// is pressed (the touch came down on one). A touch hides the hand, its end shows the hand again and lets the play button go.
 	/// </summary>
 	public class CharacterController : MonoBehaviour
 	{
@@ -35,7 +35,11 @@ namespace MiniGame
 		private void Update()
 		{
 			if (Input.GetMouseButtonDown(0))
+			{
 				_handHelper.StopHand();
+				Transform touched = CustomScreen.GetClickObj();
+				_miniGameBtn.isTouch = touched != null && touched.GetComponentInParent<ButtonWidgetMG>() != null;
+			}
 			else if (Input.GetMouseButtonUp(0))
 			{
 				_handHelper.InitHand();
