@@ -9,7 +9,6 @@ public class AppLinkTests
     {
         Engine.Reset();
         Messenger.eventTable.Clear();
-        SysUtilsProxy.installedApps.Clear();
     }
 
     [Fact]

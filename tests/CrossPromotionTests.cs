@@ -12,7 +12,6 @@ public class CrossPromotionTests
     {
         Engine.Reset();
         Messenger.eventTable.Clear();
-        SysUtilsProxy.installedApps.Clear();
         OpenUIViewPromo.lockPromoTouches = false;
         // a new launch: the state's path is kept per run (persistentDataPath is fresh per Reset)
         typeof(CrossPromoState).GetField("_localUri", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
