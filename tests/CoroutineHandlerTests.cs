@@ -63,6 +63,21 @@ public class CoroutineHandlerTests
         Assert.Equal(1, done);
     }
 
+    // Each fixed step (0.02 s) once, whatever the frame rate: two steps a frame at 25 fps.
+    [Fact]
+    public void DoesSomethingEveryFixedStepForTheTime()
+    {
+        Engine.Reset();
+        var runner = Runner();
+        int steps = 0, done = 0;
+        runner.StartCoroutine(CoroutineHandler.DoSmthEveryFixedFrame(0.19f, () => steps++, () => done++, new CoroutineHandler.WaitController()));
+        Engine.Frames(4, 0.04f);
+        Assert.Equal(0, done);
+        Engine.Frame(0.04f);
+        Assert.Equal(10, steps);
+        Assert.Equal(1, done);
+    }
+
     [Fact]
     public void RunsTheCallbackAfterUnloadingUnusedAssets()
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Coroutine (engine stand-in): a running IEnumerator of a MonoBehaviour with what it waits on (null, WaitForSeconds, WaitForEndOfFrame, a nested IEnumerator, a Coroutine, an AsyncOperation).
+// Stand-in for Unity's Coroutine (engine stand-in): a running IEnumerator of a MonoBehaviour with what it waits on (null, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, a nested IEnumerator, a Coroutine, an AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,8 @@ namespace UnityEngine
 		{
 			if (m_Done) return false;
 			if (m_Wait is WaitForEndOfFrame) return endOfFrame && (Time.frameCount > m_WaitFrame || !m_YieldedAtEndOfFrame);
-			if (endOfFrame || Time.frameCount <= m_WaitFrame) return false;
+			if (m_Wait is WaitForFixedUpdate) return Engine.s_InFixedUpdate && Engine.s_FixedTime > m_WaitUntil;
+			if (endOfFrame || Engine.s_InFixedUpdate || Time.frameCount <= m_WaitFrame) return false;
 			if (m_Wait is WaitForSeconds) return Time.s_Time >= m_WaitUntil;
 			if (m_Wait is Coroutine) return ((Coroutine)m_Wait).m_Done;
 			if (m_Wait is AsyncOperation) return ((AsyncOperation)m_Wait).isDone;
@@ -68,6 +69,7 @@ namespace UnityEngine
 				m_Wait = yielded;
 				m_WaitFrame = Time.frameCount;
 				m_YieldedAtEndOfFrame = Engine.s_InEndOfFrame;
+				if (yielded is WaitForFixedUpdate) m_WaitUntil = Engine.s_FixedTime;
 				if (yielded is WaitForSeconds) m_WaitUntil = Time.s_Time + ((WaitForSeconds)yielded).m_Seconds;
 				return;
 			}

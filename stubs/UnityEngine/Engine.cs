@@ -20,7 +20,8 @@ namespace UnityEngine
 		internal static GameObject s_Constructing;
 		internal static bool s_InEndOfFrame;
 		internal static int s_PendingScene = -1;
-		static double s_FixedTime;
+		internal static double s_FixedTime;
+		internal static bool s_InFixedUpdate;
 
 		// An empty scene, time 0, empty PlayerPrefs, a fresh persistentDataPath; what the last run left is destroyed first.
 		public static void Reset()
@@ -48,7 +49,7 @@ namespace UnityEngine
 			SysUtilsProxy.Reset();
 		}
 
-		// One frame: time, input, Start, FixedUpdate, Update, coroutines, Invokes, animation events, LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene load.
+		// One frame: time, input, Start, FixedUpdate (and coroutines waiting for it), Update, coroutines, Invokes, animation events, LateUpdate, OnGUI, end-of-frame coroutines, destroys, scene load.
 		public static void Frame(float dt = 1f / 60f)
 		{
 			RunDestroys(); // what was destroyed between frames (e.g. in an Awake at set-up) goes before Start, as after a scene load
@@ -65,6 +66,9 @@ namespace UnityEngine
 				s_FixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				SendToStarted("FixedUpdate");
+				s_InFixedUpdate = true;
+				RunCoroutines(false);
+				s_InFixedUpdate = false;
 			}
 			Time.deltaTime = frameDelta;
 			SendToStarted("Update");

@@ -88,7 +88,7 @@ public static class CoroutineHandler {
 				yield break;
 			}
 			
-			yield return null;
+			yield return new WaitForFixedUpdate();
 		}
 		
 		thingToDoAfter();
