@@ -270,6 +270,7 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 		
 		T = time;
 		
+		StopAllCoroutines();
 		StartCoroutine(CameraMove());
 	}
 	
