@@ -54,8 +54,8 @@ public class SplineSpeedWalker : MonoBehaviour
 		Vector3 point = spline.GetPoint(_curveIndex, _progress);
 		point.z = _transform.position.z;
 		_transform.position = point;
-		_baseScale = relativeScale == false ? 1.0f : _transform.localScale.x;
-		_transform.localScale = new Vector3(_curves[_curveIndex].startScale, _curves[_curveIndex].startScale, _transform.localScale.z);
+		if (_baseScale == 0.0f) _baseScale = relativeScale == false ? 1.0f : _transform.localScale.x;
+		_transform.localScale = new Vector3(_curves[_curveIndex].startScale * _baseScale, _curves[_curveIndex].startScale * _baseScale, _transform.localScale.z);
 		_isPaused = false;
 		_isRunning = true;
 		_timer = 0.0f;
