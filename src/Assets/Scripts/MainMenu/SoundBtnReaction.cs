@@ -78,7 +78,7 @@ public class SoundBtnReaction : ButtonWidget
             }            
         }
         int toSend = -1;
-        if (mode == SoundMode.music)
+        if (mode == SoundMode.music && _audioS)
         {
             toSend = this._audioS.Mode;
         }
