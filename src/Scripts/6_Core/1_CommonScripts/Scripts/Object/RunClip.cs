@@ -12,7 +12,8 @@ public class RunClip : MonoBehaviour
 
 	void Awake()
 	{
-	    _basic = Beldero.Utils.AnimBasic.Create(playGameObject, animClip.name);
+	    if (animClip)
+	        _basic = Beldero.Utils.AnimBasic.Create(playGameObject, animClip.name);
 	}
 
     private void DoTap()
