@@ -95,6 +95,7 @@ public class ScreenFader : MonoBehaviour
             this.direction = ScreenFader.dir;
             ScreenFader.dir = 0;
             this.flash_time_start = Time.time;
+            this.StopAllCoroutines();
             this.StartCoroutine(this.FadeUpdate());
         }
     }
