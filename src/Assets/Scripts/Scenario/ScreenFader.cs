@@ -79,6 +79,7 @@ public class ScreenFader : MonoBehaviour
                 if (this.direction > 1)
                 {
                     this.direction--;                    
+                    this.flash_time_start = Time.time;
                 }
                 else
                 {                    
