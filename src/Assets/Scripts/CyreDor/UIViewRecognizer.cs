@@ -111,6 +111,10 @@ public class UIViewRecognizer : MonoBehaviour
 
     private void OnDestroy()
     {        
+        if (Messenger.eventTable.ContainsKey("MageAppUIViewEvent.CloseUIView"))
+        {
+            Messenger.RemoveListener<MageAppUIViewMode>("MageAppUIViewEvent.CloseUIView", new Callback<MageAppUIViewMode>(OnCloseUIView));
+        }
         _appState = null;        
         _exitView = null;       
         _obj = null;  
