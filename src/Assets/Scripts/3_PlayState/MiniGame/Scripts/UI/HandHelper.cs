@@ -139,7 +139,7 @@ namespace MiniGame
                         _handMat.color.r,
                         _handMat.color.g,
                         _handMat.color.b,
-                        0f);
+                        _handAlpha = 0f);
 
                     if (_prevHandState == HandState.OnPers)
                     {
