@@ -12,6 +12,7 @@ public class Fading : MonoBehaviour
 	private int _drawDepth = -1000;    // The texture's order during drawing
 	private float _alpha = 1.0f;       // The texture's alpha value between 0 and 1
 	private int _fadeDir = -1;         // Direction to fade
+	private int _alphaFrame = -1;      // The frame the alpha last moved in
 
 	// Awake for initializations
 	void Awake()
@@ -25,8 +26,12 @@ public class Fading : MonoBehaviour
 	// Draws the fader texture
 	void OnGUI ()
 	{
-		_alpha += _fadeDir * fadeSpeed * Time.deltaTime;
-		_alpha = Mathf.Clamp01(_alpha);
+		if (_alphaFrame != Time.frameCount)
+		{
+			_alphaFrame = Time.frameCount;
+			_alpha += _fadeDir * fadeSpeed * Time.deltaTime;
+			_alpha = Mathf.Clamp01(_alpha);
+		}
 
 		Color col = GUI.color;
 		GUI.color = new Color(col.r, GUI.color.g, GUI.color.b, _alpha);
