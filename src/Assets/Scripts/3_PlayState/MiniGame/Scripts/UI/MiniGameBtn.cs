@@ -43,14 +43,14 @@ namespace MiniGame
 
                 if (btnActTxtr != null && btnActTxtr.Count != 0)
                 {
-                    actInd = Random.Range(0, btnActTxtr.Count - 1);
+                    actInd = Random.Range(0, btnActTxtr.Count);
                     SetBtnMaterial(instBtn, "btn_play_act", actInd, btnActTxtr, false);
                     SetBtnMaterial(instBtn, "btn_play_pas", actInd, btnPasTxtr, true);
                 }
 
                 if (centerTxtr != null && centerTxtr.Count != 0)
                 {
-                    centerInd = Random.Range(0, centerTxtr.Count - 1);
+                    centerInd = Random.Range(0, centerTxtr.Count);
                     SetBtnMaterial(instBtn, "monkey", centerInd, centerTxtr, true);
                 }
 
