@@ -79,6 +79,7 @@ public class ScreenFader : MonoBehaviour
                 if (this.direction > 1)
                 {
                     this.direction--;                    
+                    this.flash_time_start = Time.time;
                 }
                 else
                 {                    
@@ -95,6 +96,7 @@ public class ScreenFader : MonoBehaviour
             this.direction = ScreenFader.dir;
             ScreenFader.dir = 0;
             this.flash_time_start = Time.time;
+            this.StopAllCoroutines();
             this.StartCoroutine(this.FadeUpdate());
         }
     }
