@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using RENNOVIA.Services.CrossPromotion;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
@@ -20,7 +21,10 @@ public class GalleryTests
     }
 
     // The gallery scene as it comes after another scene's load.
-    static MiniGalleryController Loaded(params string[] unlocked)
+    static MiniGalleryController Loaded(params string[] unlocked) { return Loaded(240f, unlocked); }
+
+    // ... with boxes of the given width.
+    static MiniGalleryController Loaded(float width, params string[] unlocked)
     {
         Messenger.eventTable.Clear();
         foreach (string id in unlocked) InAppProducts.instance.UnlockForTest(id);
@@ -43,9 +47,9 @@ public class GalleryTests
         var boxes = new GameObject[6];
         for (int p = 0; p < 6; p++)
         {
-            boxes[p] = TestScene.Quad("b" + p, Vector3.zero, new Vector2(240, 320)).gameObject;
+            boxes[p] = TestScene.Quad("b" + p, Vector3.zero, new Vector2(width, 320)).gameObject;
             boxes[p].tag = p.ToString();
-            boxes[p].AddComponent<BoxCollider>().size = new Vector3(240, 320, 1);
+            boxes[p].AddComponent<BoxCollider>().size = new Vector3(width, 320, 1);
             Resources.Register("b" + p, boxes[p]);
             var button = TestScene.Quad("pack" + p, new Vector3(-250 + p * 100, -300, 0), new Vector2(80, 80), free.transform).gameObject;
             button.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
@@ -84,6 +88,7 @@ public class GalleryTests
         gallery.sourceBoxes = boxes;
         gallery.lockItem = lockItem;
         gallery.uiType = new[] { free, paid };
+        gallery.newAdsPromo = new GameObject("newAds");
         Engine.RunFor(4.2f); // the first scroll locks taps for 4 s
         return gallery;
     }
@@ -223,5 +228,26 @@ public class GalleryTests
         Assert.Equal(0, sandBox.childCount);
         Engine.RunFor(9f);
         Assert.Equal(2, played.Count);
+    }
+
+    [Fact]
+    public void PromoBoxJoinsTheCarouselAndWrappedBoxesKeepTheirSpacingWhateverTheBoxWidth()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetString("PromoPosition", "1,0,0,0,0"); // a promo after the first pack
+        Resources.Register("svc-cross-promotion/google-prefab-drawing-ico-1-en", TestScene.Quad("icon", Vector3.zero, Vector2.one).gameObject);
+        Resources.Register("svc-cross-promotion/google-prefab-drawing-banner-1-en", new GameObject("banner"));
+        CrossManager.instance.SetNumberOfPromosForLanguage(MageAppUILang.none, 1);
+        CrossManager.instance.LoadPromoForCurrentLanguage();
+        var gallery = Loaded(240.5f);
+        Assert.Equal(13, gallery.transform.childCount);
+        Transform promo = Box(gallery, 12);
+        Assert.NotNull(promo.GetComponentInChildren<PromoIconCopy>());
+
+        Finger(384, 0, 512, 544, 576); // a swipe right: the last boxes wrap round to the left
+        Engine.RunFor(0.6f);
+        var boxes = Enumerable.Range(0, 13).Select(i => Box(gallery, i)).OrderBy(b => b.position.x).ToList();
+        Assert.Same(promo, boxes[boxes.IndexOf(Box(gallery, 1)) + 1]);
+        Assert.All(Enumerable.Range(1, 12), i => Assert.Equal(boxes[1].position.x - boxes[0].position.x, boxes[i].position.x - boxes[i - 1].position.x, 2));
     }
 }

@@ -613,7 +613,7 @@ public partial class MiniGalleryController : BaseBehavior {
 		Bounds _sourceBoxBounds = sourceBoxes [0].GetComponent<Renderer>().bounds;
 		_x1 = _sourceBoxBounds.size.x;
 
-		_itemWFull = _x1 + _itemDistance;
+		_itemWFull = Mathf.RoundToInt(_x1 + _itemDistance);
 		_galerryH =  _sourceBoxBounds.size.y + 64;
 
 		_galleryBounds = new Bounds(_sourceBoxBounds.center, new Vector3(_itemWFull*3, _galerryH, 0));
