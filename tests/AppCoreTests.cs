@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
@@ -36,6 +37,11 @@ public class AppCoreTests
         Assert.Equal("1.4.2.0", info.bundleVersion);
         Assert.Equal(10402, info.assetBundleCode);
         Assert.True(info.trackFullVersion);
+        FieldInfo type = typeof(AppSettings.AppInformation).GetField("_activeAppType", BindingFlags.NonPublic | BindingFlags.Instance);
+        type.SetValue(info, MageAppType.freemium); // a freemium build: it is its own full version
+        string freemiumFull = info.fullVersionAppId;
+        type.SetValue(info, MageAppType.free);
+        Assert.Equal("com.example.colouringfreemium", freemiumFull);
 
         var ui = AppSettings.instance.ui;
         Assert.Equal(MageAppUILang.en, ui.defaultLang);

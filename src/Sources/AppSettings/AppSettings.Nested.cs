@@ -335,7 +335,7 @@ public partial class AppSettings
         {
             get
             {
-                return (usingLiteFullModel || _activeAppType != MageAppType.freemium) ?
+                return (!usingLiteFullModel || _activeAppType != MageAppType.freemium) ?
                     GetBundleIdentifier(MageAppType.paid) : GetBundleIdentifier(MageAppType.freemium);
             }
             private set { }
