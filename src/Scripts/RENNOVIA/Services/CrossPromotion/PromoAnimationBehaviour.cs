@@ -15,7 +15,7 @@ public class PromoAnimationBehaviour : MonoBehaviour
 			if (_mainAnimation == null)
 			{
 				_mainAnimation = gameObject.GetComponentInChildren<Animation>();
-				if (_mainAnimation[CrossConstants.animIntroClipName] == null
+				if (_mainAnimation == null || _mainAnimation[CrossConstants.animIntroClipName] == null
 				 || _mainAnimation[CrossConstants.animBackgroundClipName] == null)
 				{
 					_mainAnimation = null;
