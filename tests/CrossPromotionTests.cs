@@ -176,4 +176,24 @@ public class CrossPromotionTests
         Assert.Equal(0, ui.childCount);
         Assert.Equal(MageAppUIViewMode.None, AppState.instance.uiViewMode);
     }
+
+    [Fact]
+    public void BannerWithoutItsClipsIsReadyAtOnceAndResets()
+    {
+        Fresh();
+        var withoutClips = TestScene.Quad("banner", Vector3.zero, Vector2.one).gameObject;
+        withoutClips.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, CrossConstants.animIntroClipName);
+        foreach (GameObject prefab in new[] { withoutClips, TestScene.Quad("still", Vector3.zero, Vector2.one).gameObject })
+        {
+            var original = new GameObject("original").AddComponent<PromoBannerOriginal>();
+            original.bannerPrefab = prefab;
+            var anim = original.GetCopy().GetComponent<PromoAnimationBehaviour>();
+            Engine.Frame();
+            Assert.True(anim.isReady);
+            bool reset = false;
+            anim.Reset(() => reset = true);
+            Engine.Frame();
+            Assert.True(anim.isReady && reset);
+        }
+    }
 }

@@ -32,19 +32,19 @@ public class PromoAnimationBehaviour : MonoBehaviour
 		_minDelay = minDelay;
 		_maxDelay = maxDelay;
 		_startWithIntroAnim = startWithIntro;
-		_resetting = true;
+		_resetting = mainAnimation != null;
 		StartCoroutine(AsyncInit());
 	}
 
 	public void SampleToFirstFrameAsync()
 	{
-		_resetting = true;
+		_resetting = mainAnimation != null;
 		StartCoroutine(AsyncReset());
 	}
 
 	public void Reset(Action callback = null)
 	{
-		_resetting = true;
+		_resetting = mainAnimation != null;
 		Stop();
 		StartCoroutine(ResetAnim(callback));
 		_playingIntro = true;
@@ -154,7 +154,11 @@ public class PromoAnimationBehaviour : MonoBehaviour
 	private IEnumerator ResetAnim(Action callback)
 	{
 		if (mainAnimation == null)
+		{
+			if (callback != null)
+				callback();
 			yield break;
+		}
 		mainAnimation.Stop();
 
 		mainAnimation.Play(CrossConstants.animBackgroundClipName);
