@@ -52,6 +52,8 @@ public class PromoAnimationBehaviour : MonoBehaviour
 
 	public void Run()
 	{
+		if (mainAnimation == null)
+			return;
 		if (_playingIntro)
 		{
 			_playingIntro = false;
