@@ -150,7 +150,7 @@ public partial class AppSettings
         {
             get
             {
-                return _shortBundleIds[_activeAppType];
+                return GetShortBundleId(_activeAppType);
             }
             private set
             {
