@@ -287,6 +287,7 @@ public partial class AppSettings
             get { return _activeAppType; }
             private set {
                 _activeAppType = value;
+                _activeAppTypeStr = null;
             }
         }
 
