@@ -230,6 +230,7 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 				_appLinkLocal[appKey] = false;
 				MgCommonUtils.GetAppInStore(appId);
 			}
+			return true;
 		}
 		return false;
 	}
@@ -288,6 +289,7 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 			appId = appDomain[MageAppType.free].appId;
 			string uriLocal = MgCommonUtils.GetAppLocalUri(appId);
 			_appLinkLocal[appKey] = SysUtilsProxy.AppIsInstalled(uriLocal);
+			return true;
 		}
 		return false;
 	}
