@@ -150,7 +150,7 @@ public partial class AppSettings
         {
             get
             {
-                return _shortBundleIds[_activeAppType];
+                return GetShortBundleId(_activeAppType);
             }
             private set
             {
@@ -287,6 +287,7 @@ public partial class AppSettings
             get { return _activeAppType; }
             private set {
                 _activeAppType = value;
+                _activeAppTypeStr = null;
             }
         }
 
@@ -335,7 +336,7 @@ public partial class AppSettings
         {
             get
             {
-                return (usingLiteFullModel || _activeAppType != MageAppType.freemium) ?
+                return (!usingLiteFullModel || _activeAppType != MageAppType.freemium) ?
                     GetBundleIdentifier(MageAppType.paid) : GetBundleIdentifier(MageAppType.freemium);
             }
             private set { }

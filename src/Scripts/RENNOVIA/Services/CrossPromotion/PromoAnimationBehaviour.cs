@@ -15,7 +15,7 @@ public class PromoAnimationBehaviour : MonoBehaviour
 			if (_mainAnimation == null)
 			{
 				_mainAnimation = gameObject.GetComponentInChildren<Animation>();
-				if (_mainAnimation[CrossConstants.animIntroClipName] == null
+				if (_mainAnimation == null || _mainAnimation[CrossConstants.animIntroClipName] == null
 				 || _mainAnimation[CrossConstants.animBackgroundClipName] == null)
 				{
 					_mainAnimation = null;
@@ -32,19 +32,19 @@ public class PromoAnimationBehaviour : MonoBehaviour
 		_minDelay = minDelay;
 		_maxDelay = maxDelay;
 		_startWithIntroAnim = startWithIntro;
-		_resetting = true;
+		_resetting = mainAnimation != null;
 		StartCoroutine(AsyncInit());
 	}
 
 	public void SampleToFirstFrameAsync()
 	{
-		_resetting = true;
+		_resetting = mainAnimation != null;
 		StartCoroutine(AsyncReset());
 	}
 
 	public void Reset(Action callback = null)
 	{
-		_resetting = true;
+		_resetting = mainAnimation != null;
 		Stop();
 		StartCoroutine(ResetAnim(callback));
 		_playingIntro = true;
@@ -52,6 +52,8 @@ public class PromoAnimationBehaviour : MonoBehaviour
 
 	public void Run()
 	{
+		if (mainAnimation == null)
+			return;
 		if (_playingIntro)
 		{
 			_playingIntro = false;
@@ -154,7 +156,11 @@ public class PromoAnimationBehaviour : MonoBehaviour
 	private IEnumerator ResetAnim(Action callback)
 	{
 		if (mainAnimation == null)
+		{
+			if (callback != null)
+				callback();
 			yield break;
+		}
 		mainAnimation.Stop();
 
 		mainAnimation.Play(CrossConstants.animBackgroundClipName);
