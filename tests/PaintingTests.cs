@@ -287,4 +287,17 @@ public class PaintingTests
         Engine.Frame();             // a new press starts a new stroke
         Assert.Equal(191, dab(8));
     }
+
+    // a tile shows each texel one canvas unit wide, centred on its whole coordinate, the edge texels shared with the neighbours
+    [Fact]
+    public void TileShowsItsTexelsAtTheirCanvasCoordinates()
+    {
+        Engine.Reset();
+        var painter = new CanvasPainter_CPU { Parent = new GameObject("Canvas").transform, TileSize = 16 };
+        painter.Brush = new CanvasPainterBrush { BrushSize = 3, Color = Red };
+        painter.Begin();
+        painter.Paint(20, 8);
+        painter.End();
+        Assert.Equal(new Rect(14.5f, -0.5f, 16, 16), painter.Tiles[new Vector2i(1, 0)].mesh.FullUVRect());
+    }
 }

@@ -584,7 +584,7 @@ public abstract class CanvasPainter
 			float r_size = size-1;
 			float h_size = 0.5f/size;
 			Rect vert_rect = new Rect(tx*r_size,ty*r_size,r_size,r_size);
-			Rect uv_rect = new Rect(h_size,h_size,1-h_size,1-h_size);
+			Rect uv_rect = new Rect(h_size,h_size,1-2*h_size,1-2*h_size);
 			mesh.SetSpriteMesh( null, vert_rect, 0, uv_rect, 0, vert_rect, 0, null, 0 );
 
 			// placement via canvas transform parent
