@@ -227,6 +227,19 @@ public class PaintingTests
         Assert.Equal(0, Canvas(again, new Vector2(-1, -2)).a);
     }
 
+    // without a template the zone is the screen's size, wherever the drawable stands
+    [Fact]
+    public void WithoutTemplateTheZoneIsTheScreenAwayFromTheOrigin()
+    {
+        Engine.Reset();
+        Page();
+        var d = Drawable(false, "free");
+        d.transform.position = new Vector3(3, 2, 0);
+        var screen = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height)) - Camera.main.ScreenToWorldPoint(Vector3.zero);
+        Assert.Equal(screen.x, d.DrawingZoneBounds.size.x, 3);
+        Assert.Equal(screen.y, d.DrawingZoneBounds.size.y, 3);
+    }
+
     [Fact]
     public void ScreenFaderFlashesOutThenIn()
     {

@@ -190,8 +190,8 @@ public class ContourDrawable : MonoBehaviour
                 var pos = this.transform.position;
                 Vector3 v1 = new Vector3(p2.x - p1.x, 0, 0);
                 Vector3 v2 = new Vector3(0, p2.y - p1.y, 0);
-                v1 = inv_tm.MultiplyVector(pos + v1);
-                v2 = inv_tm.MultiplyVector(pos + v2);
+                v1 = inv_tm.MultiplyPoint3x4(pos + v1);
+                v2 = inv_tm.MultiplyPoint3x4(pos + v2);
                 return new Bounds(Vector3.zero, new Vector3(v1.magnitude, v2.magnitude));
             }
             return DrawingZoneMesh.CalculateBounds();
