@@ -1906,7 +1906,7 @@ public class ContourDrawable : MonoBehaviour
         string path = UserPaintingSavePath(SavePath_Final);
         if (File.Exists(path))
         {
-            FileStream fs = File.OpenRead(path);
+            using FileStream fs = File.OpenRead(path);
             BinaryReader bin = new BinaryReader(fs);
 
             if (HasTemplate)
