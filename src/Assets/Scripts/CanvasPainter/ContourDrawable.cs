@@ -117,7 +117,7 @@ public class ContourDrawable : MonoBehaviour
         }
         set
         {
-            AssignAverageColor(value.r, value.g, value.b, 1);
+            AssignAverageColor(value.r, value.g, value.b, value.a > 0 ? 1 : 0);
         }
     }
     
