@@ -227,6 +227,19 @@ public class PaintingTests
         Assert.Equal(0, Canvas(again, new Vector2(-1, -2)).a);
     }
 
+    // without a template the zone is the screen's size, wherever the drawable stands
+    [Fact]
+    public void WithoutTemplateTheZoneIsTheScreenAwayFromTheOrigin()
+    {
+        Engine.Reset();
+        Page();
+        var d = Drawable(false, "free");
+        d.transform.position = new Vector3(3, 2, 0);
+        var screen = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height)) - Camera.main.ScreenToWorldPoint(Vector3.zero);
+        Assert.Equal(screen.x, d.DrawingZoneBounds.size.x, 3);
+        Assert.Equal(screen.y, d.DrawingZoneBounds.size.y, 3);
+    }
+
     [Fact]
     public void ScreenFaderFlashesOutThenIn()
     {
@@ -286,5 +299,18 @@ public class PaintingTests
         Input.SetMouseButton(0, true);
         Engine.Frame();             // a new press starts a new stroke
         Assert.Equal(191, dab(8));
+    }
+
+    // a tile shows each texel one canvas unit wide, centred on its whole coordinate, the edge texels shared with the neighbours
+    [Fact]
+    public void TileShowsItsTexelsAtTheirCanvasCoordinates()
+    {
+        Engine.Reset();
+        var painter = new CanvasPainter_CPU { Parent = new GameObject("Canvas").transform, TileSize = 16 };
+        painter.Brush = new CanvasPainterBrush { BrushSize = 3, Color = Red };
+        painter.Begin();
+        painter.Paint(20, 8);
+        painter.End();
+        Assert.Equal(new Rect(14.5f, -0.5f, 16, 16), painter.Tiles[new Vector2i(1, 0)].mesh.FullUVRect());
     }
 }
