@@ -42,7 +42,7 @@ public class MgBaseJSONData<T> where T : MgBaseJSONData<T>
             File.WriteAllText(path, JsonUtility.ToJson(this, prettyPrint));
             return true;
         }
-        catch (IOException e)
+        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
         {
             Debug.LogWarning(("MgBaseJSONData: can't write '" + path + "': " + e.Message).AddTime());
             return false;
