@@ -93,9 +93,9 @@ public class CustomAudioModeBtn : MonoBehaviour
 			GameObject go = Resources.Load(uriAudioObject) as GameObject;
 			if (go != null)
 			{
-				var name = "_ralvalioAuto_" + go.name;
+				var instanceName = "_ralvalioAuto_" + go.name;
 				go = (GameObject) Instantiate(go);
-				go.name = name;
+				go.name = instanceName;
 				DontDestroyOnLoad(go);
 				_audio = go.GetComponent<AudioSource>();
 			}

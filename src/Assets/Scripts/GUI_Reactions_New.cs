@@ -473,7 +473,7 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 			string widget_name = widget.name;
 			
 			string metaInfo = SplitStr(ref widget_name, ":");
-			string setColor = SplitStr(ref metaInfo, "=");
+			string color_spec = SplitStr(ref metaInfo, "=");
 			
 			WidgetWobbleReaction wobble = widget.GetComponent<WidgetWobbleReaction>();
 			
@@ -694,14 +694,14 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 
 
 		int random_color = 0;
-		int reverted = UnityEngine.Random.Range(0, n_unused);
+		int pick = UnityEngine.Random.Range(0, n_unused);
 		for(int i = 0; i < n_colors; i++) {
 			if(random_color_used[i]) continue;
-			if(reverted == 0) {
+			if(pick == 0) {
 				random_color = i;
 				break;
 			}
-			reverted--;
+			pick--;
 		}
 
 		random_color_used[random_color] = true;
@@ -767,15 +767,15 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 		
 		if (analysis_settings == null) return;
 		
-		string ws_section = SplitStr(ref name, ":");
-		string metaInfo = SplitStr(ref ws_section, "=");
+		string metaInfo = SplitStr(ref name, ":");
+		string color_spec = SplitStr(ref metaInfo, "=");
 
-		if (metaInfo=="random")
+		if (color_spec=="random")
 		{
 			eraser_select_counter = 0;
 			analysis_settings.MarkerIsEraser = false;
 		}
-		else if (metaInfo=="eraser")
+		else if (color_spec=="eraser")
 		{
 			eraser_select_counter++;
 			analysis_settings.MarkerIsEraser = true;
@@ -786,7 +786,7 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 		{
 			eraser_select_counter = 0;
 			
-			string[] color_values = metaInfo.Split(',');
+			string[] color_values = color_spec.Split(',');
 			
 			int R = int.Parse(color_values[0]);
 			int G = int.Parse(color_values[1]);
@@ -800,15 +800,15 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 		}
 	}
 	
-	private string SplitStr(ref string ws, string sep)
+	private string SplitStr(ref string text, string sep)
 	{
-		int sep_index = ws.IndexOf(sep);
+		int sep_index = text.IndexOf(sep);
 		
 		if (sep_index < 0) return string.Empty;
 		
-		string result = ws.Substring(sep_index + sep.Length);
+		string result = text.Substring(sep_index + sep.Length);
 		
-		ws = ws.Substring(0, sep_index);
+		text = text.Substring(0, sep_index);
 		
 		return result;
 	}

@@ -52,20 +52,20 @@ public class MiniItemController : MonoBehaviour
 		var horse = horses.Find(x => !x.gameObject.name.Contains("_ACT"));
 		if (horse == null) return;
 		
-		GameObject activeObject = horse.gameObject;
-		GameObject activeScenario = source;
+		GameObject activeScenario = horse.gameObject;
+		GameObject activeObject = source;
 		MiniGalleryController.isRunningItem = true;
 		var mi = source.GetComponent<MiniItemController>();
 		mi.enabled = false;
 		DestroyObject(mi);
 		
-		float fadingSpeed = 3;
-		MgScreenFaderController.Run(MageAppFadingMode.OutContinued, fadingSpeed);
+		float fadingTime = 3;
+		MgScreenFaderController.Run(MageAppFadingMode.OutContinued, fadingTime);
 
 		MonoSingleton<MainVoiceController>.Instance.IsEnable(false);
 
 		var runner = GameObject.FindGameObjectWithTag("GameController").GetComponent<MiniGameRunner>();
-		runner.Run(activeScenario, activeObject, fadingSpeed, 0.25f);
+		runner.Run(activeObject, activeScenario, fadingTime, 0.25f);
 	}
 
 	private void Awake()

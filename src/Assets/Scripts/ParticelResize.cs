@@ -40,10 +40,10 @@ public class ParticelResize : BaseBehavior {
 		}
 		if (_pe)
 		{
-			MageAppAspectRatio dim = GlobalSingletonBehaviour<AppState>.instance.aspect;
-			if ( resizeParam.ContainsKey(dim) )
+			MageAppAspectRatio aspect = GlobalSingletonBehaviour<AppState>.instance.aspect;
+			if ( resizeParam.ContainsKey(aspect) )
 			{
-				ResizeParams paramResize = resizeParam[dim];
+				ResizeParams paramResize = resizeParam[aspect];
 				_pe.minSize*=paramResize.scaleSize;
 				_pe.maxSize*=paramResize.scaleSize;
 				if (paramResize.isFullParam)

@@ -31,13 +31,13 @@ public class WidgetSwirlReaction : MonoBehaviour {
 		if(widget == null) return;
 		
 		var mouse = MouseEmulator.Instance;
-		var wiut = SpriteGUIController.Instance.WidgetUnderMouse;
-		var cl = SpriteGUIController.Instance.ClickedWidget;
+		var widget_under_mouse = SpriteGUIController.Instance.WidgetUnderMouse;
+		var clicked_widget = SpriteGUIController.Instance.ClickedWidget;
 		
-		if(wiut == widget) {
-			bool tsd = mouse.GetButtonDown(0);
-			tsd |= mouse.GetButton(0) && cl == widget;
-			if(tsd) {
+		if(widget_under_mouse == widget) {
+			bool triggered = mouse.GetButtonDown(0);
+			triggered |= mouse.GetButton(0) && clicked_widget == widget;
+			if(triggered) {
 				TriggerReaction();
 			}
 		}
@@ -63,9 +63,9 @@ public class WidgetSwirlReaction : MonoBehaviour {
 						GetComponent<Renderer>().material.mainTexture = textures [texture_index];
 					}
 				} else {
-					var ler = tfm.localEulerAngles;
-					ler.z += drot;
-					tfm.localEulerAngles = ler;
+					var euler = tfm.localEulerAngles;
+					euler.z += drot;
+					tfm.localEulerAngles = euler;
 				}
 			} else {
 				ReactionEnded = true;

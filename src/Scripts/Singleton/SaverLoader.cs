@@ -45,20 +45,20 @@ public class SaverLoader
 
     public static string LoadData(string fileName)
     {
-        string sr = string.Empty;
+        string json = string.Empty;
         if (!IsFileFound(fileName) && PlayerPrefs.HasKey(fileName))
         {
-            sr = PlayerPrefs.GetString(fileName, null);
-            return sr;
+            json = PlayerPrefs.GetString(fileName, null);
+            return json;
         }
         try
         {
-            using (StreamReader sr2 = new StreamReader(Path.Combine(Application.persistentDataPath, fileName + ".json"), System.Text.Encoding.Default))
+            using (StreamReader reader = new StreamReader(Path.Combine(Application.persistentDataPath, fileName + ".json"), System.Text.Encoding.Default))
             {
-                sr = sr2.ReadToEnd();
+                json = reader.ReadToEnd();
             }
 
-            return sr;
+            return json;
         }
         catch (Exception e)
         {

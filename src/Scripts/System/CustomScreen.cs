@@ -19,14 +19,14 @@ public class CustomScreen
             Camera cam = Camera.main;
             Vector3 camPos = cam.transform.position;
 
-            float cameraHeight = cam.orthographicSize;
+            float halfHeight = cam.orthographicSize;
             float cameraRatio = cam.aspect;
 
-            this.Height = cameraHeight * 2;
-            this.Width = cameraHeight * cameraRatio * 2;
+            this.Height = halfHeight * 2;
+            this.Width = halfHeight * cameraRatio * 2;
 
-            this.RightTopBorder = new Vector2(camPos.x + cameraHeight * cameraRatio, camPos.y + cameraHeight);
-            this.LeftBottomBorder = new Vector2(camPos.x - cameraHeight * cameraRatio, camPos.y - cameraHeight);
+            this.RightTopBorder = new Vector2(camPos.x + halfHeight * cameraRatio, camPos.y + halfHeight);
+            this.LeftBottomBorder = new Vector2(camPos.x - halfHeight * cameraRatio, camPos.y - halfHeight);
         }
     }
 

@@ -31,10 +31,10 @@ public class RWSwithcerData
 
     public override string ToString()
     {
-        string _tmp = string.Empty;
+        string crossIntText = string.Empty;
         for (int i = 0; i < this.crossInt.Length; i++)
         {
-            _tmp += crossInt[i] + ", ";
+            crossIntText += crossInt[i] + ", ";
         }
         return "{\n" + "  FileVersion: " +
                this.fileVersion + "\n  AppVersion: " +
@@ -42,7 +42,7 @@ public class RWSwithcerData
                this.isRateThisApp + "\n  FirstRate: " +
                this.firstRate + "\n  ViewRate: " +
                this.viewRate + "\n  CrossInt: [ " +
-               _tmp + " ]" + "\n  TypeOfCross: " +
+               crossIntText + " ]" + "\n  TypeOfCross: " +
                this.typeOfCross + "\n  IsBorderCross: " +
                this.isBorderCross + "\n  IsLockItem: " +
                this.isLockItem + "\n}";

@@ -24,10 +24,10 @@ public class RemoteSettingsController : MonoBehaviour
         _crossPosition = RemoteSettings.GetString("PromoPosition", "0,0,0,0,0");
         PlayerPrefs.SetString("PromoPosition", _crossPosition);
 
-        string[] posNum = _crossPosition.Split(',');
-        foreach (string tmp in posNum)
+        string[] positions = _crossPosition.Split(',');
+        foreach (string position in positions)
         {
-            if (tmp != "0")
+            if (position != "0")
             {
                 _promoNum++;
             }

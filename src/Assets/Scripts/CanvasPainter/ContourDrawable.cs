@@ -407,10 +407,10 @@ public class ContourDrawable : MonoBehaviour
     {
         Collider c = this.GetComponent<Collider>();
         ObjectUtils.TryDestroy(c);
-        Uni2DSprite psi = this.GetComponent<Uni2DSprite>();
-        if (psi != null)
+        Uni2DSprite sprite = this.GetComponent<Uni2DSprite>();
+        if (sprite != null)
         {
-            psi.enabled = false;
+            sprite.enabled = false;
         }
         var cas = MonoBehaviourSingleton<ContourAnalyzisSettings>.Instance;
         if (LoadUserDataAtStart || cas == null)
@@ -551,7 +551,7 @@ public class ContourDrawable : MonoBehaviour
                 var mat = PaintingMaterial;
                 if (k == 1)
                 {
-                    SetShaderKeepQueue(mat, PaintingShader1);
+                    SetShaderKeepQueue(mat, FillingShader);
                 }
                 else
                 {
@@ -816,13 +816,13 @@ public class ContourDrawable : MonoBehaviour
     {
         var cas = MonoBehaviourSingleton<ContourAnalyzisSettings>.Instance;
         Vector3 pos = Vector3.zero;
-        int pm = 0;
-        this.CalculateMouse(out pos, out pm);
+        int paint_mode = 0;
+        this.CalculateMouse(out pos, out paint_mode);
         if (cas.MarkerIsEraser)
         {
-            pm *= -1;
+            paint_mode *= -1;
         }
-        if (pm != 0)
+        if (paint_mode != 0)
         {
             this.TimeSinceMousePress = Time.time;
         }
@@ -839,16 +839,16 @@ public class ContourDrawable : MonoBehaviour
             }
             if (startedOnWidget)
             {
-                pm = 0;
+                paint_mode = 0;
             }
         }
         painter.EraserMode = cas.MarkerIsEraser;
         UpdateBrush();
         painter.PaintMode = cas.PaintMode;
         stroke_length = 0;
-        if (pm != 0)
+        if (paint_mode != 0)
         {
-            painter.EraserMode = pm < 0;
+            painter.EraserMode = paint_mode < 0;
             UpdateBrush();
             int bake = 0;
             if (FadeAlpha == 1)
@@ -903,7 +903,7 @@ public class ContourDrawable : MonoBehaviour
             r *= this.deriv_info.Metadata.AverageRadius;
             r *= PaintingPixmap.size.min;
         }
-        float rad = r * 2;
+        float diameter = r * 2;
         Color32 color = painter.EraserMode ? (Color32)Color.white : cas.MarkerColor;
         if (Input.touchPressureSupported)
         {
@@ -912,13 +912,13 @@ public class ContourDrawable : MonoBehaviour
             float kr = cas.PenPressureRadius.Evaluate(pr) * cas.PenAngleRadius.Evaluate(pa);
             float ko = cas.PenPressureOpacity.Evaluate(pr) * cas.PenAngleOpacity.Evaluate(pa);
             float ki = cas.PenPressureInterval.Evaluate(pr) * cas.PenAngleInterval.Evaluate(pa);
-            rad *= kr;
+            diameter *= kr;
             color.a = (byte)Mathf.Clamp(color.a * ko, 0, 255);
             interval_scale = ki > 1 ? 1/ki : 1;
         }
         var brush_preset = cas.ActiveBrushPreset(painter.EraserMode);
         var collection = brush_preset.GetBrushCollection(this);
-        collection.Update(rad * brush_preset.scale, color);
+        collection.Update(diameter * brush_preset.scale, color);
     }
 
     Vector2 last_paint_pos;
@@ -1056,7 +1056,7 @@ public class ContourDrawable : MonoBehaviour
 
     Material _PaintingMaterial;
     Shader PaintingShader;
-    Shader PaintingShader1;
+    Shader FillingShader;
     Material PaintingMaterial
     {
         get
@@ -1083,7 +1083,7 @@ public class ContourDrawable : MonoBehaviour
                         ContourDerivativeInfo.SetVectorKeyword(_PaintingMaterial, false);
                     }
                     PaintingShader = _PaintingMaterial.shader;
-                    PaintingShader1 = Shader.Find("Custom/FillingShader");
+                    FillingShader = Shader.Find("Custom/FillingShader");
                 }
             }
             return _PaintingMaterial;
@@ -1397,16 +1397,16 @@ public class ContourDrawable : MonoBehaviour
         int bgn2 = mb23 <= 0 ? 0 : -1;
         int bgn3 = mb33 <= 0 ? 0 : -1;
 
-        int POT_x = tex_size.x;
-        int POT_y = tex_size.y;
-        BakedMaskPixmap = new Pixmap<Color32>(POT_x, POT_y);
-        Pixmap<Color32> BakedZonePixmap = new Pixmap<Color32>(POT_x, POT_y);
+        int size_x = tex_size.x;
+        int size_y = tex_size.y;
+        BakedMaskPixmap = new Pixmap<Color32>(size_x, size_y);
+        Pixmap<Color32> BakedZonePixmap = new Pixmap<Color32>(size_x, size_y);
         {
             t = Time.realtimeSinceStartup;
             Pixmap<Color32> pm0 = (Pixmap<Color32>)deriv_tex;
-            log += "Resize" + type + " " + POT_x + "x" + POT_y + " = " + (Time.realtimeSinceStartup - t) + "; ";
-            int t_r = cas.TileSize - 1;
-            Pixmap<bool> tile_map = new Pixmap<bool>((POT_x + 1) / t_r + 1, (POT_y + 1) / t_r + 1);
+            log += "Resize" + type + " " + size_x + "x" + size_y + " = " + (Time.realtimeSinceStartup - t) + "; ";
+            int texels_per_tile = cas.TileSize - 1;
+            Pixmap<bool> tile_map = new Pixmap<bool>((size_x + 1) / texels_per_tile + 1, (size_y + 1) / texels_per_tile + 1);
             float thk = 0;
             Vector2 msk_scale = MaskDFSize.Div(tex_size);
             Vector2 sdf_px = 1.0f/255.0f * msk_scale;
@@ -1417,20 +1417,20 @@ public class ContourDrawable : MonoBehaviour
             float fg_R = 0.5f + cas.BakeCutoffLevelOffset.y * shift;
             float bg_S = 0.5f + cas.BakeCutoffLevelOffset.z * shift;
             float bg_E = 0.5f + cas.BakeCutoffLevelOffset.w * shift;
-            Pixmap<Color32> pm1 = pm0.Resampled(POT_x, POT_y, false);
+            Pixmap<Color32> pm1 = pm0.Resampled(size_x, size_y, false);
             {
                 t = Time.realtimeSinceStartup;
                 Pixmap<Color32> src = pm1;
-                int flat_L = (int)(fg_L * 255.0f);
-                int flat_R = (int)(fg_R * 255.0f);
-                int blat_S = (int)(bg_S * 255.0f);
-                int blat_E = (int)(bg_E * 255.0f);
-                int _fg_k = Mathf.RoundToInt(thi);
-                int _bg_k = Mathf.Max(_fg_k, 1);
-                int _fg_L = flat_L + 255 / _bg_k - 1;
-                int _fg_R = flat_R + 255 / _bg_k - 1;
-                int _bg_S = blat_S + 255 / _bg_k - 1;
-                int _bg_E = blat_E + 255 / _bg_k - 1;
+                int lo_L = (int)(fg_L * 255.0f);
+                int lo_R = (int)(fg_R * 255.0f);
+                int lo_S = (int)(bg_S * 255.0f);
+                int lo_E = (int)(bg_E * 255.0f);
+                int ramp_gain = Mathf.RoundToInt(thi);
+                int safe_ramp_gain = Mathf.Max(ramp_gain, 1);
+                int hi_L = lo_L + 255 / safe_ramp_gain - 1;
+                int hi_R = lo_R + 255 / safe_ramp_gain - 1;
+                int hi_S = lo_S + 255 / safe_ramp_gain - 1;
+                int hi_E = lo_E + 255 / safe_ramp_gain - 1;
                 Color32[] srcp = src.pixels;
                 Color32[] dstp = BakedMaskPixmap.pixels;
                 Color32[] zone_p = BakedZonePixmap.pixels;
@@ -1442,10 +1442,10 @@ public class ContourDrawable : MonoBehaviour
                     int g1 = sample.g;
                     int a2 = sample.b;
                     int a3 = sample.a;
-                    r0 = r0 <= flat_L ? 0 : r0 <= _fg_L ? (r0 - flat_L) * _fg_k : 255;
-                    g1 = g1 <= flat_R ? 0 : g1 <= _fg_R ? (g1 - flat_R) * _fg_k : 255;
-                    a2 = a2 <= blat_S ? 0 : a2 <= _bg_S ? (a2 - blat_S) * _fg_k : 255;
-                    a3 = a3 <= blat_E ? 0 : a3 <= _bg_E ? (a3 - blat_E) * _fg_k : 255;
+                    r0 = r0 <= lo_L ? 0 : r0 <= hi_L ? (r0 - lo_L) * ramp_gain : 255;
+                    g1 = g1 <= lo_R ? 0 : g1 <= hi_R ? (g1 - lo_R) * ramp_gain : 255;
+                    a2 = a2 <= lo_S ? 0 : a2 <= hi_S ? (a2 - lo_S) * ramp_gain : 255;
+                    a3 = a3 <= lo_E ? 0 : a3 <= hi_E ? (a3 - lo_E) * ramp_gain : 255;
                     
                     sample.r = (byte)r0;
                     sample.g = (byte)g1;
@@ -1605,7 +1605,7 @@ public class ContourDrawable : MonoBehaviour
         this.AllowedTiles = null;
         this.NonemptyTiles = null;
         PaintingShader = null;
-        PaintingShader1 = null;
+        FillingShader = null;
         _PaintingMaterial = _PaintingMaterial.Dispose();
         if (_painter != null)
         {
@@ -1638,7 +1638,7 @@ public class ContourDrawable : MonoBehaviour
         this.AllowedTiles = null;
         this.NonemptyTiles = null;
         PaintingShader = null;
-        PaintingShader1 = null;
+        FillingShader = null;
         if (_painter != null)
         {
             _painter.Dispose();
@@ -1679,10 +1679,10 @@ public class ContourDrawable : MonoBehaviour
         LoadUserDataAtStart = false;
         PaintingTexture = null;
         LoadedUserTextureMaterial = null;
-        var amup = this.GetComponent<AntialiasUpdater>();
-        if (amup != null)
+        var updater = this.GetComponent<AntialiasUpdater>();
+        if (updater != null)
         {
-            Destroy(amup);
+            Destroy(updater);
         }
     }
 
@@ -1724,17 +1724,17 @@ public class ContourDrawable : MonoBehaviour
     
     string UserPaintingSavePath(string superdir)
     {
-        string venough_suffix;
+        string relative_path;
         if (HasTemplate)
         {
-            venough_suffix = deriv_info.SrcPath;
+            relative_path = deriv_info.SrcPath;
         }
         else
         {
-            venough_suffix = (SaveTilesGlobal ? "GlobalTiles/" : deriv_info.SrcPath + "_") + name;
+            relative_path = (SaveTilesGlobal ? "GlobalTiles/" : deriv_info.SrcPath + "_") + name;
         }
-        venough_suffix = superdir + '/' + venough_suffix;
-        return Application.persistentDataPath + '/' + venough_suffix + ".painting";
+        relative_path = superdir + '/' + relative_path;
+        return Application.persistentDataPath + '/' + relative_path + ".painting";
     }
 
     public bool UserPaintingExists

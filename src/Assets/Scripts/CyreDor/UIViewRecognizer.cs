@@ -9,7 +9,7 @@ public class UIViewRecognizer : MonoBehaviour
 
     private AppState _appState;
     private bool _destroyingView;
-    private GameObject _obj;    
+    private GameObject _uiContainer;    
     private OpenUIView _exitView;
     private float _timeClose;
     
@@ -26,11 +26,11 @@ public class UIViewRecognizer : MonoBehaviour
         {
             return;
         }
-        _obj = GameObject.Find(uiViewName);
+        _uiContainer = GameObject.Find(uiViewName);
 
-        if (_obj != null)
+        if (_uiContainer != null)
         {
-            CloseUIView closeBtn = System.Array.Find(_obj.GetComponentsInChildren<CloseUIView>(), c => c.GetType() == typeof(CloseUIView));
+            CloseUIView closeBtn = System.Array.Find(_uiContainer.GetComponentsInChildren<CloseUIView>(), c => c.GetType() == typeof(CloseUIView));
 
             if (closeBtn == null)
             {
@@ -59,10 +59,10 @@ public class UIViewRecognizer : MonoBehaviour
     {
         if (_destroyingView)
         {
-            if (_obj == null || Time.time - _timeClose > 1f)
+            if (_uiContainer == null || Time.time - _timeClose > 1f)
             {
                 _destroyingView = false;
-                _obj = null;
+                _uiContainer = null;
             }
         }
         else if (Input.GetKeyUp(KeyCode.Escape))
@@ -117,6 +117,6 @@ public class UIViewRecognizer : MonoBehaviour
         }
         _appState = null;        
         _exitView = null;       
-        _obj = null;  
+        _uiContainer = null;  
     }
 }

@@ -21,7 +21,7 @@ public class SoundBtnReaction : ButtonWidget
     private Vector2 _target;
     private float _smoothTime = 0.15f;
     private float _xVelocity = 0f;
-    private CustomAudioModeBtn _audioS;
+    private CustomAudioModeBtn _audioModeButton;
     private const string _scnVoiceVolume = "[vol]";
 
     private void SetValue(string nameVar, float varValue)
@@ -47,9 +47,9 @@ public class SoundBtnReaction : ButtonWidget
     {
         base.DoTouch();
         this._isCanMove = true;
-        if (mode == SoundMode.music && _audioS)
+        if (mode == SoundMode.music && _audioModeButton)
         {
-            if (_audioS.Mode == 1)
+            if (_audioModeButton.Mode == 1)
             {
                 this._target = new Vector2(131f, this.button.transform.localPosition.y);                
             }
@@ -57,7 +57,7 @@ public class SoundBtnReaction : ButtonWidget
             {
                 this._target = new Vector2(245f, this.button.transform.localPosition.y);
             }
-            _audioS.DependencyDoTouch();
+            _audioModeButton.DependencyDoTouch();
         }
         if (mode == SoundMode.voice)
         {
@@ -78,9 +78,9 @@ public class SoundBtnReaction : ButtonWidget
             }            
         }
         int toSend = -1;
-        if (mode == SoundMode.music && _audioS)
+        if (mode == SoundMode.music && _audioModeButton)
         {
-            toSend = this._audioS.Mode;
+            toSend = this._audioModeButton.Mode;
         }
         else if (mode == SoundMode.voice)
         {
@@ -95,10 +95,10 @@ public class SoundBtnReaction : ButtonWidget
 
     private void Start()
     {
-        this._audioS = GameObject.Find("button_sing").GetComponent<CustomAudioModeBtn>();
-        if (mode == SoundMode.music && _audioS)
+        this._audioModeButton = GameObject.Find("button_sing").GetComponent<CustomAudioModeBtn>();
+        if (mode == SoundMode.music && _audioModeButton)
         {
-            if (_audioS.Mode == 1)
+            if (_audioModeButton.Mode == 1)
             {
                 button.transform.localPosition = new Vector3(245, this.button.transform.localPosition.y, this.button.transform.localPosition.z);
             }

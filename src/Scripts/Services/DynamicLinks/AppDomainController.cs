@@ -14,7 +14,7 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 
 		_appDomains = AppSettings.instance.appDomain;
 		_appLinkLocal = new Dictionary<string, bool>();
-		_refreshStatus = AppSettings.instance.refreshAppLinksWhenOnPause;
+		_refreshWhenOnPause = AppSettings.instance.refreshAppLinksWhenOnPause;
 		_appType = AppSettings.instance.appInfo.activeAppType;
 
 		foreach (string key in _appDomains.Keys)
@@ -34,7 +34,7 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 
 	private void OnApplicationPause(bool pauseStatus)
 	{
-		if (pauseStatus == true || _refreshStatus == false) 
+		if (pauseStatus == true || _refreshWhenOnPause == false) 
 		{
 			return;
 		}
@@ -296,6 +296,6 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 
 	private Dictionary<string, bool> _appLinkLocal;
 	private Dictionary<string, AppSettings.AppDomainSettings> _appDomains;
-	private bool        _refreshStatus;
+	private bool        _refreshWhenOnPause;
 	private MageAppType _appType;
 }

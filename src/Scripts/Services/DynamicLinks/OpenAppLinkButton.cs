@@ -58,7 +58,7 @@ public class OpenAppLinkButton : ButtonWidget
 	public bool addListenerRefreshAppLink = true;
 	protected override void DoAwake()
 	{
-		_appsIdentifiersController = AppDomainController.instance;
+		_appDomainController = AppDomainController.instance;
 		if (addListenerRefreshAppLink)
 		{
 			Messenger.AddListener<string, bool>("mg_adChangeStateAppLink", OnRefreshAppLink);
@@ -69,7 +69,7 @@ public class OpenAppLinkButton : ButtonWidget
 
 	protected override void DoStart()
 	{
-        appIsInstalled = _appsIdentifiersController.AppIsInstalled(appKey,true);
+        appIsInstalled = _appDomainController.AppIsInstalled(appKey,true);
 	}
     bool _parentalGateState = true;
 
@@ -80,7 +80,7 @@ public class OpenAppLinkButton : ButtonWidget
 
 	protected override void DoTouch()
 	{
-        appIsInstalled = _appsIdentifiersController.AppIsInstalled(appKey,true);
+        appIsInstalled = _appDomainController.AppIsInstalled(appKey,true);
         Analytics.CustomEvent("AppLink", new Dictionary<string, object>
                 {
                     { "action", "touch" },
@@ -90,12 +90,12 @@ public class OpenAppLinkButton : ButtonWidget
         {
             AppState.instance.parentalGateSvc.CreateUIView((MonoBehaviour p) =>
             {
-                _appsIdentifiersController.GoAppLink(appKey);
+                _appDomainController.GoAppLink(appKey);
             });
         }
         else
         {
-            _appsIdentifiersController.GoAppLink(appKey);
+            _appDomainController.GoAppLink(appKey);
         }
 	}
 
@@ -107,5 +107,5 @@ public class OpenAppLinkButton : ButtonWidget
 		}
 	}
     private bool _appIsInstalled;
-	private AppDomainController _appsIdentifiersController;
+	private AppDomainController _appDomainController;
 }

@@ -4,7 +4,7 @@ using UnityEngine.Analytics;
 
 public class AnalyticTimeHolder : MonoBehaviour {
 	private float _startTime;
-	private float _stopTime;
+	private float _elapsedTime;
 	private string _curPoint;
 
 	private void DetectScenarioPoint(string point)
@@ -32,9 +32,9 @@ public class AnalyticTimeHolder : MonoBehaviour {
 	private void SavePointTime()
 	{
 		if ( string.IsNullOrEmpty (_curPoint) ) return;
-		_stopTime = Time.time - _startTime;
+		_elapsedTime = Time.time - _startTime;
 		string rAnalytics = "GameTime";
-		var event_params = new Dictionary<string, object> {{_curPoint, _stopTime}};
+		var event_params = new Dictionary<string, object> {{_curPoint, _elapsedTime}};
 		Analytics.CustomEvent(rAnalytics, event_params);
 		_curPoint = null;
 	}

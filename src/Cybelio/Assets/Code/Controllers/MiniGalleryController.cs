@@ -138,7 +138,7 @@ public partial class MiniGalleryController : BaseBehavior {
 	private float timeSwipeReaction = 0.25f;
 
 	//Item Size
-	private float _x1 = 0f;
+	private float _itemW = 0f;
 	private float _itemDistance = 240f;
 	private float _itemWFull = 380f;
 	private float _galerryH = 464f;
@@ -611,9 +611,9 @@ public partial class MiniGalleryController : BaseBehavior {
 		_itemDistance = ItemDistanceByAspect [_aspect];
 		
 		Bounds _sourceBoxBounds = sourceBoxes [0].GetComponent<Renderer>().bounds;
-		_x1 = _sourceBoxBounds.size.x;
+		_itemW = _sourceBoxBounds.size.x;
 
-		_itemWFull = Mathf.RoundToInt(_x1 + _itemDistance);
+		_itemWFull = Mathf.RoundToInt(_itemW + _itemDistance);
 		_galerryH =  _sourceBoxBounds.size.y + 64;
 
 		_galleryBounds = new Bounds(_sourceBoxBounds.center, new Vector3(_itemWFull*3, _galerryH, 0));
@@ -632,18 +632,18 @@ public partial class MiniGalleryController : BaseBehavior {
 
 		for (int i = 0; i < countDraft; i++) {
 			GameObject _packInfo = _dataSource.transform.GetChild(i).gameObject;
-			int _packIndex = _packInfo.GetComponent<MiniItemController>().packIndex;
+			int _itemPackIndex = _packInfo.GetComponent<MiniItemController>().packIndex;
 
-			if(_packIndex < 0 || _packIndex > 5){
-				_packIndex = 0;
+			if(_itemPackIndex < 0 || _itemPackIndex > 5){
+				_itemPackIndex = 0;
 			}
 
 			//Create Active Window on scene
-			GameObject _newBox = (GameObject)Instantiate(sourceBoxes[_packIndex], 
+			GameObject _newBox = (GameObject)Instantiate(sourceBoxes[_itemPackIndex], 
 			                                             Vector3.zero,
 			                                             Quaternion.identity);
 
-			_newBox.name = sourceBoxes[_packIndex].name + i.ToString();
+			_newBox.name = sourceBoxes[_itemPackIndex].name + i.ToString();
 
 			_items.Add ( (int)_newItemPos.x, _newBox);
 			_newBox.transform.parent = base.transform;
@@ -662,7 +662,7 @@ public partial class MiniGalleryController : BaseBehavior {
 
 				MiniItemController _sandBoxController = _item.GetComponent<MiniItemController> ();
 				_sandBoxController.source = _packInfo;
-				_sandBoxController.packIndex = _packIndex;
+				_sandBoxController.packIndex = _itemPackIndex;
 			foreach (Looker l in _item.GetComponentsInChildren<Looker>(true)) {
 				DestroyObject (l);
 			}
@@ -800,7 +800,7 @@ public partial class MiniGalleryController : BaseBehavior {
 
 		Vector2 _constPixels = TouchKit.instance.pixelsToUnityUnitsMultiplier;
 
-		float velocity = _constPixels.x;
+		float unitsPerPixel = _constPixels.x;
 		float pixelIsPerCm = TouchKit.instance.ScreenPixelsPerCm;
 
 		float swipeVelocity = 0;
@@ -829,7 +829,7 @@ public partial class MiniGalleryController : BaseBehavior {
 				return;
 
 			if (r.state == TKGestureRecognizerState.Recognized) {
-				swipeVelocity = velocity * r.swipeVelocity * pixelIsPerCm;
+				swipeVelocity = unitsPerPixel * r.swipeVelocity * pixelIsPerCm;
 				swipeStartTime = Time.time;
 				if(r.completedSwipeDirection == TKSwipeDirection.Left){
 					swipeVelocity = -swipeVelocity;
@@ -857,7 +857,7 @@ public partial class MiniGalleryController : BaseBehavior {
 			
 			_v_cached = base.transform.localPosition;
 
-			_v_cached.x += velocity * r.deltaTranslation.x;
+			_v_cached.x += unitsPerPixel * r.deltaTranslation.x;
 
 			UpdateScrollBox (_v_cached);
 		};
@@ -929,13 +929,13 @@ public partial class MiniGalleryController : BaseBehavior {
 				int _mLocal = (int)__minLocal + 5 * (int)_itemWFull;
 				SortedDictionary<int, GameObject> _newItems = new SortedDictionary<int, GameObject> ();
 
-				foreach (int many in _items.Keys) {
-					if (many > _mLocal) {
-						_pos = _items [many].transform.localPosition;
+				foreach (int key in _items.Keys) {
+					if (key > _mLocal) {
+						_pos = _items [key].transform.localPosition;
 						_pos.x -= __galleryShift;
-						_items [many].transform.localPosition = _pos;
+						_items [key].transform.localPosition = _pos;
 					}
-					_newItems.Add ((int)_items [many].transform.localPosition.x, _items [many]);
+					_newItems.Add ((int)_items [key].transform.localPosition.x, _items [key]);
 				}
 				_items.Clear ();
 				_items = null;
@@ -948,13 +948,13 @@ public partial class MiniGalleryController : BaseBehavior {
 				int _mLocal = (int)__maxLocal - 5 * (int)_itemWFull;
 				SortedDictionary<int, GameObject> _newItems = new SortedDictionary<int, GameObject> ();
 
-				foreach (int many in _items.Keys) {
-					if (many < _mLocal) {
-						_pos = _items [many].transform.localPosition;
+				foreach (int key in _items.Keys) {
+					if (key < _mLocal) {
+						_pos = _items [key].transform.localPosition;
 						_pos.x += __galleryShift;
-						_items [many].transform.localPosition = _pos;
+						_items [key].transform.localPosition = _pos;
 					}
-					_newItems.Add ((int)_items [many].transform.localPosition.x, _items [many]);
+					_newItems.Add ((int)_items [key].transform.localPosition.x, _items [key]);
 				}
 				_items.Clear ();
 				_items = null;
@@ -1024,8 +1024,8 @@ public partial class MiniGalleryController : BaseBehavior {
 			
 			float _scale = 1f;
 			
-			if (Mathf.Abs (_x) < _x1) {
-				_scale += activeItemGrowth * Mathf.Sin ((_x1 - Mathf.Abs (_x)) / _x1 * PI05);
+			if (Mathf.Abs (_x) < _itemW) {
+				_scale += activeItemGrowth * Mathf.Sin ((_itemW - Mathf.Abs (_x)) / _itemW * PI05);
 			}
 			
 			item.transform.localScale = new Vector3 (_scale, _scale, 1);
@@ -1200,10 +1200,10 @@ public partial class MiniGalleryController : BaseBehavior {
 					
 					Bounds _parBounds = CrossUtils.GetRendBounds (_newBox.transform.gameObject);
 
-					GameObject _ncp = (GameObject)Instantiate (newAdsPromo);
-					_ncp.transform.parent = _newBox.transform;
-					_ncp.transform.localPosition = new Vector3 (0, -270, -10);
-					_ncp.transform.localScale = new Vector3 (0.82f, 0.82f, 1);
+					GameObject _adsPromo = (GameObject)Instantiate (newAdsPromo);
+					_adsPromo.transform.parent = _newBox.transform;
+					_adsPromo.transform.localPosition = new Vector3 (0, -270, -10);
+					_adsPromo.transform.localScale = new Vector3 (0.82f, 0.82f, 1);
 					
 					cross.SetParent (_newBox.transform, new Vector3 (0, 60f, -5), 0.83f * Vector3.one);
 					
@@ -1260,19 +1260,19 @@ public partial class MiniGalleryController : BaseBehavior {
 				}
 
 				if (!_isRight) {
-					int _tmpItm = _item.Key;
+					int _removedKey = _item.Key;
 					SortedDictionary<int, GameObject> _newItems = new SortedDictionary<int, GameObject> ();
 
 					foreach (var _itemsKVP in _items) {
-						if (_itemsKVP.Key < _tmpItm) {
+						if (_itemsKVP.Key < _removedKey) {
 							_newItems.Add (_itemsKVP.Key, _itemsKVP.Value);
-						} else if (_itemsKVP.Key > _tmpItm) {
+						} else if (_itemsKVP.Key > _removedKey) {
 							_newItems.Add (_itemsKVP.Key - (int)_itemWFull, _itemsKVP.Value);
 							_itemsKVP.Value.transform.position -= Vector3.right * _itemWFull;
 						}
 					}
 					
-					Destroy (_items [_tmpItm]);
+					Destroy (_items [_removedKey]);
 					_items = _newItems;
 					
 					__galleryLength -= _itemWFull;

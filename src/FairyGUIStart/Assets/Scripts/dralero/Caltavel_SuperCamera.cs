@@ -4,7 +4,7 @@ using System.Collections;
 [ExecuteInEditMode]
 public class Caltavel_SuperCamera : MonoBehaviour {
 	
-	Camera mc ;
+	Camera mainCamera ;
 	
 	public Vector2 RectSize;
 	public Vector3 CamPos;
@@ -46,15 +46,15 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 	private float LeftBoard;
 	
 	//линии с углов камеры
-	private Vector3 gui1;
-	private Vector3 gui2;
-	private Vector3 gui3;
-	private Vector3 gui4;
+	private Vector3 frameTopRight;
+	private Vector3 frameBottomRight;
+	private Vector3 frameBottomLeft;
+	private Vector3 frameTopLeft;
 	
-	private Vector3 gui5;
-	private Vector3 gui6;
-	private Vector3 gui7;
-	private Vector3 gui8;
+	private Vector3 smallFrameTopRight;
+	private Vector3 smallFrameBottomRight;
+	private Vector3 smallFrameBottomLeft;
+	private Vector3 smallFrameTopLeft;
 	
 	///-------------------------DANCING MODE-------------------------------
 	
@@ -71,7 +71,7 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 	
 
 	void Start () {
-		mc = Camera.main;
+		mainCamera = Camera.main;
 	}
 
 	void LateUpdate () {
@@ -83,7 +83,7 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 		
 		
 		CalcBoardSize ();
-		mc.transform.position = UsedCamPos;
+		mainCamera.transform.position = UsedCamPos;
 		CalcCamSize ();
 		OnGUI ();
 	}
@@ -103,16 +103,16 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 	}
 	
 	void OnGUI (){
-		Debug.DrawLine(gui1, gui2, Color.red);
-		Debug.DrawLine(gui2, gui3, Color.red);
-		Debug.DrawLine(gui3, gui4, Color.red);
-		Debug.DrawLine(gui4, gui1, Color.red);
+		Debug.DrawLine(frameTopRight, frameBottomRight, Color.red);
+		Debug.DrawLine(frameBottomRight, frameBottomLeft, Color.red);
+		Debug.DrawLine(frameBottomLeft, frameTopLeft, Color.red);
+		Debug.DrawLine(frameTopLeft, frameTopRight, Color.red);
 		
 		
-		Debug.DrawLine(gui5, gui6, Color.blue);
-		Debug.DrawLine(gui6, gui7, Color.blue);
-		Debug.DrawLine(gui7, gui8, Color.blue);
-		Debug.DrawLine(gui8, gui5, Color.blue);
+		Debug.DrawLine(smallFrameTopRight, smallFrameBottomRight, Color.blue);
+		Debug.DrawLine(smallFrameBottomRight, smallFrameBottomLeft, Color.blue);
+		Debug.DrawLine(smallFrameBottomLeft, smallFrameTopLeft, Color.blue);
+		Debug.DrawLine(smallFrameTopLeft, smallFrameTopRight, Color.blue);
 		
 	}
 
@@ -136,48 +136,48 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 		Vector3 guiPos = GUICamera.transform.position;
 		
 		float aspect = GUICamera.aspect;
-		float p1 = GUICamera.orthographicSize;
-		float p2 = GUICamera.orthographicSize*aspect;
+		float halfHeight = GUICamera.orthographicSize;
+		float halfWidth = GUICamera.orthographicSize*aspect;
 		
 		Bounds bounds = new Bounds();
 		
 		if (_UpBoard!=null){
 			bounds = getBounds(_UpBoard.transform);
 
-			if (bounds.size == new Vector3(0, 0, 0) || bounds.min.y>guiPos.y+p1){
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.min.y>guiPos.y+halfHeight){
 				UpBoard = 0;
 			}else{
-				UpBoard = (guiPos.y+p1 - bounds.min.y)/p1/2;	//1 экран = 2 и возможно выход за пределы экрана
+				UpBoard = (guiPos.y+halfHeight - bounds.min.y)/halfHeight/2;	//1 экран = 2 и возможно выход за пределы экрана
 			}
 		}
 		
 		if (_DownBoard!=null) {
 			bounds = getBounds(_DownBoard.transform);
 
-			if (bounds.size == new Vector3(0, 0, 0) || bounds.max.y<guiPos.y-p1){
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.max.y<guiPos.y-halfHeight){
 				DownBoard = 0;
 			}else{
-				DownBoard = (bounds.max.y - guiPos.y+p1)/p1/2;
+				DownBoard = (bounds.max.y - guiPos.y+halfHeight)/halfHeight/2;
 			}
 		}
 		
 		if (_RightBoard!=null) {
 			bounds = getBounds(_RightBoard.transform);
 
-			if (bounds.size == new Vector3(0, 0, 0) || bounds.min.x>guiPos.x+p2){
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.min.x>guiPos.x+halfWidth){
 				RightBoard = 0;
 			}else{
-				RightBoard = (guiPos.x+p2 - bounds.min.x)/p2/2;
+				RightBoard = (guiPos.x+halfWidth - bounds.min.x)/halfWidth/2;
 			}
 		}
 		
 		if (_LeftBoard!=null) {
 			bounds = getBounds(_LeftBoard.transform);
 
-			if (bounds.size == new Vector3(0, 0, 0) || bounds.max.x<guiPos.x-p2){
+			if (bounds.size == new Vector3(0, 0, 0) || bounds.max.x<guiPos.x-halfWidth){
 				LeftBoard = 0;
 			}else{
-				LeftBoard = (bounds.max.x - guiPos.x + p2)/p2/2;
+				LeftBoard = (bounds.max.x - guiPos.x + halfWidth)/halfWidth/2;
 			}
 		}
 		
@@ -192,7 +192,7 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 		if (UsedRectSize.x<=0 || UsedRectSize.y<=0){
 			return;
 		}
-		aspectCam = mc.aspect;
+		aspectCam = mainCamera.aspect;
 		aspectKey = UsedRectSize.x/UsedRectSize.y;
 		
 		if (BoardSum.x >= 0 && BoardSum.x <= 1 && BoardSum.y >= 0 && BoardSum.y <= 1){
@@ -202,22 +202,22 @@ public class Caltavel_SuperCamera : MonoBehaviour {
 		}
 		
 			if (aspectKey < aspectCamBoard ){
-				mc.orthographicSize = UsedRectSize.y/2/(1-BoardSum.y);
+				mainCamera.orthographicSize = UsedRectSize.y/2/(1-BoardSum.y);
 			}else{
-				mc.orthographicSize = UsedRectSize.x/aspectCam/2/(1-BoardSum.x);
+				mainCamera.orthographicSize = UsedRectSize.x/aspectCam/2/(1-BoardSum.x);
 			}
-		mc.transform.position -= new Vector3(CenterLuft.x*mc.orthographicSize*mc.aspect, CenterLuft.y*mc.orthographicSize, 0)*2;	//центральный луфт перенесен в координаты камеры и умножен для точного указания на пиксели
+		mainCamera.transform.position -= new Vector3(CenterLuft.x*mainCamera.orthographicSize*mainCamera.aspect, CenterLuft.y*mainCamera.orthographicSize, 0)*2;	//центральный луфт перенесен в координаты камеры и умножен для точного указания на пиксели
 		
 		
-		gui1 = CamPos + (Vector3) RectSize/2;	// основная рамка 
-		gui2 = CamPos - Vector3.up*RectSize.y/2+Vector3.right*RectSize.x/2;
-		gui3 = CamPos - (Vector3) RectSize/2;
-		gui4 = CamPos + Vector3.up*RectSize.y/2-Vector3.right*RectSize.x/2;
+		frameTopRight = CamPos + (Vector3) RectSize/2;	// основная рамка 
+		frameBottomRight = CamPos - Vector3.up*RectSize.y/2+Vector3.right*RectSize.x/2;
+		frameBottomLeft = CamPos - (Vector3) RectSize/2;
+		frameTopLeft = CamPos + Vector3.up*RectSize.y/2-Vector3.right*RectSize.x/2;
 		
-		gui5 = CamPos_small + (Vector3) RectSize_small/2;		//малая рамка
-		gui6 = CamPos_small - Vector3.up*RectSize_small.y/2+Vector3.right*RectSize_small.x/2;
-		gui7 = CamPos_small - (Vector3) RectSize_small/2;
-		gui8 = CamPos_small + Vector3.up*RectSize_small.y/2-Vector3.right*RectSize_small.x/2;
+		smallFrameTopRight = CamPos_small + (Vector3) RectSize_small/2;		//малая рамка
+		smallFrameBottomRight = CamPos_small - Vector3.up*RectSize_small.y/2+Vector3.right*RectSize_small.x/2;
+		smallFrameBottomLeft = CamPos_small - (Vector3) RectSize_small/2;
+		smallFrameTopLeft = CamPos_small + Vector3.up*RectSize_small.y/2-Vector3.right*RectSize_small.x/2;
 		
 	}
 	

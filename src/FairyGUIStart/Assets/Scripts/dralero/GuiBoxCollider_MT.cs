@@ -4,7 +4,7 @@ public class GuiBoxCollider_MT : MonoBehaviour {
 	
 	
 	private Renderer[] rend;
-	private BoxCollider[] BC;
+	private BoxCollider[] colliders;
 	
 	
 	public GameObject animDrawGui; // GameObject to get all Renderers components as GUI
@@ -12,21 +12,21 @@ public class GuiBoxCollider_MT : MonoBehaviour {
 	public Camera main;
 	public Camera gui;
 
-	private Vector3 pm;
-	private Vector3 pg;
+	private Vector3 mainCamPos;
+	private Vector3 guiCamPos;
 	
-	private float sm;
-	private float sg;
+	private float mainCamSize;
+	private float guiCamSize;
 	
 	void Start ()
 	{
 		rend = animDrawGui.GetComponentsInChildren<Renderer>();		//один игровой объект для всех рендереров
 		
-		BC = new BoxCollider[rend.Length];
+		colliders = new BoxCollider[rend.Length];
 		
 		for(int i = 0; i < rend.Length; i++)
 		{
-			BC[i] = gameObject.AddComponent<BoxCollider>();
+			colliders[i] = gameObject.AddComponent<BoxCollider>();
 		}
 			
 		Refresh();
@@ -44,37 +44,37 @@ public class GuiBoxCollider_MT : MonoBehaviour {
 		
 		rend = animDrawGui.GetComponentsInChildren<Renderer>();
 		
-		BC = new BoxCollider[rend.Length];
+		colliders = new BoxCollider[rend.Length];
 		
 		for(int i = 0; i < rend.Length; i++)
 		{
-			BC[i] = gameObject.AddComponent<BoxCollider>();
+			colliders[i] = gameObject.AddComponent<BoxCollider>();
 		}
 		
 		Refresh();
 	}
 	private void Refresh ()
 	{
-		pm = main.transform.position;	//эти данные придется обновлять постоянно,
-		pg = gui.transform.position;	//при их стабильности, статические коллайдеры геймобжекты могли быть статичными без апдейта =_=
+		mainCamPos = main.transform.position;	//эти данные придется обновлять постоянно,
+		guiCamPos = gui.transform.position;	//при их стабильности, статические коллайдеры геймобжекты могли быть статичными без апдейта =_=
 		
-		sm = main.orthographicSize;
-		sg = gui.orthographicSize;
+		mainCamSize = main.orthographicSize;
+		guiCamSize = gui.orthographicSize;
 		
 		
 		for(int i=0 ; i < rend.Length; i++)
 		{
 			if (rend[i] != null){
-				Vector3 c = (rend[i].bounds.center-pg)/sg*sm +pm;
+				Vector3 c = (rend[i].bounds.center-guiCamPos)/guiCamSize*mainCamSize +mainCamPos;
 				c.z = -1990f;		//чтобы лежали перед камерой
 			
-				BC[i].center = c;
+				colliders[i].center = c;
 							
-				Vector3 s = rend[i].bounds.size/sg*sm;
+				Vector3 s = rend[i].bounds.size/guiCamSize*mainCamSize;
 				s.z = 1f;		//толщина коллайдера
 			
-				BC[i].size = s;
-				BC[i].enabled = rend[i].enabled && rend[i].gameObject.activeInHierarchy;
+				colliders[i].size = s;
+				colliders[i].enabled = rend[i].enabled && rend[i].gameObject.activeInHierarchy;
 			}else{
 				reRefresh();
 			}

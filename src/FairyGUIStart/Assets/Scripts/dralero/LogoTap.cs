@@ -16,9 +16,9 @@ public class LogoTap : MonoBehaviour {
 		if (__lockProcess) return;
 		__lockProcess = true;
 		
-		SceneFader sc = SceneObjects.FirstComponent<SceneFader>(true, true);
-		if (sc != null) {
-			sc.LoadScene(levelToLoad);
+		SceneFader fader = SceneObjects.FirstComponent<SceneFader>(true, true);
+		if (fader != null) {
+			fader.LoadScene(levelToLoad);
 		}
 	}
 	

@@ -9,9 +9,9 @@ namespace MiniGame
         public float moveSpeed;
         public float delayTime;
 
-        private CustomScreen.StageSize _newStage;
+        private CustomScreen.StageSize _stage;
 
-        private int _isMove = 0;
+        private int _fadeDirection = 0;
         private float _handAlpha;
 
         private Material _handMat;
@@ -27,7 +27,7 @@ namespace MiniGame
         public void InitHand()
         {
             StopAllCoroutines();
-            _newStage.CalcStageSize();
+            _stage.CalcStageSize();
             characterCateg = gameObject.GetComponent<CharacterData>().category;
 
             _handAlpha = hand.GetComponent<Renderer>().material.color.a;
@@ -57,7 +57,7 @@ namespace MiniGame
                     _handAlpha = 0f);
             }
             
-            _isMove = 0;
+            _fadeDirection = 0;
             _handState = HandState.none;
             delayTime += 0.3f;
         }
@@ -66,8 +66,8 @@ namespace MiniGame
         {
             yield return new WaitForSeconds(delayTime);
 
-            float distanceToLeft = Vector2.Distance(transform.position, _newStage.LeftBottomBorder);
-            float distanceToRight = Vector2.Distance(transform.position, _newStage.RightTopBorder);
+            float distanceToLeft = Vector2.Distance(transform.position, _stage.LeftBottomBorder);
+            float distanceToRight = Vector2.Distance(transform.position, _stage.RightTopBorder);
 
             if (_handState == HandState.Move)
             {
@@ -90,7 +90,7 @@ namespace MiniGame
                     -1100);
             }
 
-            _isMove = 1;
+            _fadeDirection = 1;
             _index = -1;
 
         }
@@ -100,10 +100,10 @@ namespace MiniGame
             if(_handState == HandState.Move)
             {
                 
-                float distanceToLeft = Vector2.Distance(transform.position, _newStage.LeftBottomBorder);
-                float distanceToRight = Vector2.Distance(transform.position, _newStage.RightTopBorder);
+                float distanceToLeft = Vector2.Distance(transform.position, _stage.LeftBottomBorder);
+                float distanceToRight = Vector2.Distance(transform.position, _stage.RightTopBorder);
 
-                if (_isMove == 1)
+                if (_fadeDirection == 1)
                 {
                     _handMat.color = new Color(
                         _handMat.color.r,
@@ -112,10 +112,10 @@ namespace MiniGame
                         _handAlpha += 0.05f);
 
                     if (_handAlpha >= 1f)
-                        _isMove = -1;
+                        _fadeDirection = -1;
                 }
 
-                if (_isMove != 0)
+                if (_fadeDirection != 0)
                 {
                     if (distanceToLeft >= distanceToRight)
                         hand.transform.Translate(Vector3.left * Time.deltaTime * moveSpeed);
@@ -123,7 +123,7 @@ namespace MiniGame
                         hand.transform.Translate(Vector3.right * Time.deltaTime * moveSpeed);
                 }
 
-                if (_isMove == -1)
+                if (_fadeDirection == -1)
                 {
                     _handMat.color = new Color(
                         _handMat.color.r,
@@ -132,9 +132,9 @@ namespace MiniGame
                         _handAlpha -= 0.02f);
                 }
 
-                if (hand.transform.position.x >= _newStage.RightTopBorder.x - 150f || hand.transform.position.x <= _newStage.LeftBottomBorder.x + 150f)
+                if (hand.transform.position.x >= _stage.RightTopBorder.x - 150f || hand.transform.position.x <= _stage.LeftBottomBorder.x + 150f)
                 {
-                    _isMove = 0;
+                    _fadeDirection = 0;
                     _handMat.color = new Color(
                         _handMat.color.r,
                         _handMat.color.g,
@@ -161,7 +161,7 @@ namespace MiniGame
             }  
             else if (_handState == HandState.OnButton)
             {
-                if (_isMove == 1)
+                if (_fadeDirection == 1)
                 {
                     if (_index == -1)
                     {
@@ -181,16 +181,16 @@ namespace MiniGame
 
                     if (_handAlpha >= 1f)
                     {
-                        _isMove = 0;
+                        _fadeDirection = 0;
                         _miniGameBtn._instBtns[_index].GetComponent<ButtonWidgetMG>().Invoke("Touch", 0f);
                         StartCoroutine(MgCoroutineHelper.WaitThenCallback(1.1f, () =>
                         {
                             _miniGameBtn.ResetState(_index);
-                            _isMove = -1;
+                            _fadeDirection = -1;
                         }));
                     }
                 } 
-                else if (_isMove == -1)
+                else if (_fadeDirection == -1)
                 {
                     _handMat.color = new Color(
                         _handMat.color.r,
@@ -200,7 +200,7 @@ namespace MiniGame
 
                     if (_handAlpha <= 0)
                     {
-                        _isMove = 0;
+                        _fadeDirection = 0;
 
                         if (characterCateg == ECategory.STAYING)
                             _handState = HandState.OnPers;
@@ -217,7 +217,7 @@ namespace MiniGame
             } 
             else if (_handState == HandState.OnPers)
             {
-                if (_isMove == 1)
+                if (_fadeDirection == 1)
                 {
                     _handMat.color = new Color(
                         _handMat.color.r,
@@ -227,14 +227,14 @@ namespace MiniGame
 
                     if (_handAlpha >= 1f)
                     {
-                        _isMove = 0;
+                        _fadeDirection = 0;
                         StartCoroutine(MgCoroutineHelper.WaitThenCallback(1.1f, () =>
                         {
-                            _isMove = -1;
+                            _fadeDirection = -1;
                         }));
                     }
                 }
-                else if (_isMove == -1)
+                else if (_fadeDirection == -1)
                 {
                     _handMat.color = new Color(
                         _handMat.color.r,
@@ -244,7 +244,7 @@ namespace MiniGame
 
                     if (_handAlpha <= 0)
                     {
-                        _isMove = 0;
+                        _fadeDirection = 0;
 
                         if (characterCateg == ECategory.STAYING)
                             _handState = HandState.OnButton;

@@ -138,9 +138,9 @@ public class SplineCollisionWalker : MonoBehaviour
 					Messenger.Broadcast("CircleComplete");
 
 					_curveIndex = 0;
-					float tempProg = (_progress - 1.0f) * _polylineLength;
+					float overshoot = (_progress - 1.0f) * _polylineLength;
 					_polylineLength = spline.GetPolylineLength(_curveIndex);
-					_progress = tempProg / _polylineLength;
+					_progress = overshoot / _polylineLength;
 					
 				}
 				else
@@ -152,9 +152,9 @@ public class SplineCollisionWalker : MonoBehaviour
 			}
 			else
 			{
-				float tempProg = (_progress - 1.0f) * _polylineLength;
+				float overshoot = (_progress - 1.0f) * _polylineLength;
 				_polylineLength = spline.GetPolylineLength(_curveIndex);
-				_progress = tempProg / _polylineLength;
+				_progress = overshoot / _polylineLength;
 			}
 		}
 		

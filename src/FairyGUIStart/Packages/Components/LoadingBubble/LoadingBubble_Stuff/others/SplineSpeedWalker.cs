@@ -150,9 +150,9 @@ public class SplineSpeedWalker : MonoBehaviour
 			}
 			else
 			{
-				float tempProg = (_progress - 1.0f) * _polylineLength;
+				float overshoot = (_progress - 1.0f) * _polylineLength;
 				_polylineLength = spline.GetPolylineLength(_curveIndex);
-				_progress = tempProg / _polylineLength;
+				_progress = overshoot / _polylineLength;
 			}
 		}
 		

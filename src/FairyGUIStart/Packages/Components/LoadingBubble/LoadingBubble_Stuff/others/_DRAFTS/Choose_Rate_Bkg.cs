@@ -8,16 +8,16 @@ public class Choose_Rate_Bkg : MonoBehaviour {
 	public GameObject purple; 	//золот как пушкин!
 	
 	private void Awake () {
-		bool choose = PlayerPrefs.GetInt("ZeroRateAppMenu") == 1 ;
+		bool showOriginal = PlayerPrefs.GetInt("ZeroRateAppMenu") == 1 ;
 		
-		bool allAssets = Random.value > .5f;
+		bool showGreen = Random.value > .5f;
 		
 		
-		v0.SetActive(choose);
-		v1.SetActive(!choose);
+		v0.SetActive(showOriginal);
+		v1.SetActive(!showOriginal);
 		
-		green.SetActive(allAssets);
-		purple.SetActive(!allAssets);
+		green.SetActive(showGreen);
+		purple.SetActive(!showGreen);
 	}
 	
 	
