@@ -70,8 +70,7 @@ public class CustomAudioModeBtn : MonoBehaviour
 	private int GetValue(string NameVar)
 	{
 		if (!ScenarioPlayer.global_vars.ContainsKey(NameVar)) return 0;
-		var res = Convert.ToInt32(ScenarioPlayer.global_vars[NameVar]);
-		return res;
+		return Convert.ToInt32(ScenarioPlayer.global_vars[NameVar]);
 	}
 
 	private void Awake()

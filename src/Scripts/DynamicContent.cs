@@ -42,8 +42,7 @@ public class JsonContentInfoParser
 		// Create a field with the content data application version
 		obj.AddField("AppVersion", appData.appVersion);
 		
-		var res = obj.Print(false);
-		return res;  // It returns the jason object in string format
+		return obj.Print(false);  // It returns the jason object in string format
 	}
 }
 

@@ -73,8 +73,7 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 	public static void TriggerButton_Next()
 	{
 		if (GUI_Reactions_New.Instance != null) {
-			var comp = GUI_Reactions_New.Instance.ArrowNext.GetComponent<WidgetWobbleReaction>();
-			comp.TriggerReaction();
+			GUI_Reactions_New.Instance.ArrowNext.GetComponent<WidgetWobbleReaction>().TriggerReaction();
 			ScenarioUtils.PlaySound(GUI_Reactions_New.Instance.Sound_PrevNext);
 		}
 	}
@@ -349,7 +348,7 @@ public class GUI_Reactions_New : MonoBehaviourSingleton<GUI_Reactions_New>
 		
 		if (go_drawingzone)
 		{
-			((MeshRenderer)go_drawingzone.GetComponent<MeshRenderer>()).material.renderQueue = queue;
+			go_drawingzone.GetComponent<MeshRenderer>().material.renderQueue = queue;
 		}
 	}
 	

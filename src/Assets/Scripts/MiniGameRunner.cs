@@ -7,7 +7,7 @@ public class MiniGameRunner : MonoBehaviour
 {
 	private void SetValue (string NameVar, string VarValue)
 	{
-	    ScenarioPlayer.global_vars [NameVar] = System.Convert.ToString (VarValue);
+	    ScenarioPlayer.global_vars [NameVar] = VarValue;
 	}
 	
 	public void Run(GameObject activeObject, GameObject activeScenario, float fadingOutTime, float fadingInTime)

@@ -48,8 +48,7 @@ public class SaverLoader
         string json = string.Empty;
         if (!IsFileFound(fileName) && PlayerPrefs.HasKey(fileName))
         {
-            json = PlayerPrefs.GetString(fileName, null);
-            return json;
+            return PlayerPrefs.GetString(fileName, null);
         }
         try
         {

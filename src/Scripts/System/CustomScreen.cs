@@ -32,8 +32,7 @@ public class CustomScreen
 
     public static Vector2 GetMousePos()
     {
-        Camera cam = Camera.main;
-        return cam.ScreenToWorldPoint(Input.mousePosition);
+        return Camera.main.ScreenToWorldPoint(Input.mousePosition);
     }
 
     public static Bounds GetBounds(Transform t)

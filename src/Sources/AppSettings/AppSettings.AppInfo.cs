@@ -120,8 +120,7 @@ public partial class AppSettings
                     _bundleVersions = new System.Collections.Generic.Dictionary<MageAppType, string>();
                 }
                 var version = GetVersion(_bundleVersions.SafeGet(_activeAppType, "1.0.0.0"));
-                var assetBundleCode = MgCommonUtils.GetAssetBundleCode(version);
-                return assetBundleCode;
+                return MgCommonUtils.GetAssetBundleCode(version);
             }
         }
 
@@ -192,8 +191,7 @@ public partial class AppSettings
             get
             {
                 var bundleId = shortBundleId;
-                bundleId = !string.IsNullOrEmpty(bundleId) ? prefixBundleId + "." + bundleId : prefixBundleId + ".*";
-                return bundleId;
+                return !string.IsNullOrEmpty(bundleId) ? prefixBundleId + "." + bundleId : prefixBundleId + ".*";
             }
         }
         [SerializeField, InspectorOrder(2.42), InspectorHidePrimary]

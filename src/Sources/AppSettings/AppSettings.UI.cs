@@ -133,8 +133,7 @@ public partial class AppSettings : BaseScriptableObject<FullSerializerSerializer
                     {
                         _supportedLang = new Dictionary<MageAppUILang, bool>();
                     }
-                    var values = Enum.GetValues(typeof(MageAppUILang));
-                    foreach(MageAppUILang lang in values)
+                    foreach(MageAppUILang lang in Enum.GetValues(typeof(MageAppUILang)))
                     {
                         if(!_supportedLang.ContainsKey(lang))
                         {

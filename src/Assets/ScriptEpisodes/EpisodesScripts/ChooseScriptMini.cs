@@ -23,8 +23,7 @@ public class ChooseScriptMini : MonoBehaviour
         if (!ScenarioPlayer.global_vars.ContainsKey(NameVar))
             return 0;
 
-        int value = System.Convert.ToInt32(ScenarioPlayer.global_vars[NameVar]);
-        return value;
+        return System.Convert.ToInt32(ScenarioPlayer.global_vars[NameVar]);
     }
 
     void SetValue(string NameVar, int VarValue)

@@ -65,8 +65,7 @@ public class ContourDrawable : MonoBehaviour
         float scl_x, scl_y;
         CalcRequiredTextureSize(out size_x, out size_y, out scl_x, out scl_y, 1);
         float mem = Mathf.Max(1, (size_x * size_y) / max_pixels);
-        float result = SpatialResolution * Mathf.Max(resolution_req, mem);
-        return result;
+        return SpatialResolution * Mathf.Max(resolution_req, mem);
     }
     float CalcSpatialResolution_Old(ContourAnalyzisSettings cas)
     {
@@ -833,8 +832,7 @@ public class ContourDrawable : MonoBehaviour
                 var gui = MonoBehaviourSingleton<SpriteGUIController>.Instance;
                 if (gui != null)
                 {
-                    var wgt = gui.WidgetUnderMouse;
-                    startedOnWidget = wgt != null;
+                    startedOnWidget = gui.WidgetUnderMouse != null;
                 }
             }
             if (startedOnWidget)
@@ -1099,7 +1097,7 @@ public class ContourDrawable : MonoBehaviour
             {
                 if (PaintingTexture != null)
                 {
-                    _PaintingPixmap = (Pixmap<Color32>)(Texture)PaintingTexture;
+                    _PaintingPixmap = (Pixmap<Color32>)PaintingTexture;
                 }
                 else
                 {
@@ -2243,14 +2241,14 @@ public class ContourDrawable : MonoBehaviour
                         int rc = rm[xt + yt * ref_w];
                         int rcx = rc & 0xffffff;
                         AccountRef(rcx);
-                        if ((rc & (int)(1 << 31)) != 0) AccountRef(rcx - 1);
-                        if ((rc & (int)(1 << 30)) != 0) AccountRef(rcx + 1);
-                        if ((rc & (int)(1 << 29)) != 0) AccountRef(rcx - ref_w);
-                        if ((rc & (int)(1 << 28)) != 0) AccountRef(rcx + ref_w);
-                        if ((rc & (int)(1 << 27)) != 0) AccountRef(rcx - 1 - ref_w);
-                        if ((rc & (int)(1 << 26)) != 0) AccountRef(rcx - 1 + ref_w);
-                        if ((rc & (int)(1 << 25)) != 0) AccountRef(rcx + 1 - ref_w);
-                        if ((rc & (int)(1 << 24)) != 0) AccountRef(rcx + 1 + ref_w);
+                        if ((rc & (1 << 31)) != 0) AccountRef(rcx - 1);
+                        if ((rc & (1 << 30)) != 0) AccountRef(rcx + 1);
+                        if ((rc & (1 << 29)) != 0) AccountRef(rcx - ref_w);
+                        if ((rc & (1 << 28)) != 0) AccountRef(rcx + ref_w);
+                        if ((rc & (1 << 27)) != 0) AccountRef(rcx - 1 - ref_w);
+                        if ((rc & (1 << 26)) != 0) AccountRef(rcx - 1 + ref_w);
+                        if ((rc & (1 << 25)) != 0) AccountRef(rcx + 1 - ref_w);
+                        if ((rc & (1 << 24)) != 0) AccountRef(rcx + 1 + ref_w);
                     }
                     if (color.a > 0)
                     {

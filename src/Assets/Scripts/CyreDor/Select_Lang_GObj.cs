@@ -16,22 +16,18 @@ public class Select_Lang_GObj : MonoBehaviour
 
     private void OnChangeLangUI(MageAppUILang lang)
     {
-        bool _isRu = lang == MageAppUILang.ru;
-        bool _isEn = lang == MageAppUILang.en;
-        bool _isCh = lang == MageAppUILang.zh;
-
         ruGO.SetActive(false);
         enGO.SetActive(false);
         chGO.SetActive(false);
-        if (_isRu)
+        if (lang == MageAppUILang.ru)
         {
             ruGO.SetActive(true);
         }
-        if (_isEn)
+        if (lang == MageAppUILang.en)
         {
             enGO.SetActive(true);
         }
-        if (_isCh)
+        if (lang == MageAppUILang.zh)
         {
             chGO.SetActive(true);
         }

@@ -21,12 +21,11 @@ public class UIViewRecognizer : MonoBehaviour
             return;
         }
 
-        string uiViewName = "UIContainer";
         if ((_appState.uiViewMode & MageAppUIViewMode.ParentalGateView) == MageAppUIViewMode.ParentalGateView)
         {
             return;
         }
-        _uiContainer = GameObject.Find(uiViewName);
+        _uiContainer = GameObject.Find("UIContainer");
 
         if (_uiContainer != null)
         {
@@ -105,8 +104,7 @@ public class UIViewRecognizer : MonoBehaviour
         {
             return;
         }
-        AppState _instance = GlobalSingletonBehaviour<AppState>.instance;
-        _instance.uiViewMode &= ~this.ExitViewMode;
+        GlobalSingletonBehaviour<AppState>.instance.uiViewMode &= ~this.ExitViewMode;
     }
 
     private void OnDestroy()

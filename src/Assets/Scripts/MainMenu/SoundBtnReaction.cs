@@ -39,8 +39,7 @@ public class SoundBtnReaction : ButtonWidget
         {
             return 0;
         }
-        int value = Convert.ToInt32(ScenarioPlayer.global_vars[NameVar]);
-        return value;
+        return Convert.ToInt32(ScenarioPlayer.global_vars[NameVar]);
     }
 
     protected override void DoTouch()
@@ -133,7 +132,7 @@ public class SoundBtnReaction : ButtonWidget
         }
         float x = Mathf.SmoothDamp(this.button.transform.localPosition.x, this._target.x, ref this._xVelocity, this._smoothTime);
         this.button.transform.localPosition = new Vector3(x, this.button.transform.localPosition.y, this.button.transform.localPosition.z);
-        if (Math.Round((double)x) == (double)this._target.x)
+        if (Math.Round(x) == this._target.x)
         {
             this._isCanMove = false;
         }        

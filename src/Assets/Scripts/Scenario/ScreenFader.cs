@@ -27,7 +27,7 @@ public class ScreenFader : MonoBehaviour
             {
                 this.flash_shader = Shader.Find("Unlit/TintedTextureShader");
             }
-            this.flash_material = this.flash_material = new Material(this.flash_shader).MarkGC(true);
+            this.flash_material = new Material(this.flash_shader).MarkGC(true);
         }
         if (this.direction == 0)
         {

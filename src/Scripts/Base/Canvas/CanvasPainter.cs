@@ -313,8 +313,7 @@ public abstract class CanvasPainter
 			{
 				var texture_size = ((Boxed<int>)args).Value;
 
-				var tex = RuntimeAssets.MarkGC( new RenderTexture( texture_size, texture_size, 0 ), true );
-				return tex;
+				return RuntimeAssets.MarkGC( new RenderTexture( texture_size, texture_size, 0 ), true );
 			}
 
 			override public RenderTexture Show( RenderTexture tex, object args=null, bool force=false )
@@ -361,8 +360,7 @@ public abstract class CanvasPainter
 			{
 				var texture_size = ((Boxed<int>)args).Value;
 
-				var tex = RuntimeAssets.MarkGC( new Texture2D( texture_size, texture_size, TextureFormat.ARGB32, false ), true ); // mipmaps: false
-				return tex;
+				return RuntimeAssets.MarkGC( new Texture2D( texture_size, texture_size, TextureFormat.ARGB32, false ), true ); // mipmaps: false
 			}
 
 			override public Texture2D Show( Texture2D tex, object args=null, bool force=false )
@@ -408,8 +406,7 @@ public abstract class CanvasPainter
 			{
 				var size = ((Boxed<int>)args).Value;
 
-				var pm = new Pixmap<Color32>( size, size );
-				return pm;
+				return new Pixmap<Color32>( size, size );
 			}
 
 			override public Pixmap<Color32> Show( Pixmap<Color32> pixmap, object args=null, bool force=false )
@@ -516,8 +513,7 @@ public abstract class CanvasPainter
 		{
 			override public TexturePainter Create( object args = null )
 			{
-				var tp = TexturePainter.Create(null);
-				return tp;
+				return TexturePainter.Create(null);
 			}
 
 			override public TexturePainter Show( TexturePainter tex_painter, object args=null, bool force=false )

@@ -33,9 +33,8 @@ public class AnalyticTimeHolder : MonoBehaviour {
 	{
 		if ( string.IsNullOrEmpty (_curPoint) ) return;
 		_elapsedTime = Time.time - _startTime;
-		string rAnalytics = "GameTime";
 		var event_params = new Dictionary<string, object> {{_curPoint, _elapsedTime}};
-		Analytics.CustomEvent(rAnalytics, event_params);
+		Analytics.CustomEvent("GameTime", event_params);
 		_curPoint = null;
 	}
 

@@ -10,14 +10,11 @@ public class ScreenDimmer : MonoSingleton<ScreenDimmer>
 
     public static void EnableDimmingAfter(float delay = 180f)
     {
-        var timeout = 0f;
-
         if (Screen.sleepTimeout != SleepTimeout.NeverSleep)
         {
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
-        timeout = delay;
-        _switchingTime = Time.time + timeout;
+        _switchingTime = Time.time + delay;
         _waitForSwitching = true;
     }
 

@@ -581,8 +581,7 @@ public partial class MiniGalleryController : BaseBehavior {
 		__recalcRange = true;
 		__hInstance = this;
 
-		int _startItemIndex = 0;
-		int _startPackIndex = PlayerPrefs.GetInt ("MG_packIdx", _startItemIndex);
+		int _startPackIndex = PlayerPrefs.GetInt ("MG_packIdx", 0);
 		_itemIndex = PlayerPrefs.GetInt ("MG_boxIdx", 0);
 
 		if (null == workCamera) {
@@ -628,7 +627,7 @@ public partial class MiniGalleryController : BaseBehavior {
 		__galleryShift = (int)_itemWFull * countDraft;
 
 		Vector3 _newItemPos = Vector3.zero;
-		_newItemPos.x = - (float)(countDraft / 2 * _itemWFull);
+		_newItemPos.x = - (countDraft / 2 * _itemWFull);
 
 		for (int i = 0; i < countDraft; i++) {
 			GameObject _packInfo = _dataSource.transform.GetChild(i).gameObject;
@@ -798,9 +797,7 @@ public partial class MiniGalleryController : BaseBehavior {
 		float shortPushTime = 1.1f;
 		float swipeStartTime = Time.time;
 
-		Vector2 _constPixels = TouchKit.instance.pixelsToUnityUnitsMultiplier;
-
-		float unitsPerPixel = _constPixels.x;
+		float unitsPerPixel = TouchKit.instance.pixelsToUnityUnitsMultiplier.x;
 		float pixelIsPerCm = TouchKit.instance.ScreenPixelsPerCm;
 
 		float swipeVelocity = 0;

@@ -177,8 +177,7 @@ public class AppBundleInfo
         {
             return false;
         }
-        bool isLanguageAvailable = IsLanguageAvailable(lang);
-        return isLanguageAvailable;
+        return IsLanguageAvailable(lang);
     }
 
 	public string GetIconAssetBundleName(MageAppUILang lang)

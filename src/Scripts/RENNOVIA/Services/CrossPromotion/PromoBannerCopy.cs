@@ -37,10 +37,8 @@ public class PromoBannerCopy : MonoBehaviour
         CrossUtils.SetSize(transform, baseSize, screenSize);
 		Vector3 positionToReach = Camera.main.transform.position;
 		positionToReach.z = zValue;
-		Vector3 localScale = transform.localScale;
-		Vector3 localCenterShift = Vector3.Scale(centerShift, localScale);
-		Vector3 localShift = positionToReach - localCenterShift;
-		transform.position = localShift;
+		Vector3 localCenterShift = Vector3.Scale(centerShift, transform.localScale);
+		transform.position = positionToReach - localCenterShift;
         transform.parent = container;
 		
 		AdaptToScreenSize adapterComp = GetComponentInChildren<AdaptToScreenSize>();

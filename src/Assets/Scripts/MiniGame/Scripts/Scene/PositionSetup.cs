@@ -79,7 +79,7 @@ public class PositionSetup : BaseBehavior
         if (!dictionaryPos.ContainsKey(aspect))
             return;
 
-        gameObject.transform.localPosition = new Vector3(dictionaryPos[aspect].x, dictionaryPos[aspect].y, dictionaryPos[aspect].z);
+        gameObject.transform.localPosition = dictionaryPos[aspect];
     }
 
     void Start()

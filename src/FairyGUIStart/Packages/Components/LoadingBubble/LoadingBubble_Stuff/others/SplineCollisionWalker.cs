@@ -158,8 +158,7 @@ public class SplineCollisionWalker : MonoBehaviour
 			}
 		}
 		
-		Vector3 p = spline.GetPoint(_curveIndex, _progress);
-		transform.position = p;
+		transform.position = spline.GetPoint(_curveIndex, _progress);
 		transform.localScale = new Vector3(_scale, _scale, transform.localScale.z);
 		
 		if (rotate)
