@@ -250,6 +250,6 @@ public partial class AppSettings : BaseScriptableObject<FullSerializerSerializer
 
         [InspectorComment(CommentType.None, "Screen SleepTimeout.NeverSleep = -1 or SleepTimeout.SystemSetting = -2")]
         [InspectorRange(-2f, 300f)]
-        public int sleepTimeout = -1;
+        public int sleepTimeout = SleepTimeout.NeverSleep;
     }
 }

@@ -340,7 +340,7 @@ public partial class MiniGalleryController : BaseBehavior {
 			_tapLock = true;
 			_isMovingPack = true;
 
-			if (_itemIndex >= 2 && (_packIndex + 1) % 6 == p_packIndex) {
+			if (_itemIndex >= 2 && (_packIndex + 1) % packCount == p_packIndex) {
 				StartCoroutine(AsyncMovePack (base.transform.localPosition, _newPos, 0.8f - _itemIndex * 0.1f));
 			} 
 			else{
