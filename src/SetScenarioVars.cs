@@ -11,7 +11,7 @@ public class SetScenarioVars : MonoBehaviour
 
 	void SetValue(string nameVar, float varValue)
 	{
-		if(ScenarioPlayer.global_vars.ContainsKey(nameVar) != true)
+		if(!ScenarioPlayer.global_vars.ContainsKey(nameVar))
 			return;
 
 		ScenarioPlayer.global_vars[nameVar] = System.Convert.ToString(varValue);

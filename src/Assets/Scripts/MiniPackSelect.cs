@@ -24,7 +24,7 @@ public class MiniPackSelect : ButtonWidget
 
 	protected override bool DoBreakTouch ()
 	{
-		return GetComponent<Renderer>().enabled == false || _appState.isShowUIView || MiniGalleryController.isMovingPack;
+		return !GetComponent<Renderer>().enabled || _appState.isShowUIView || MiniGalleryController.isMovingPack;
 	}
 	
 	protected override void DoTouch ()
@@ -49,7 +49,7 @@ public class MiniPackSelect : ButtonWidget
 
 	private void DoSelectPack()
 	{
-		if (GetComponent<Renderer>().enabled == false) return;
+		if (!GetComponent<Renderer>().enabled) return;
 		
 		Transform child;
 		if(_selectionButton)

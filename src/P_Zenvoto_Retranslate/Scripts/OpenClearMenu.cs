@@ -22,7 +22,7 @@ public class OpenClearMenu : OpenUIView
 
         _appState.uiViewMode |= modeUIView;
         
-        Messenger.Broadcast("MageAppUIViewEvent." + "BeforeCreateUIView", modeUIView);
+        Messenger.Broadcast("MageAppUIViewEvent.BeforeCreateUIView", modeUIView);
 
         if (widgetSettings.parentalGate)
         {

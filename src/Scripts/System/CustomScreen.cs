@@ -1,11 +1,9 @@
 using UnityEngine;
-using System.Runtime.InteropServices;
 
 public class CustomScreen
 {
     private static readonly Camera _cam = Camera.main;
 
-    [StructLayout(LayoutKind.Sequential)]
     public struct StageSize
     {
         public Vector2 RightTopBorder { get; private set; }

@@ -79,7 +79,7 @@ public partial class AppSettings : BaseScriptableObject<FullSerializerSerializer
                         }
                         else
                         {
-                            Debug.LogError((MgUnityExtension.AddTime("AppSettings:DefaultLang: '")) + value
+                            Debug.LogError(MgUnityExtension.AddTime("AppSettings:DefaultLang: '") + value
                                 + "' no suppoerted value!");
                         }
                     }
@@ -89,7 +89,7 @@ public partial class AppSettings : BaseScriptableObject<FullSerializerSerializer
                     }
                     else
                     {
-                        Debug.LogError((MgUnityExtension.AddTime("AppSettings:DefaultLang: '")) + value
+                        Debug.LogError(MgUnityExtension.AddTime("AppSettings:DefaultLang: '") + value
                             + "' is not suppoerted lang!");
                     }
                 }

@@ -115,7 +115,7 @@ public partial class AppSettings : BaseScriptableObject<FullSerializerSerializer
         public int bannerIndex
         {
             get { return _bannerIndex; }
-            private set { return; }
+            private set { }
         }
     }
     #endregion

@@ -857,7 +857,7 @@ public class ContourDrawable : MonoBehaviour
                 trajectory_smoother.NewPoint(pos, acc, Paint, ignore_tau);
                 bake = painter.End();
             }
-            if (bake > 0 & !cas.NonstopCompletenessCalculations)
+            if (bake > 0 && !cas.NonstopCompletenessCalculations)
             {
                 StopProcessingThread();
                 CompletenessIsCalculated = false;

@@ -33,11 +33,11 @@ public class CanvasPainter_CPU : CanvasPainter
 
 	void CheckBrushChanges()
 	{
-		bool changed = !(PrevBrush == Brush);
+		bool changed = PrevBrush != Brush;
 		if(!changed && Brush != null)
 		{
-			changed |= !(PrevBrush_CachedPixmap == Brush.CachedPixmap);
-			changed |= !(PrevBrush_CachedSkipmap == Brush.CachedSkipmap);
+			changed |= PrevBrush_CachedPixmap != Brush.CachedPixmap;
+			changed |= PrevBrush_CachedSkipmap != Brush.CachedSkipmap;
 		}
 
 		if(changed)

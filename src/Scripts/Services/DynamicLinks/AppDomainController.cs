@@ -34,7 +34,7 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 
 	private void OnApplicationPause(bool pauseStatus)
 	{
-		if (pauseStatus == true || _refreshWhenOnPause == false) 
+		if (pauseStatus || !_refreshWhenOnPause) 
 		{
 			return;
 		}
@@ -46,7 +46,7 @@ public class AppDomainController : GlobalSingletonBehaviour<AppDomainController>
 
 	public bool AppIsInstalled(string appKey, bool forceCheck = false)
 	{
-		if (forceCheck == true) 
+		if (forceCheck) 
 		{
 			CheckAppLink(appKey);
 		}

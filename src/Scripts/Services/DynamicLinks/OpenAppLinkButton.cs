@@ -40,7 +40,7 @@ public class OpenAppLinkButton : ButtonWidget
 
             if (!SysUtilsProxy.isTV) 
             {
-                widgetSettings.parentalGate = _parentalGateState ? true : false;
+                widgetSettings.parentalGate = _parentalGateState;
             } else {
                 widgetSettings.parentalGate = false;
             }

@@ -6,7 +6,7 @@ namespace RENNOVIA.Services.CrossPromotion
 {
 public class PromoAnimationBehaviour : MonoBehaviour
 {
-	public bool isReady { get { return _resetting == false; } }
+	public bool isReady { get { return !_resetting; } }
 
 	public Animation mainAnimation
 	{

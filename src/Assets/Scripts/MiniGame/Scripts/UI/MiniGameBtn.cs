@@ -78,13 +78,13 @@ namespace MiniGame
             if (_instBtns == null || _instBtns.Count == 0)
                 return;
 
-            if (isActState == true)
+            if (isActState)
             {
                 if (_instBtns.Exists(e => e.FindChild("btn_play_act").activeSelf))
                  return;
             }
 
-            if (isActState == true)
+            if (isActState)
             {
                 _instBtns[index].FindChild("btn_play_act").SetActive(true);
                 _instBtns[index].FindChild("btn_play_pas").SetActive(false);
@@ -94,7 +94,7 @@ namespace MiniGame
                 isTouch = true;
             }
 
-            if (isActState == false)
+            if (!isActState)
             {
                 _instBtns[_saveIndex].gameObject.FindChild("btn_play_act").SetActive(isActState);
                 _instBtns[_saveIndex].gameObject.FindChild("btn_play_pas").SetActive(!isActState);

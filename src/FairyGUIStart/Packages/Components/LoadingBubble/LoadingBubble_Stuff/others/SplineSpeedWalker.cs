@@ -54,7 +54,7 @@ public class SplineSpeedWalker : MonoBehaviour
 		Vector3 point = spline.GetPoint(_curveIndex, _progress);
 		point.z = _transform.position.z;
 		_transform.position = point;
-		if (_baseScale == 0.0f) _baseScale = relativeScale == false ? 1.0f : _transform.localScale.x;
+		if (_baseScale == 0.0f) _baseScale = !relativeScale ? 1.0f : _transform.localScale.x;
 		_transform.localScale = new Vector3(_curves[_curveIndex].startScale * _baseScale, _curves[_curveIndex].startScale * _baseScale, _transform.localScale.z);
 		_isPaused = false;
 		_isRunning = true;
